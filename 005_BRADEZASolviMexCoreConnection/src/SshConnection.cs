@@ -1,0 +1,138 @@
+namespace BRADEZA.SolviMex.Core.Connection
+{
+    using Renci.SshNet;
+    using System;
+
+    public class SshConnection : IConnection, IDisposable
+    {
+        private SshClient client;
+        private bool disposed = false;
+
+        public SshConnection(string host, string username, string password)
+        {
+            client = new SshClient(host, username, password);
+        }
+
+        public bool LeftOpen { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public bool IsTunnled { get; set; }
+        public bool FiresEvent { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }
+        public bool IsOpen => IsConnectionOpen();
+        public int DataAvailable => throw new NotImplementedException();
+
+        public event EventHandler<System.IO.Ports.SerialDataReceivedEventArgs> DataAvailableHandler;
+
+        /// <summary>
+        /// Returns true if the client is still connected after Disconnect; a null client yields
+        /// false.
+        /// </summary>
+        public bool CloseConnection()
+        {
+            client?.Disconnect();
+
+            return IsConnectionOpen();
+        }
+
+        public void Connect()
+        {
+            // Skips Connect when the client is already connected.
+            if (client != null && !client.IsConnected)
+            {
+                client.Connect();
+            }
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            // After the first call, later calls return here, so the client is disconnected and
+            // disposed once.
+            if (disposed)
+            {
+                return;
+            }
+
+            if (disposing)
+            {
+                if (client != null)
+                {
+                    client.Disconnect();
+                    client.Dispose();
+                }
+            }
+
+            disposed = true;
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        public bool IsConnectionOpen()
+        {
+            return client != null && client.IsConnected;
+        }
+
+        public bool IsDataAvailable()
+        {
+            throw new NotImplementedException();
+        }
+
+        public int Read(byte[] buffer, int offset, int size)
+        {
+            throw new NotImplementedException();
+        }
+
+        public byte[] Read()
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// Converts whatever has been assigned to Result; nothing in this class assigns it.
+        /// </summary>
+        public T Read<T>()
+        {
+            return (T)Convert.ChangeType(Result, typeof(T));
+        }
+
+        public SshCommand Result { get; set; }
+
+        public void SetTimeouts(int? Read, int? Write)
+        {
+            throw new NotImplementedException();
+        }
+
+        private void Write(byte[] data)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// Each write runs as a separate remote command with a 3-second timeout. Its output is
+        /// discarded here, so writing never updates Result.
+        /// </summary>
+        private void Write(string data)
+        {
+            if (client != null)
+            {
+                SshCommand cmd = client.CreateCommand(data);
+                cmd.CommandTimeout = new TimeSpan(0, 0, 3);
+                cmd.Execute();
+                cmd.Dispose();
+            }
+        }
+
+        public void Write(object data)
+        {
+            if (data is byte[])
+            {
+                Write((byte[])data);
+            }
+            else if (data is string)
+            {
+                Write((string)data);
+            }
+        }
+    }
+}

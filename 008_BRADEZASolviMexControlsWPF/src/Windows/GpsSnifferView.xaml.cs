@@ -1,0 +1,17 @@
+using System.Windows;
+
+namespace BRADEZA.SolviMex.Controls.WPF.Windows
+{
+    /// <summary>
+    /// Interaction logic for GpsSnifferView.xaml
+    /// </summary>
+    public partial class GpsSnifferView : Window
+    {
+        public GpsSnifferView()
+        {
+            InitializeComponent();
+            // Each window creates its own view model as the binding source.
+            DataContext = new GpsSnifferViewModel();
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+using BRADEZA.SolviMex.Core.Terminal;
+
+namespace BRADEZA.SolviMex.Controls.WPF.Windows
+{
+    /// <summary>
+    /// Interaktionslogik für HyperTerminal.xaml
+    /// </summary>
+    public partial class HyperTerminal : Window
+    {
+        HyperTerminalVm vm;
+        public HyperTerminal()
+        {
+            InitializeComponent();
+            vm = new HyperTerminalVm();
+            DataContext = vm;
+        }
+
+        /// <summary>
+        /// The view model is disposed only when the finalizer runs, not when the window closes.
+        /// </summary>
+        ~HyperTerminal()
+        {
+            if (vm != null) vm.Dispose();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+namespace BRADEZA.SolviMex.Protocols.Interpreter
+{
+    /// <summary>
+    ///     Schnittstellen Typ für den MBusInterpreter.
+    /// </summary>
+    public enum MBusInterpreterType
+    {
+        /// <summary>
+        ///     Standard M-Bus Schnittstelle
+        /// </summary>
+        /// <remarks>
+        ///     Es wird eine primäre und sekundär Adressierung unterstützt.
+        /// </remarks>
+        MLogX,
+
+        /// <summary>
+        ///     Standard M-Bus Schnittstelle
+        /// </summary>
+        /// <remarks>
+        ///     Es wird eine erweiterte sekundär Adressierung unterstützt.
+        /// </remarks>
+        MBus,
+
+        /// <summary>
+        ///     Funk M-Buss Schnittstelle
+        /// </summary>
+        WirelessMBuss
+    }
+}

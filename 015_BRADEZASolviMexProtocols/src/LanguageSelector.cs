@@ -1,0 +1,25 @@
+using System.Resources;
+using System.Globalization;
+using System.Threading;
+
+namespace BRADEZA.SolviMex.Protocols;
+
+/// <summary>
+/// Language resource access class
+/// </summary>
+public static class LanguageSelector
+{
+    #region Private members
+
+    /// <summary>
+    /// Localization ResourceManager handle
+    /// </summary>
+    internal static ResourceManager ResourceHandler = new ("BRADEZA.SolviMex.Protocols.Resources.MBus.MbusResources", typeof(LanguageSelector).Assembly);
+
+    #endregion
+
+    /// <summary>
+    /// Language handling variables
+    /// </summary>
+    static CultureInfo currentCulture = Thread.CurrentThread.CurrentUICulture;
+}

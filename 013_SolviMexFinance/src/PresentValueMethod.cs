@@ -66,9 +66,8 @@ public class PresentValueMethod : IDisposable
     /// </summary>
     public int? FirstPositiveYear()
     {
-        // Orders by CapitalisedValue, not by Year, so CalculateDifference must have run first.
-        // OrderBy is stable, so ties keep insertion order.
-        var values = this.PresentValues.OrderBy(d => d.CapitalisedValue).ToList();
+        // Orders by Year; IsPositive reads CapitalisedValue, so CalculateDifference must have run first.
+        var values = this.PresentValues.OrderBy(d => d.Year).ToList();
         for (int i = 0; i < values.Count; i++)
         {
             if (values.ElementAt(i).IsPositive)

@@ -1,0 +1,89 @@
+using System;
+using System.Text;
+
+namespace BRADEZA.SolviMex.Extensions
+{
+    public static class ByteArrayExtensions
+    {
+        /// <summary>
+        /// The bytes as text, one character a byte (ISO-8859-1): the inverse of <see cref="StringExtensions.ToBytes"/>.
+        /// </summary>
+        public static string ToText(this byte[] data)
+        {
+            return data == null ? string.Empty : Encoding.Latin1.GetString(data);
+        }
+
+        /// <summary>
+        /// The bytes as hex text, two digits a byte.
+        /// </summary>
+        /// <param name="reverse">Last byte first, as a little-endian number is read (manufacturer 43 04 gives "0443").</param>
+        /// <param name="humanReadable">A space between the bytes ("68 0B 0B").</param>
+        /// <param name="leadingZero">False drops the zeros in front of the first other digit ("0443" gives "443").</param>
+        public static string ToHexString(this byte[] data, bool reverse = false, bool humanReadable = false, bool leadingZero = true)
+        {
+            if (data == null)
+            {
+                return null;
+            }
+            StringBuilder sb = new StringBuilder(data.Length * 3);
+            for (int i = 0; i < data.Length; i++)
+            {
+                if (humanReadable && i > 0)
+                {
+                    sb.Append(' ');
+                }
+                sb.Append(data[reverse ? data.Length - 1 - i : i].ToString("X2"));
+            }
+            string result = sb.ToString();
+            if (!leadingZero && !humanReadable)
+            {
+                result = result.TrimStart('0');
+                if (result.Length == 0 && data.Length > 0)
+                {
+                    result = "0";
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The byte as two hex digits.
+        /// </summary>
+        public static string ToHexString(this byte value, bool humanReadable = false)
+        {
+            return value.ToString("X2");
+        }
+
+        /// <summary>
+        /// The value as eight hex digits ("0001E240").
+        /// </summary>
+        public static string ToHexString(this int value)
+        {
+            return value.ToString("X8");
+        }
+
+        /// <summary>
+        /// The value as eight hex digits.
+        /// </summary>
+        public static string ToHexString(this uint value)
+        {
+            return value.ToString("X8");
+        }
+
+        /// <summary>
+        /// A copy of <paramref name="length"/> items from <paramref name="start"/>; as many as there are
+        /// when the array is shorter, and an empty array for a start outside of it.
+        /// </summary>
+        public static T[] GetSubArray<T>(this T[] data, int start, int length)
+        {
+            if (data == null || start < 0 || start >= data.Length || length <= 0)
+            {
+                return Array.Empty<T>();
+            }
+            length = Math.Min(length, data.Length - start);
+            T[] result = new T[length];
+            Array.Copy(data, start, result, 0, length);
+            return result;
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Globalization;
+using System.Text;
+
+namespace BRADEZA.SolviMex.Extensions
+{
+    public static class StringExtensions
+    {
+        /// <summary>
+        /// The text as bytes, one byte a character (ISO-8859-1), as the devices' consoles read them.
+        /// </summary>
+        public static byte[] ToBytes(this string text)
+        {
+            return Encoding.Latin1.GetBytes(text ?? string.Empty);
+        }
+
+        /// <summary>
+        /// Hex text ("68 0B 0B", "680B0B" or "68-0B-0B") as bytes; null when the text is no hex.
+        /// </summary>
+        public static byte[] ToByteArray(this string hex)
+        {
+            if (hex == null)
+            {
+                return null;
+            }
+            StringBuilder digits = new StringBuilder(hex.Length);
+            foreach (char c in hex)
+            {
+                if (Uri.IsHexDigit(c))
+                {
+                    digits.Append(c);
+                }
+                else if (!char.IsWhiteSpace(c) && c != '-' && c != ':')
+                {
+                    return null;
+                }
+            }
+            if (digits.Length % 2 != 0)
+            {
+                return null;
+            }
+            return Convert.FromHexString(digits.ToString());
+        }
+
+        /// <summary>
+        /// Hex text as bytes, as <see cref="ToByteArray(string)"/>.
+        /// </summary>
+        public static byte[] HexToBytes(this string hex)
+        {
+            return hex.ToByteArray();
+        }
+
+        /// <summary>
+        /// "1" or any other number but 0, and "true" in any case, are true; everything else is false.
+        /// </summary>
+        public static bool ToBoolean(this string text)
+        {
+            if (string.IsNullOrWhiteSpace(text))
+            {
+                return false;
+            }
+            text = text.Trim();
+            if (bool.TryParse(text, out bool flag))
+            {
+                return flag;
+            }
+            return long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out long number) && number != 0;
+        }
+    }
+}

@@ -73,11 +73,11 @@ namespace BRADEZA.SolviMex.PluginSystem
 
         /// <summary>
         /// The path is built by plain concatenation with the base directory, e.g. "...\App\" gives
-        /// "...\App\plugins\".
+        /// "...\App\plugins\" (the separator is the platform's).
         /// </summary>
         private string GetPathByName()
         {
-            return AppDomain.CurrentDomain.BaseDirectory + "plugins\\";
+            return AppDomain.CurrentDomain.BaseDirectory + "plugins" + System.IO.Path.DirectorySeparatorChar;
         }
 
         public void Dispose(){

@@ -9,17 +9,17 @@ namespace BRADEZA.SolviMex.Protocols
     /// <summary>
     /// Simple Triple DES cryptography class
     /// </summary>
-    internal class TripleDESCrypto : IDisposable
+    public class TripleDESCrypto : IDisposable
     {
         /// <summary>
         /// The data encryption initialization vector
         /// </summary>
-        private readonly byte[] iv = { 1, 2, 3, 4, 5, 6, 7, 8 };
+        private byte[] iv = { 1, 2, 3, 4, 5, 6, 7, 8 };
 
         /// <summary>
         /// The data encryption key
         /// </summary>
-        private readonly byte[] key = { 1, 2, 3, 4, 5, 6, 7, 8,
+        private byte[] key = { 1, 2, 3, 4, 5, 6, 7, 8,
                                         9, 10, 11, 12, 13, 14, 15, 16,
                                         17, 18, 19, 20, 21, 22, 23, 24 };
 
@@ -40,7 +40,7 @@ namespace BRADEZA.SolviMex.Protocols
                     TripleDESCryptoServiceProvider tdc = new TripleDESCryptoServiceProvider();
                     CryptoStream encStream = new CryptoStream(mStream, tdc.CreateDecryptor(key, iv), CryptoStreamMode.Read);
                     byte[] decodedData = new byte[data.Length];
-                    encStream.Read(decodedData, 0, decodedData.Length);
+                    encStream.ReadAtLeast(decodedData, decodedData.Length, false);
                     return new ASCIIEncoding().GetString(decodedData).Trim('\0');
                 }
                 else
@@ -61,7 +61,7 @@ namespace BRADEZA.SolviMex.Protocols
         /// <returns>Original, unecrypted string</returns>
         public string DecodeString(string data)
         {
-            byte[] tmpData = data.ToBytes();
+            byte[] tmpData = data.ToByteArray();
             return this.DecodeString(tmpData);
         }
 
@@ -107,6 +107,22 @@ namespace BRADEZA.SolviMex.Protocols
             {
                 return null;
             }
+        }
+
+        /// <summary>
+        /// Replaces the key used from now on.
+        /// </summary>
+        public void SetDefaultKey(byte[] key)
+        {
+            this.key = key;
+        }
+
+        /// <summary>
+        /// Replaces the initialization vector used from now on.
+        /// </summary>
+        public void SetDefaultIv(byte[] iv)
+        {
+            this.iv = iv;
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.BaseClasses
                 {
                     PrintLogicalTree(this);
                     // Goes backwards, so descendants are cleared before their parents.
-                    for (int i = dep.Count - 1; i > 0; i--)
+                    for (int i = dep.Count - 1; i >= 0; i--)
                     {
                         System.Windows.Data.BindingOperations.ClearAllBindings(dep[i]);
                     }

@@ -1,0 +1,94 @@
+using System;
+using BRADEZA.SolviMex.Core.Classes;
+using BRADEZA.SolviMex.Core.HelperClasses;
+
+namespace BRADEZA.SolviMex.Controls.WPF.HelperClasses
+{
+    /// <summary>
+    /// What the user may see and do: the access level and the production view, read from the registry values
+    /// that XTool and the settings dialog write (AccessLevel, ShowProductionView).
+    /// </summary>
+    public class AccessManager : NotifyBase
+    {
+        private static AccessManager instance;
+
+        private AccessLevel accessLevel;
+        private bool isCloud;
+        private bool isNormalDevice = true;
+
+        private AccessManager()
+        {
+            if (RegistryHelper.ReadGlobalAppKey(HKey.HKEY_CURRENT_USER, "AccessLevel") is int level)
+            {
+                accessLevel = (AccessLevel)level;
+            }
+        }
+
+        public static AccessManager Instance
+        {
+            get { return instance ??= new AccessManager(); }
+        }
+
+        /// <summary>
+        /// The access level; the settings dialog stores it when its settings are saved.
+        /// </summary>
+        public AccessLevel AccessLevel
+        {
+            get { return accessLevel; }
+            set
+            {
+                accessLevel = value;
+                NotifyPropertyChanged(nameof(AccessLevel));
+            }
+        }
+
+        /// <summary>
+        /// Whether the production view is shown (registry value ShowProductionView, which XTool keeps false on a
+        /// PC that is no production PC); set, it is stored at once.
+        /// </summary>
+        public bool IsProduction
+        {
+            get { return Convert.ToBoolean(RegistryHelper.ReadGlobalAppKey(HKey.HKEY_CURRENT_USER, "ShowProductionView") ?? false); }
+            set
+            {
+                RegistryHelper.WriteGlobalAppKey(HKey.HKEY_CURRENT_USER, "ShowProductionView", value);
+                NotifyPropertyChanged(nameof(IsProduction));
+            }
+        }
+
+        /// <summary>
+        /// Whether the device being set up is a cloud device; false until the program says so.
+        /// </summary>
+        public bool IsCloud
+        {
+            get { return isCloud; }
+            set
+            {
+                isCloud = value;
+                NotifyPropertyChanged(nameof(IsCloud));
+            }
+        }
+
+        /// <summary>
+        /// Whether the device being set up takes the network settings of the pages; true until the program says
+        /// otherwise.
+        /// </summary>
+        public bool IsNormalDevice
+        {
+            get { return isNormalDevice; }
+            set
+            {
+                isNormalDevice = value;
+                NotifyPropertyChanged(nameof(IsNormalDevice));
+            }
+        }
+
+        /// <summary>
+        /// A cloud device set up in the production view.
+        /// </summary>
+        public bool IsProductionCloud
+        {
+            get { return IsProduction && IsCloud; }
+        }
+    }
+}

@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Timers;
 using BRADEZA.SolviMex.Extensions;
-using BRADEZA.SolviMex.Interface;
 using System.IO.Ports;
 
 namespace BRADEZA.SolviMex.Core.Connection;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.FtpClient;
+using FluentFTP;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Timers;

@@ -1,0 +1,124 @@
+using BRADEZA.SolviMex.Core.Ftp;
+using Cv = ReportingService.DataSourceConnector.Channels;
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+namespace XTool.Tests.Core
+{
+    /// <summary>
+    /// The two FTP folder watchers against pyftpdlib (ftpserver.py) on 127.0.0.1, over a temporary root
+    /// holding in/a.csv and the empty folder watch/.
+    /// </summary>
+    public class FtpWatcherTests : IDisposable
+    {
+        private const string User = "xtool";
+        private static readonly byte[] content = "1;2;3\n"u8.ToArray();
+        private static readonly DateTime modified = new DateTime(2020, 5, 6, 7, 8, 9, DateTimeKind.Utc);
+        private readonly string root = Path.Combine(Path.GetTempPath(), "xtool-ftp-" + Guid.NewGuid().ToString("N"));
+        private readonly string password = Guid.NewGuid().ToString("N");
+
+        public FtpWatcherTests()
+        {
+            Directory.CreateDirectory(Path.Combine(root, "watch"));
+            string file = Path.Combine(root, "in", "a.csv");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, content);
+            File.SetLastWriteTimeUtc(file, modified);
+        }
+
+        private LocalPeer StartServer(int port)
+        {
+            return new LocalPeer(port, "/usr/bin/python3", Path.Combine(AppContext.BaseDirectory, "Core", "ftpserver.py"), port.ToString(), root, User, password);
+        }
+
+        /// <summary>
+        /// Puts a file into watch/ at once (written beside it, then moved in).
+        /// </summary>
+        private void PutNewFile()
+        {
+            string temp = Path.Combine(root, "new.tmp");
+            File.WriteAllBytes(temp, content);
+            File.Move(temp, Path.Combine(root, "watch", "new.csv"));
+        }
+
+        [Fact]
+        public void FtpFileSystemWatcherListsLoadsStoresAndWatches()
+        {
+            int port = LocalPeer.FreePort();
+            string local = Path.Combine(root, "upload.csv");
+            File.WriteAllBytes(local, content);
+            using var server = StartServer(port);
+            using var watcher = new FtpFileSystemWatcher("127.0.0.1:" + port, User, password, "watch", useSsl: false);
+
+            FtpFileDirectoryInfo listed = Assert.Single(watcher.GetDetailedFileList("in"));
+            Assert.Equal(("a.csv", content.Length, false), (listed.FileName, listed.Size, listed.IsDirectory));
+            Assert.Equal(content, watcher.DownloadFile("in", "a.csv"));
+            Assert.Equal(modified, watcher.CallLastModifiedDataTimeStamp("in", "a.csv"));
+            watcher.UploadFile("in", local, "b.csv");
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(root, "in", "b.csv")));
+            watcher.CreateFolder("in", "12345");
+            Assert.True(Directory.Exists(Path.Combine(root, "in", "12345")));
+
+            using var raised = new ManualResetEventSlim();
+            FtpFilSystemEventArgs args = null;
+            watcher.DataAvailable += (s, e) => { args = e; raised.Set(); };
+            watcher.StartWatching();
+            Thread.Sleep(1500);
+            PutNewFile();
+
+            Assert.True(raised.Wait(TimeSpan.FromSeconds(10)));
+            watcher.StopWatching();
+            Assert.Equal(("new.csv", "watch", "127.0.0.1:" + port), (args.RemoteFile, args.RemoteFolder, args.Host));
+        }
+
+        [Fact]
+        public void ListLinesGiveNameSizeKindAndDate()
+        {
+            var file = new FtpFileDirectoryInfo("-rw-r--r--   1 root     root            8 Dec 14 08:43 a b.csv");
+            var folder = new FtpFileDirectoryInfo("drwxr-xr-x   2 root     root         4096 Jan 05 2019 sub");
+
+            Assert.Equal(("a b.csv", 8, false), (file.FileName, file.Size, file.IsDirectory));
+            Assert.Equal(new DateTime(DateTime.UtcNow.Year, 12, 14, 8, 43, 0), file.FileDate);
+            Assert.Equal(("sub", true, new DateTime(2019, 1, 5)), (folder.FileName, folder.IsDirectory, folder.FileDate));
+        }
+
+        [Fact]
+        public void FtpFileSystemWatcherCVListsLoadsAndWatchesOverMlsd()
+        {
+            using var server = StartServer(21);
+            using var watcher = new Cv.FtpFileSystemWatcherCV("127.0.0.1", User, password, "watch", TimeSpan.FromSeconds(3), useSsl: false);
+
+            Cv.FtpFileInfo listed = Assert.Single(watcher.GetFileInfoList("in"));
+            Assert.Equal("a.csv", listed.FileName);
+            Assert.Equal(content, watcher.DownloadFile("in", "a.csv"));
+            Assert.True(watcher.FileExists("in", "a.csv"));
+            Assert.False(watcher.FileExists("in", "b.csv"));
+
+            using var raised = new ManualResetEventSlim();
+            Cv.FtpFilSystemEventArgs args = null;
+            watcher.DataAvailable += (s, e) => { args = e; raised.Set(); };
+            watcher.StartWatching();
+            // The watcher reports files modified after its last check began, to the second (MLSD); a check
+            // of the empty folder has to pass first, then the file comes in a later second (with room for the
+            // file system's coarser clock), before the next check (3 s on).
+            DateTime start = watcher.LastWatch;
+            SpinWait.SpinUntil(() => watcher.LastWatch != start, TimeSpan.FromSeconds(10));
+            DateTime lastCheck = watcher.LastWatch;
+            DateTime nextSecond = lastCheck.AddTicks(-(lastCheck.Ticks % TimeSpan.TicksPerSecond)).AddSeconds(1.1);
+            SpinWait.SpinUntil(() => DateTime.UtcNow >= nextSecond);
+            PutNewFile();
+
+            Assert.True(raised.Wait(TimeSpan.FromSeconds(10)));
+            watcher.StopWatching();
+            Assert.Equal(("new.csv", "watch", "127.0.0.1"), (args.RemoteFile, args.RemoteFolder, args.Host));
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(root, true);
+        }
+    }
+}

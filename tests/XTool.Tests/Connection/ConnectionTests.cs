@@ -12,7 +12,7 @@ namespace XTool.Tests.Connection
     public class ConnectionTests
     {
         [Fact]
-        public void EthernetConnectionReadsTheAckOfAGateway()
+        public async Task EthernetConnectionReadsTheAckOfAGateway()
         {
             byte[] sndNke = { 0x10, 0x40, 0xFE, 0x3E, 0x16 };
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -37,7 +37,7 @@ namespace XTool.Tests.Connection
             Assert.True(fired.Wait(TimeSpan.FromSeconds(10)));
             Assert.Equal(new byte[] { 0xE5 }, connection.Read());
             connection.CloseConnection();
-            Assert.Equal(sndNke, gateway.Result);
+            Assert.Equal(sndNke, await gateway);
             listener.Stop();
         }
 

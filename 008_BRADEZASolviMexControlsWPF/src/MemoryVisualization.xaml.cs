@@ -189,9 +189,9 @@ public partial class MemoryVisualization : UserControlBase
             Percentage = 100 - ActualValue * 100 / SetPoint;
 
             MemoryDisplay = $"{ActualValue.ToFileSize()} frei von {SetPoint.ToFileSize()}";
-            // The red brush stays once set; no branch here restores the Background brush when the
-            // percentage drops again.
+            // Red from 95 %; below, the bar takes the Background brush again.
             if (percetage >= 95) SpaceBar.Foreground = new SolidColorBrush(Color.FromArgb(System.Drawing.Color.Red.A, System.Drawing.Color.Red.R, System.Drawing.Color.Red.G, System.Drawing.Color.Red.B));
+            else SpaceBar.Foreground = Background;
 
 
         }
@@ -203,6 +203,7 @@ public partial class MemoryVisualization : UserControlBase
             MemoryDisplay = $"{ActualValue.ToFileSize()} belegt von {SetPoint.ToFileSize()}";
             // In this mode the bar turns red at 5 % or below, keyed to the computed percentage.
             if (percetage <= 5) SpaceBar.Foreground = new SolidColorBrush(Color.FromArgb(System.Drawing.Color.Red.A, System.Drawing.Color.Red.R, System.Drawing.Color.Red.G, System.Drawing.Color.Red.B));
+            else SpaceBar.Foreground = Background;
         }
     }
 }

@@ -176,6 +176,10 @@ namespace BRADEZA.SolviMex.Controls.WPF
             {
                 pageSize = ps;
             }
+            if (pageSize == 0)
+            {
+                pageSize = matchingRecords;
+            }
 
             if (matchingRecords == 0)
             {

@@ -350,7 +350,7 @@ namespace BRADEZA.SolviMex.Controls.WPF
 			"CallScanContinuously",
 			typeof(bool),
 			typeof(SignalStrength),
-			new UIPropertyMetadata(false)
+			new UIPropertyMetadata(false, Changed)
 		);
 
 

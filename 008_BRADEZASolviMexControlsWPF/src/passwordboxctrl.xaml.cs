@@ -20,7 +20,7 @@ namespace BRADEZA.SolviMex.Controls.WPF
 		private static readonly DependencyProperty PasswordVisibleProperty = DependencyProperty.Register("IsPasswordVisible", typeof(bool), typeof(AdvancedPasswordBox), new UIPropertyMetadata(false)); // => IsPasswordVisible
 
 
-		private static readonly DependencyProperty ShowPasswordContiniouslyProperty = DependencyProperty.Register("IsPasswordContiniouslyProperty", typeof(bool), typeof(AdvancedPasswordBox), new UIPropertyMetadata(false));
+		private static readonly DependencyProperty ShowPasswordContiniouslyProperty = DependencyProperty.Register("IsPasswordContiniouslyVisibible", typeof(bool), typeof(AdvancedPasswordBox), new UIPropertyMetadata(false));
 
 
 		#endregion
@@ -33,7 +33,7 @@ namespace BRADEZA.SolviMex.Controls.WPF
 		// => TextBoxMaxLength - Spiegelt den Wert der Standard-Eigenschaft TextBox.MaxLength wider.
 		private static readonly DependencyProperty MaxLengthProperty = DependencyProperty.RegisterAttached("MaxLength", typeof(int), typeof(AdvancedPasswordBox), new FrameworkPropertyMetadata(100, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 		private static readonly DependencyProperty PasswordCharProperty = DependencyProperty.RegisterAttached("PasswordChar", typeof(char), typeof(AdvancedPasswordBox), new FrameworkPropertyMetadata('•', FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
-		private static readonly DependencyProperty PasswordTextProperty = DependencyProperty.Register("PasswordText", typeof(string), typeof(AdvancedPasswordBox), new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+		private static readonly DependencyProperty PasswordTextProperty = DependencyProperty.Register("PasswordText", typeof(string), typeof(AdvancedPasswordBox), new FrameworkPropertyMetadata(string.Empty, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnPasswordTextChanged));
 
 		private static readonly DependencyProperty WatermarkTextProperty = DependencyProperty.Register("WatermarkText", typeof(string), typeof(AdvancedPasswordBox), null);
 		/// <summary>
@@ -311,6 +311,23 @@ namespace BRADEZA.SolviMex.Controls.WPF
         #endregion Mouse Event
 
 		
+		/// <summary>
+		/// The masked box and the visible box both show PasswordText: typing in either sets it.
+		/// </summary>
+		private void MaskedTextBoxControl_PasswordChanged(object sender, RoutedEventArgs e)
+		{
+			PasswordText = MaskedTextBoxControl.Password;
+		}
+
+		private static void OnPasswordTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		{
+			var box = ((AdvancedPasswordBox)d).MaskedTextBoxControl;
+			if (box.Password != (string)e.NewValue)
+			{
+				box.Password = (string)e.NewValue ?? string.Empty;
+			}
+		}
+
 		private void MaskedTextBoxControl_PreviewTextInput(object sender, TextCompositionEventArgs e)
 		{
 			// PasswordBox has no read-only mode, so typed text is dropped here before it reaches

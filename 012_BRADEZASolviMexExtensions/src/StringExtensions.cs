@@ -7,6 +7,22 @@ namespace BRADEZA.SolviMex.Extensions
     public static class StringExtensions
     {
         /// <summary>
+        /// Reads the text as a whole number (invariant culture); false when it is none.
+        /// </summary>
+        public static bool TryParse(this string text, out int value)
+        {
+            return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
+        }
+
+        /// <summary>
+        /// The text without any of the given characters ("AA BB" without ' ' gives "AABB").
+        /// </summary>
+        public static string Remove(this string text, char[] characters)
+        {
+            return string.Concat(text.Split(characters));
+        }
+
+        /// <summary>
         /// The text as bytes, one byte a character (ISO-8859-1), as the devices' consoles read them.
         /// </summary>
         public static byte[] ToBytes(this string text)

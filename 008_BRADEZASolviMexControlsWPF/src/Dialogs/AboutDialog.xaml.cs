@@ -110,7 +110,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Dialogs
         {
             // A URI string opens through the shell's default handler. Marking the request handled
             // keeps the Hyperlink from navigating on its own.
-            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             e.Handled = true;
 
             // Shift is read when the link is handled, so a Shift-click opens the site and also a

@@ -14,6 +14,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Dialogs
     public partial class SeriennummerDialog : Window
     {
         private string assem;
+        private bool numberStored;
 
         public SeriennummerDialog(bool loadLastSerial = true)
         {
@@ -45,21 +46,21 @@ namespace BRADEZA.SolviMex.Controls.WPF.Dialogs
             {
                 intValue++;
                 SettingsHelper.StoreSetting(ControlSettings.Default, assem, intValue, true);
+                numberStored = true;
 
                 DialogResult = true;
             }
         }
 
         /// <summary>
-        /// This stores the current text minus one. With 42 in the box it stores 41, whatever OK
-        /// wrote earlier.
+        /// Gives back the number that OK stored: the entry is proposed again. Without an OK
+        /// nothing was stored, and nothing changes.
         /// </summary>
         public void RevokeLastNumberChange()
         {
             long intValue;
-            if (Int64.TryParse(this.SerialNumber, out intValue))
+            if (numberStored && Int64.TryParse(this.SerialNumber, out intValue))
             {
-                intValue--;
                 SettingsHelper.StoreSetting(ControlSettings.Default, assem, intValue, true);
             }
         }

@@ -1,4 +1,5 @@
 using System.Windows;
+using BRADEZA.SolviMex.Controls.WPF.Windows.GpsSniffer;
 
 namespace BRADEZA.SolviMex.Controls.WPF.Windows
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using BRADEZA.SolviMex.Core.Terminal;
 
 namespace BRADEZA.SolviMex.Controls.WPF.Windows
 {

@@ -17,7 +17,6 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
     using BRADEZA.SolviMex.Core.HelperClasses;
     using BRADEZA.SolviMex.Extensions;
     using BRADEZA.SolviMex.Protocols;
-    using BRADEZA.SolviMex.Protocols.Interfaces;
     using BRADEZA.SolviMex.Protocols.Interpreter;
     using BRADEZA.SolviMex.Protocols.Objects;
 
@@ -524,7 +523,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
                     if (interpreter != null) {
                         byte[][] arr = interpreter.GetTelegramData(receiveBuffer);
                         if (interpreter is MBusInterpreter) {
-                            (interpreter as MBusInterpreter).WirelessSettings = (interpreter as MBusInterpreter).WirelessSettings.AddFlag(WirelessSettings.SetMBus);
+                            (interpreter as MBusInterpreter).WirelessSettings = (interpreter as MBusInterpreter).WirelessSettings.AddFlag(WirelessSettings.InterpreteWMBus);
 
                             for (int i = 0; i < arr.Length; i++) {
                                 WirelessMBusTelegramObject telegramInterpreted =

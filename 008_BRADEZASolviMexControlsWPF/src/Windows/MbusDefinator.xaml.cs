@@ -1,7 +1,6 @@
 using BRADEZA.SolviMex.Controls.WPF.BaseClasses;
 using BRADEZA.SolviMex.Controls.WPF.Dialogs;
 using BRADEZA.SolviMex.Controls.WPF.Dialogs.CustomMessageBox;
-using BRADEZA.SolviMex.Controls.WPF.General;
 using BRADEZA.SolviMex.Controls.WPF.Windows;
 using BRADEZA.SolviMex.Extensions;
 using BRADEZA.SolviMex.Protocols;
@@ -572,7 +571,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                    {
                        if (interpreter is MBusInterpreter)
                        {
-                           (interpreter as MBusInterpreter).WirelessSettings = WirelessSettings.BothModes;
+                           (interpreter as MBusInterpreter).WirelessSettings = WirelessSettings.InterpreteWMBus | WirelessSettings.AddMBusContainer;
                            (interpreter as MBusInterpreter).SetInformation(this.WMBusKeys.Select(x => x.Item2).ToArray());
                        }
                        var actTele = interpreter.GetTelegramData(this.DataView.ToByteArray());
@@ -643,11 +642,11 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                            {
                                // Only the first valid telegram of the file is shown, as spaced hex
                                // text.
-                               this.DataView = (interp as MBusInterpreter).DeliverFirstValidTelegram(this.fileData).RawData.ToHexString(spaces: true);
+                               this.DataView = (interp as MBusInterpreter).DeliverFirstValidTelegram(this.fileData).RawData.ToHexString(humanReadable: true);
                            }
                            else if (interp is WirelessMBusInterpreter)
                            {
-                               this.DataView = (interp as WirelessMBusInterpreter).DeliverFirstValidTelegram(this.fileData).RawData.ToHexString(spaces: true);
+                               this.DataView = (interp as WirelessMBusInterpreter).DeliverFirstValidTelegram(this.fileData).RawData.ToHexString(humanReadable: true);
                            }
                        }
                    }

@@ -592,15 +592,15 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                                         // The wireless flags are built again for every file from
                                         // the current toggles, since the interpreter comes from a
                                         // new factory each time.
-                                        WirelessSettings wSetting = WirelessSettings.NONE;
+                                        WirelessSettings wSetting = WirelessSettings.None;
                                         if (InterpretWirelessContainer)
                                         {
-                                            wSetting = wSetting.AddFlag(WirelessSettings.CN_A_MODE_IGNORE_CW | WirelessSettings.CN_A_MODE_IGNORE_PACKET_SUBBYTES);
+                                            wSetting = wSetting.AddFlag(WirelessSettings.InterpreteWMBus);
                                         }
 
                                         if (ShowWirelessContainer || (ShowWirelessContainer && !InterpretWirelessContainer))
                                         {
-                                            wSetting = wSetting.AddFlag(WirelessSettings.CN_A_MODE_ADD_CONTAINER);
+                                            wSetting = wSetting.AddFlag(WirelessSettings.AddMBusContainer);
                                         }
 
                                         (currentInterpreter as MBusInterpreter).WirelessSettings = wSetting;

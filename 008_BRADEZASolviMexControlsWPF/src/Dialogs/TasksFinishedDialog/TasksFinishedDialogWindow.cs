@@ -154,6 +154,10 @@ namespace BRADEZA.SolviMex.Controls.WPF.Dialogs.TasksFinishedDialog
             // Collapsing first does not hide the icon, because DisplayImage always makes it
             // visible again, even for MessageBoxImage.None.
             this.DisplayImage(icon);
+            // The buttons of the requested choice are shown; the others stay collapsed.
+            this.Button_OK.Visibility = button == MessageBoxButton.OK || button == MessageBoxButton.OKCancel ? Visibility.Visible : Visibility.Collapsed;
+            this.Button_Yes.Visibility = this.Button_No.Visibility = button == MessageBoxButton.YesNo || button == MessageBoxButton.YesNoCancel ? Visibility.Visible : Visibility.Collapsed;
+            this.Button_Cancel.Visibility = button == MessageBoxButton.OKCancel || button == MessageBoxButton.YesNoCancel ? Visibility.Visible : Visibility.Collapsed;
 
             int autoCloseSecond = 0;
             AutoClose = autoClose;

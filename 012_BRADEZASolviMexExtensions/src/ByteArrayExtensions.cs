@@ -85,5 +85,61 @@ namespace BRADEZA.SolviMex.Extensions
             Array.Copy(data, start, result, 0, length);
             return result;
         }
+
+        /// <summary>
+        /// The bytes as an unsigned little-endian number (least significant byte first), as M-Bus sends integers.
+        /// </summary>
+        public static double ToDouble(this byte[] data)
+        {
+            double value = 0;
+            for (int i = (data?.Length ?? 0) - 1; i >= 0; i--)
+            {
+                value = value * 256 + data[i];
+            }
+            return value;
+        }
+
+        /// <summary>
+        /// The first two bytes as a little-endian number; missing bytes count as 0.
+        /// </summary>
+        public static short ToShort(this byte[] data)
+        {
+            return (short)data.GetSubArray(0, 2).ToDouble();
+        }
+
+        /// <summary>
+        /// The first four bytes as a little-endian number; missing bytes count as 0.
+        /// </summary>
+        public static int ToInt(this byte[] data)
+        {
+            return (int)(uint)data.GetSubArray(0, 4).ToDouble();
+        }
+
+        /// <summary>
+        /// True when both arrays hold the same bytes (two nulls are equal).
+        /// </summary>
+        public static bool ByteArrayCompare(this byte[] data, byte[] other)
+        {
+            if (data == null || other == null)
+            {
+                return data == other;
+            }
+            return data.AsSpan().SequenceEqual(other);
+        }
+
+        /// <summary>
+        /// A titled hex dump: the title and the byte count, then 16 bytes a line.
+        /// </summary>
+        public static string FormatBytes(this byte[] data, string title)
+        {
+            data ??= Array.Empty<byte>();
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine(string.Format("{0} ({1} Byte):", title, data.Length));
+            for (int i = 0; i < data.Length; i += 16)
+            {
+                sb.AppendLine(data.GetSubArray(i, 16).ToHexString(false, true));
+            }
+            return sb.ToString();
+        }
     }
 }

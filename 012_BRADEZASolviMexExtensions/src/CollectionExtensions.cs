@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace BRADEZA.SolviMex.Extensions
@@ -17,6 +18,29 @@ namespace BRADEZA.SolviMex.Extensions
             {
                 collection.Add(item);
             }
+        }
+
+        /// <summary>
+        /// Removes each of the items from the list (the first equal entry of each).
+        /// </summary>
+        public static void RemoveRange<T>(this List<T> list, IEnumerable<T> items)
+        {
+            if (items == null)
+            {
+                return;
+            }
+            foreach (T item in items)
+            {
+                list.Remove(item);
+            }
+        }
+
+        /// <summary>
+        /// Runs the action for each item of the array.
+        /// </summary>
+        public static void ForEach<T>(this T[] array, Action<T> action)
+        {
+            Array.ForEach(array, action);
         }
     }
 }

@@ -21,5 +21,43 @@ namespace BRADEZA.SolviMex.Extensions
             }
             return string.Format(CultureInfo.CurrentCulture, "{0} {1}", Math.Round(value, decimals), sizeUnits[unit]);
         }
+
+        /// <summary>
+        /// True when the value lies between <paramref name="min"/> and <paramref name="max"/>, both included.
+        /// </summary>
+        public static bool IsWithin(this int value, int min, int max)
+        {
+            return value >= min && value <= max;
+        }
+
+        /// <summary>
+        /// The value's four bytes; <paramref name="littleEndian"/> puts the least significant byte first
+        /// (0x0443 gives 43 04 00 00), as M-Bus frames carry numbers.
+        /// </summary>
+        public static byte[] ToByteArray(this int value, bool littleEndian)
+        {
+            return value.ToByteArray(4, littleEndian);
+        }
+
+        /// <summary>
+        /// The value's <paramref name="length"/> low bytes, least significant first when <paramref name="littleEndian"/>.
+        /// </summary>
+        public static byte[] ToByteArray(this int value, int length, bool littleEndian)
+        {
+            byte[] result = new byte[length];
+            for (int i = 0; i < length; i++)
+            {
+                result[littleEndian ? i : length - 1 - i] = (byte)(value >> (8 * i));
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The decimal digits of the value read as hex digits (12 gives 0x12).
+        /// </summary>
+        public static int ToHex(this int value)
+        {
+            return int.Parse(value.ToString(CultureInfo.InvariantCulture), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+        }
     }
 }

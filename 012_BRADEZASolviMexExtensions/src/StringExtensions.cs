@@ -66,5 +66,13 @@ namespace BRADEZA.SolviMex.Extensions
             }
             return long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out long number) && number != 0;
         }
+
+        /// <summary>
+        /// The width of the wider of the two texts, for a table column of values under a label (null counts as empty).
+        /// </summary>
+        public static int MaxLength(this string text, string other)
+        {
+            return Math.Max(text?.Length ?? 0, other?.Length ?? 0);
+        }
     }
 }

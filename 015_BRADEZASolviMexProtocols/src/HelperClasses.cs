@@ -80,6 +80,14 @@ namespace BRADEZA.SolviMex.Protocols
         RespondFixDataMode1 = 0x73,
         RespondFixDataMode2 = 0x77,
 
+        // Names the header interpreter reads: the variable data carry the 12-byte long header
+        // (an encryption shows in its signature), the fixed data the fixed header.
+        VariableDataTelegram = 0x72,
+        VariableEncryptedDataTelegram = 0x72,
+        VariableEncryptedData3TelegramAlternative = 0x76,
+        FixedDateAndDataTelegram = 0x73,
+        FixedDateEncryptedDataTelegram1 = 0x77,
+
         //UserDataHeader
         NoDataHeader = 0x78,
         ShortDataHeader = 0x7A,

@@ -14,7 +14,7 @@ public static class LanguageSelector
     /// <summary>
     /// Localization ResourceManager handle
     /// </summary>
-    internal static ResourceManager ResourceHandler = new ("BRADEZA.SolviMex.Protocols.Resources.MBus.MbusResources", typeof(LanguageSelector).Assembly);
+    internal static ResourceManager ResourceHandler = new ("BRADEZA.SolviMex.Protocols.Properties.MBus.MbusResources", typeof(LanguageSelector).Assembly);
 
     #endregion
 

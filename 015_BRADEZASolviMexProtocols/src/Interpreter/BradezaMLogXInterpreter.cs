@@ -1,8 +1,6 @@
-using BRADEZA.SolviMex.Extensions.GenericExtensions;
-using BRADEZA.SolviMex.Protocols.Client;
+using BRADEZA.SolviMex.Extensions;
 using BRADEZA.SolviMex.Protocols.Exceptions;
 using BRADEZA.SolviMex.Protocols.Objects;
-using BRADEZA.SolviMex.Protocols.Primitives;
 using BRADEZA.SolviMex.Protocols.Properties.MBus;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
 using BRADEZA.SolviMex.Extensions;
-using BRADEZA.SolviMex.Language;
 using BRADEZA.SolviMex.Protocols.Exceptions;
 using BRADEZA.SolviMex.Protocols.Identificator;
 using BRADEZA.SolviMex.Protocols.M_Bus.Interpreter;
@@ -16,7 +16,7 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 {
 	public class MBusInterpreter : IDisposable, IInterpreter
 	{
-		private List<byte[]> information;
+		protected List<byte[]> information;
 		private int decimals;
 		/// <summary>
 		/// Overwritten by every frame search, see GetOffset.
@@ -259,6 +259,14 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 			{
 				throw x;
 			}
+		}
+
+		/// <summary>
+		/// Interprets a telegram given as a file path (<paramref name="isPath"/>) or as hex text.
+		/// </summary>
+		public virtual ITelegram InterpreteData(string path, bool syncronize = false, bool normalized = false, bool isPath = false)
+		{
+			return InterpreteData(isPath ? File.ReadAllBytes(path) : path.HexToBytes(), syncronize, normalized);
 		}
 
 		/// <summary>

@@ -1,7 +1,5 @@
-using BRADEZA.SolviMex.Protocols.Client;
 using BRADEZA.SolviMex.Protocols.Exceptions;
 using BRADEZA.SolviMex.Protocols.Objects;
-using BRADEZA.SolviMex.Protocols.Primitives;
 using BRADEZA.SolviMex.Protocols.Properties.MBus;
 
 namespace BRADEZA.SolviMex.Protocols.Interpreter

@@ -34,6 +34,14 @@ namespace BRADEZA.SolviMex.Protocols.Objects
       internal override void OutputFormated(StringBuilder sb)
       {
       }
+
+      /// <summary>
+      ///    A fixed data header carries no manufacturer, so its name is empty.
+      /// </summary>
+      public override string GetFullQualifiedManufacturer()
+      {
+         return string.Empty;
+      }
       #endregion
    }
 }

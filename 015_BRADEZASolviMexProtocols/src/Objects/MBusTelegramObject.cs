@@ -371,6 +371,14 @@ namespace BRADEZA.SolviMex.Protocols.Objects
             }
         }
 
+        /// <summary>
+        /// The identification number of the header, eight digits ("12345678"); empty without a header.
+        /// </summary>
+        public override string GetSerialNumber()
+        {
+            return this.Header == null ? string.Empty : this.Header.IdentificationNumber.ToString("D8");
+        }
+
         #region OutputFomated
 
         public override string OutputFormated()

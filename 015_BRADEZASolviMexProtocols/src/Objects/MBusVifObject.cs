@@ -4,8 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 
 using BRADEZA.SolviMex.Extensions;
-using BRADEZA.SolviMex.Interfaces;
-using BRADEZA.SolviMex.Protocols.Interfaces;
 
 namespace BRADEZA.SolviMex.Protocols.Objects
 {

@@ -1,6 +1,4 @@
-using BRADEZA.SolviMex.Protocols.Communication;
 using BRADEZA.SolviMex.Protocols.CommandBuilder;
-using BRADEZA.SolviMex.Protocols.Receiver;
 
 
 

@@ -1,5 +1,4 @@
 using BRADEZA.SolviMex.Extensions;
-using BRADEZA.SolviMex.Protocols.Enums;
 using BRADEZA.SolviMex.Protocols.Interpreter;
 
 using System;
@@ -136,7 +135,7 @@ namespace BRADEZA.SolviMex.Protocols.M_Bus.Wired_M_Bus.Interpreter
                             {
                                 // Only a valid M-Bus answer counts as found and moves on to the
                                 // next value at the same position.
-                                if (interpreter.InterpreteData(response, check: true).State == TelegramState.Valid)
+                                if (interpreter.InterpreteData(response).State == TelegramState.Valid)
                                 {
                                     found++;
                                     interpreter.Dispose();

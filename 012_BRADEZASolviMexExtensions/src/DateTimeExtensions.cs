@@ -1,0 +1,23 @@
+using System;
+
+namespace BRADEZA.SolviMex.Extensions
+{
+    public static class DateTimeExtensions
+    {
+        /// <summary>
+        /// True when the date is the last day of its month.
+        /// </summary>
+        public static bool IsLastDayInMonth(this DateTime date)
+        {
+            return date.Day == DateTime.DaysInMonth(date.Year, date.Month);
+        }
+
+        /// <summary>
+        /// The same time of day on the last day of the date's month.
+        /// </summary>
+        public static DateTime LastDayOfMonth(this DateTime date)
+        {
+            return date.AddDays(DateTime.DaysInMonth(date.Year, date.Month) - date.Day);
+        }
+    }
+}

@@ -141,5 +141,35 @@ namespace BRADEZA.SolviMex.Extensions
             }
             return sb.ToString();
         }
+
+        /// <summary>
+        /// Index of the first occurrence of <paramref name="pattern"/> in the data; -1 when there is none.
+        /// </summary>
+        public static int PatternFirst(this byte[] data, byte[] pattern)
+        {
+            return data == null || pattern == null || pattern.Length == 0 ? -1 : data.AsSpan().IndexOf(pattern);
+        }
+
+        /// <summary>
+        /// The packed BCD byte as a number (0x12 gives 12).
+        /// </summary>
+        public static int BcdToInt(this byte value)
+        {
+            return (value >> 4) * 10 + (value & 0x0F);
+        }
+
+        /// <summary>
+        /// The packed BCD bytes as a number; <paramref name="littleEndian"/> reads the last byte as the
+        /// most significant (78 56 34 12 gives 12345678), else the first (12 34 56 78 gives 12345678).
+        /// </summary>
+        public static int BcdToInt(this byte[] data, bool littleEndian)
+        {
+            int value = 0;
+            for (int i = 0; i < data.Length; i++)
+            {
+                value = value * 100 + data[littleEndian ? data.Length - 1 - i : i].BcdToInt();
+            }
+            return value;
+        }
     }
 }

@@ -42,5 +42,13 @@ namespace BRADEZA.SolviMex.Extensions
         {
             Array.ForEach(array, action);
         }
+
+        /// <summary>
+        /// Index of the first item that matches; -1 when none does.
+        /// </summary>
+        public static int FindIndex<T>(this T[] array, Predicate<T> match)
+        {
+            return Array.FindIndex(array, match);
+        }
     }
 }

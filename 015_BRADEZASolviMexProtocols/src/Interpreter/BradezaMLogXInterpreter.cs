@@ -62,6 +62,7 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
             // still comes from the first four bytes.
             var date = GetMLogXDateTime(data);
             var telegram = base.InterpreteData(GetMBusProtocol(data), syncronize, normalized) as MBusTelegramObject;
+            mlogXData = null;
             if(telegram != null)
             {
                 // Only a decoded M-Bus telegram object gets the logger date; any other result is
@@ -84,10 +85,11 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
         {
             var valid = false;
             // Each telegram is checked after removing its timestamp, and the data counts as valid
-            // as soon as one telegram passes.
+            // as soon as one telegram passes. A frame without a timestamp is plain M-Bus, unless
+            // it is the frame of a record being decoded (its timestamp is then held).
             foreach (byte[] item in GetTelegramData(data))
             {
-                valid = base.Validate(GetMBusProtocol(item));
+                valid = (GetMBusProtocol(item) != item || mlogXData != null) && base.Validate(GetMBusProtocol(item));
                 if (valid)
                     break;
             }

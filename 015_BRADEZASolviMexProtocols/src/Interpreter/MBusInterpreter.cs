@@ -143,13 +143,13 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 				data.Add(receivedTelegram[0]);
 				receivedTelegram = receivedTelegram.GetSubArray(1, receivedTelegram.Length - 1);
 
-				// Once four or fewer bytes remain, any 0xE5 among them ends the current frame at
-				// once. A trailing single-character reply therefore comes back on its own from the
-				// next call. Example: for "...CS 16 E5", taking 0x16 leaves [E5], so the long
+				// Once four or fewer bytes remain and all of them are 0xE5, the current frame ends
+				// at once. A trailing single-character reply therefore comes back on its own from
+				// the next call. Example: for "...CS 16 E5", taking 0x16 leaves [E5], so the long
 				// frame is returned and the next call yields [E5].
 				if (receivedTelegram.Length <= 4)
 				{
-					if (receivedTelegram.Any((byte y) => y == 0xE5))
+					if (receivedTelegram.All((byte y) => y == 0xE5))
 					{
 						return data.ToArray();
 					}
@@ -575,13 +575,13 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 			{
 				try
 				{
-					// Manufacturer-specific data is cut from the DIF byte itself up to three bytes
-					// before the end. Adding its length to telegramIndex (DIF + 1) lands exactly
+					// Manufacturer-specific data is cut from the byte after the DIF up to the byte
+					// before the checksum. Adding its length to telegramIndex (DIF + 1) lands exactly
 					// on the checksum, so no later record is parsed. Any other special function
 					// gives an empty buffer, so only the DIF byte is consumed.
 					if (mObject.RelatedDif.Encoding == DifLengthEncodings.SpecialFunction)
 					{
-						int specialStart = mObject.IndexInTelegram;
+						int specialStart = mObject.IndexInTelegram + 1;
 						var buffer = this.InterpretSpecialFuntion(longFrame, ref specialStart, mObject);
 						mObject.RelatedRawData = buffer;
 						mObject.RelatedDif.Length = mObject.RelatedRawData.Length;
@@ -945,10 +945,10 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 						resultBuilder.Append("Press");
 						break;
 					case 0x6C:
-						resultBuilder.Append("1-1:0.9.2");
+						resultBuilder.Append("0.9.2");
 						break;
 					case 0x6D:
-						resultBuilder.Append("1-1:0.9.1");
+						resultBuilder.Append("0.9.1");
 						break;
 					case 0x6E:
 						resultBuilder.Append($"1.8.{tariff}");
@@ -1287,7 +1287,11 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 					}
 
 					telegram.TelegramLength = longFrame.Length;
-					telegram.State = TelegramState.Valid;
+					// A checksum or encryption error found above stays the state.
+					if (telegram.State == TelegramState.UnInterpreted)
+					{
+						telegram.State = TelegramState.Valid;
+					}
 
 					using (MBusIdentifier ident = new MBusIdentifier())
 					{
@@ -1409,7 +1413,7 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 
 						if (item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + VifUnits.EnergyJ)
 						{
-							retValue = CalcValueWithFactor(item) * 3.6;
+							retValue = CalcValueWithFactor(item) / 3600000;
 							unitValue = VifUnits.EnergykWh;
 						}
 						else if (item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + VifUnits.ApparentEnergykVAh)
@@ -1445,18 +1449,18 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 						}
 						else if (item.RelatedVif.Unit == VifUnits.EnergyMCal)
 						{
-							retValue = CalcValueWithFactor(item) * 859845.228;
+							retValue = CalcValueWithFactor(item) * 1.163;
 							unitValue = VifUnits.EnergykWh;
 						}
 						else if (item.RelatedVif.Unit == VifUnits.PowerGJh)
 						{
-							retValue = (CalcValueWithFactor(item) / Math.Pow(10, 9)) * Math.Pow(10, 3);
-							unitValue = VifUnits.EnergykWh;
+							retValue = CalcValueWithFactor(item) * Math.Pow(10, 6) / 3600;
+							unitValue = VifUnits.PowerkW;
 						}
 						else if (item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + VifUnits.PowerJh)
 						{
-							retValue = CalcValueWithFactor(item) / 3.6;
-							unitValue = VifUnits.VolumeFlowm3h;
+							retValue = CalcValueWithFactor(item) / 3600000;
+							unitValue = VifUnits.PowerkW;
 						}
 						else if (item.RelatedVif.Unit == VifUnits.PowerMW)
 						{
@@ -1765,7 +1769,7 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 			if (mbusobject.RelatedDif.SpecialFunction == SpecialFunctions.ManufactureData || mbusobject.RelatedDif.SpecialFunction == SpecialFunctions.ManufactureDataMoreRecords)
 			{
 				var startValue = telegramIndex;
-				int count = frame.Length - 3 - startValue;
+				int count = frame.Length - 2 - startValue;
 				var buffer = this.GetObjektData(telegramIndex, count, frame);
 				if (count == 0)
 				{

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using BRADEZA.SolviMex.Extensions;
+using BRADEZA.SolviMex.Protocols.M_Bus;
 using BRADEZA.SolviMex.Protocols.Objects;
 using BRADEZA.SolviMex.Protocols.Properties.MBus;
 using Org.BouncyCastle.Crypto;
@@ -177,11 +178,17 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
         }
 
         /// <summary>
-        /// The 16-byte keys handed in by SetInformation.
+        /// The 16-byte keys handed in by SetInformation, and with TryDefaultKeys the default keys.
         /// </summary>
         private IEnumerable<byte[]> GetKeys()
         {
-            return information.Where(x => x != null && x.Length == BlockSize);
+            IEnumerable<byte[]> keys = information;
+            if (WirelessSettings.HasFlag(WirelessSettings.TryDefaultKeys))
+            {
+                keys = keys.Concat(WirelessKeyManager.GetDefaultKeys().Select(x => x.HexToBytes()));
+            }
+
+            return keys.Where(x => x != null && x.Length == BlockSize);
         }
 
         /// <summary>

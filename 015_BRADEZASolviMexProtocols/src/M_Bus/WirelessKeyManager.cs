@@ -22,7 +22,7 @@ namespace BRADEZA.SolviMex.Protocols.M_Bus
         {
             lock (lockObject)
             {
-                if (EncryptionKeyManager.ImportKey(HKey.CURRENT_USER, "WMBusKeys", wmKeyPath) == false)
+                if (EncryptionKeyManager.ImportKey(HKey.CurrentUser, "WMBusKeys", wmKeyPath) == false)
                 {
                     using (var resource = Assembly.GetExecutingAssembly().GetManifestResourceStream("BRADEZA.SolviMex.Protocols.Resources.WMBus.wmkey"))
                     {
@@ -32,7 +32,7 @@ namespace BRADEZA.SolviMex.Protocols.M_Bus
                         }
 
                         // The temp copy is deleted only after a successful import.
-                        if (EncryptionKeyManager.ImportKey(HKey.CURRENT_USER, "WMBusKeys", tempPath) == true && File.Exists(tempPath)) File.Delete(tempPath);
+                        if (EncryptionKeyManager.ImportKey(HKey.CurrentUser, "WMBusKeys", tempPath) == true && File.Exists(tempPath)) File.Delete(tempPath);
                     }
                 }
             }
@@ -50,7 +50,7 @@ namespace BRADEZA.SolviMex.Protocols.M_Bus
             // On any other system the list is empty rather than read from the key store.
             if (OperatingSystemHelper.IsWindows())
             {
-                return EncryptionKeyManager.ListKeys(HKey.CURRENT_USER, "WMBusKeys").ToArray();
+                return EncryptionKeyManager.ListKeys(HKey.CurrentUser, "WMBusKeys").ToArray();
             }
 
             return new string[0];

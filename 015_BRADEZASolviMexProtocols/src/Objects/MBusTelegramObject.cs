@@ -470,7 +470,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                 int lengthValue = this.DataObjects.Max(s => s.MbusValue.ToString().MaxLength(headValue));
                 int lengthUnit = this.DataObjects.Max(s => s.Unit.MaxLength(headUnit));
                 int lengthDataType = this.DataObjects.Max(s => s.RelatedDif.Encoding.GetEnumDescription().MaxLength(headDataType));
-                int lengthValueType = this.DataObjects.Max(s => s.ValueType.GetEnumMember().MaxLength(headValueType));
+                int lengthValueType = this.DataObjects.Max(s => s.ValueType.GetEnumDescription().MaxLength(headValueType));
                 int lengthDescription = this.DataObjects.Max(s => s.Description.MaxLength(headDescription));
                 int lengthObis = this.DataObjects.Max(s => s.ObisCode.MaxLength(headObis));
 
@@ -523,7 +523,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                     tmp.Append(" | " + dataObjects[i].MbusValue.ToString().PadRight(lengthValue));
                     tmp.Append(" | " + dataObjects[i].Unit.PadRight(lengthUnit));
                     tmp.Append(" | " + dataObjects[i].RelatedDif.Encoding.GetEnumDescription().PadRight(lengthDataType));
-                    tmp.Append(" | " + dataObjects[i].ValueType.GetEnumMember().PadRight(lengthValueType));
+                    tmp.Append(" | " + dataObjects[i].ValueType.GetEnumDescription().PadRight(lengthValueType));
                     tmp.Append(" | " + dataObjects[i].Description.PadRight(lengthDescription));
                     tmp.Append(" | " + dataObjects[i].ObisCode.PadRight(lengthObis));
                     tmp.Append(" |");

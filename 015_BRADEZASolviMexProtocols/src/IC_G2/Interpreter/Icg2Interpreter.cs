@@ -1,6 +1,5 @@
 using BRADEZA.SolviMex.Core.Checksum;
 using BRADEZA.SolviMex.Extensions;
-using BRADEZA.SolviMex.Protocols.IC_G2.Interfaces;
 using BRADEZA.SolviMex.Protocols.IC_G2.Objects;
 using System;
 using System.Collections.Generic;
@@ -411,6 +410,14 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
             }
 
             return retVal;
+        }
+
+        /// <summary>
+        /// A data file is one telegram.
+        /// </summary>
+        public byte[][] GetTelegramData(byte[] data)
+        {
+            return new[] { data };
         }
 
         public int GetOffset()

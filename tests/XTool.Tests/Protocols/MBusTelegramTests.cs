@@ -1,0 +1,239 @@
+using BRADEZA.SolviMex.Extensions;
+using BRADEZA.SolviMex.Protocols;
+using BRADEZA.SolviMex.Protocols.CommandBuilder;
+using BRADEZA.SolviMex.Protocols.Identificator;
+using BRADEZA.SolviMex.Protocols.Interpreter;
+using BRADEZA.SolviMex.Protocols.Objects;
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Xunit;
+
+namespace XTool.Tests.Protocols
+{
+    /// <summary>
+    /// The telegrams go the way of the protocol view: the factory picks the interpreter, which
+    /// splits the data and decodes each frame.
+    /// </summary>
+    public class MBusTelegramTests
+    {
+        private const string W1 = "68 2A 2A 68 08 01 72 78 56 34 12 43 04 01 07 2A 00 00 00 0C 13 45 23 01 00 4C 13 00 10 01 00 42 6C 01 31 04 6D 1E 0A 0F 35 02 FD 17 00 00 D3 16";
+        private const string W2 = "68 38 38 68 08 05 72 21 43 65 87 43 04 01 04 10 00 00 00 04 06 39 30 00 00 04 03 E8 03 00 00 84 10 06 10 27 00 00 02 5B 41 00 02 5F 2D 00 02 61 14 00 04 3B 7B 00 00 00 0F 01 02 03 D3 16";
+        private const string WM0 = "1A 44 43 04 78 56 34 12 01 07 7A 2A 00 00 00 0C 13 45 23 01 00 04 6D 1E 0A 0F 35";
+        private const string WM5 = "1E 44 43 04 78 56 34 12 01 07 7A 2A 00 10 05 AC B3 85 2B 88 D7 8E 51 48 8F 49 05 C9 5F 55 77";
+        private const string C1 = "68 2D 2D 68 08 02 72 11 22 33 44 43 04 01 31 05 00 00 00 0D FD 3B 1A 44 43 04 78 56 34 12 01 07 7A 2A 00 00 00 0C 13 45 23 01 00 04 6D 1E 0A 0F 35 B3 16";
+        private const string Key = "000102030405060708090A0B0C0D0E0F";
+
+        private static IInterpreter Pick(byte[] data)
+        {
+            return new ProtocolInterpreterFactory().GetInterpreter(data);
+        }
+
+        private static MBusTelegramObject[] Read(string hex, bool normalize = false, WirelessSettings settings = WirelessSettings.None, string key = null)
+        {
+            byte[] data = hex.ToByteArray();
+            using (IInterpreter interpreter = Pick(data))
+            {
+                ((MBusInterpreter)interpreter).WirelessSettings = settings;
+                if (key != null)
+                {
+                    ((MBusInterpreter)interpreter).SetInformation(key);
+                }
+                return interpreter.GetTelegramData(data).Select(x => (MBusTelegramObject)interpreter.InterpreteData(x, false, normalize)).ToArray();
+            }
+        }
+
+        private static void AssertW1Records(MBusTelegramObject telegram, int first = 0)
+        {
+            var records = telegram.DataObjects.Skip(first).ToList();
+            Assert.Equal(12345L, records[0].MbusValue);
+            Assert.Equal("l", records[0].Unit);
+            Assert.Equal("8-1:80.8.1#/1000", records[0].ObisCode);
+            Assert.Equal(new DateTime(2024, 5, 15, 10, 30, 0), records.Single(x => x.RelatedVif.Value == 0x6D).MbusValue);
+        }
+
+        [Fact]
+        public void WiredWaterMeterDecodesHeaderRecordsAndPrintout()
+        {
+            Assert.IsType<MBusInterpreter>(Pick(W1.ToByteArray()));
+            var telegram = Read(W1).Single();
+
+            Assert.Equal(TelegramState.Valid, telegram.State);
+            Assert.Equal(12345678, telegram.Header.IdentificationNumber);
+            Assert.Equal("ABC", telegram.Header.Manufacturer);
+            Assert.Equal("7 - Wasser", telegram.Header.Medium);
+            Assert.Equal(42, telegram.Header.AccessNumber);
+            Assert.Equal("12345678", telegram.GetSerialNumber());
+            Assert.NotEmpty(telegram.TelegramHash);
+
+            var records = telegram.DataObjects;
+            Assert.Equal(5, records.Count);
+            AssertW1Records(telegram);
+            Assert.Equal("Volumen", records[0].Description);
+            Assert.Equal(1, records[1].RelatedDif.StorageNumber);
+            Assert.Equal(11000L, records[1].MbusValue);
+            Assert.Equal(new DateTime(2024, 1, 1), records[2].MbusValue);
+            Assert.Equal("8-1:0.9.2", records[2].ObisCode);
+            Assert.Equal("Zeitpunkt (Datum)", records[2].Description);
+            Assert.Equal(0.0, records[4].MbusValue);
+            Assert.Equal("Fehlerflags", records[4].Description);
+            Assert.Equal("8-1:97.128.0", records[4].ObisCode);
+
+            string text = telegram.OutputFormated();
+            Assert.Contains("68 2A 2A 68", text);
+            Assert.Contains("12345678", text);
+            Assert.Contains("8-1:80.8.1#/1000", text);
+            Assert.Contains("Fehlerflags", text);
+
+            telegram.NormalizeValue();
+            Assert.Equal(12.345, records[0].MbusValue);
+            Assert.Equal("m³", records[0].Unit);
+            Assert.Equal(11.0, records[1].MbusValue);
+            telegram.UnNormalizeValue();
+            Assert.Equal(12345L, records[0].MbusValue);
+        }
+
+        [Fact]
+        public void HeatMeterRecordsAreNormalisedToKilowattHoursKelvinAndCubicMetres()
+        {
+            var records = Read(W2, normalize: true).Single().DataObjects;
+
+            Assert.Equal(12345.0, records[0].MbusValue);
+            Assert.Equal("kWh", records[0].Unit);
+            Assert.Equal(1.0, records[1].MbusValue);
+            Assert.Equal("kWh", records[1].Unit);
+            Assert.Equal(10000.0, records[2].MbusValue);
+            Assert.Equal("6-1:1.8.2", records[2].ObisCode);
+            Assert.Equal(65.0, records[3].MbusValue);
+            Assert.Equal(45.0, records[4].MbusValue);
+            Assert.Equal(0.2, records[5].MbusValue);
+            Assert.Equal("K", records[5].Unit);
+            Assert.Equal(0.123, records[6].MbusValue);
+            Assert.Equal("m³/h", records[6].Unit);
+            // Manufacturer data: the bytes after the DIF up to the checksum.
+            Assert.Equal(new byte[] { 1, 2, 3 }, records[7].RelatedRawData);
+        }
+
+        [Fact]
+        public void MLogXRecordGivesLoggerDateAndTheFrameRecords()
+        {
+            string m1 = "A8 8E 44 66 " + W1;
+            Assert.IsType<BradezaMLogXInterpreter>(Pick(m1.ToByteArray()));
+            var telegram = Read(m1).Single();
+
+            Assert.Equal(new DateTime(2024, 5, 15, 10, 30, 0), telegram.TelegramDate);
+            Assert.Equal(5, telegram.DataObjects.Count);
+            AssertW1Records(telegram);
+        }
+
+        [Fact]
+        public void StreamsSplitIntoWholeFramesAndABadChecksumIsMarked()
+        {
+            Assert.Equal(new[] { 48, 48 }, Read(W1 + " " + W1).Select(x => x.RawData.Length));
+
+            var withAck = Read(W1 + " E5");
+            Assert.Equal(new[] { 48, 1 }, withAck.Select(x => x.RawData.Length));
+            Assert.Equal(5, withAck[0].DataObjects.Count);
+            Assert.Equal(TelegramState.Valid | TelegramState.Acknowledge, withAck[1].State);
+
+            var withBad = Read(W1 + " " + W1.Replace("D3 16", "D4 16"));
+            Assert.Equal(TelegramState.Valid, withBad[0].State);
+            Assert.False(withBad[1].IsValid);
+            Assert.Equal("Fehlerhaftes Telegram", withBad[1].DataObjects.Single().Description);
+        }
+
+        [Fact]
+        public void WirelessFramesDecodePlainAndWithTheirKey()
+        {
+            Assert.IsType<WirelessMBusInterpreter>(Pick(WM0.ToByteArray()));
+            var plain = (WirelessMBusTelegramObject)Read(WM0).Single();
+            Assert.Equal(TelegramState.Valid, plain.State);
+            Assert.Equal(12345678, plain.Header.IdentificationNumber);
+            Assert.Equal("ABC", plain.Header.Manufacturer);
+            Assert.Equal("7 - Wasser", plain.Header.Medium);
+            Assert.Equal(2, plain.DataObjects.Count);
+            AssertW1Records(plain);
+
+            var encrypted = (WirelessMBusTelegramObject)Read(WM5, key: Key).Single();
+            Assert.Equal(TelegramState.Valid, encrypted.State);
+            Assert.Equal(2, encrypted.DataObjects.Count);
+            AssertW1Records(encrypted);
+            Assert.Equal(Key.ToByteArray(), encrypted.UsedKey);
+            var header = (WirelessMBusHeaderObject)encrypted.Header;
+            Assert.Equal("43 04 78 56 34 12 01 07 2A 2A 2A 2A 2A 2A 2A 2A", header.DecryptionInfoObject.InitializationVector.ToHexString(false, true));
+
+            var locked = Read(WM5, key: "FF" + Key.Substring(2)).Single();
+            Assert.Equal(TelegramState.EncryptionError, locked.State);
+            Assert.Empty(locked.DataObjects);
+        }
+
+        [Fact]
+        public void ContainerHoldsTheWirelessFrameAndIsDecodedOnRequest()
+        {
+            var shown = Read(C1).Single();
+            Assert.Equal(WM0.ToByteArray(), shown.DataObjects.Single().RelatedRawData);
+
+            var decoded = Read(C1, settings: WirelessSettings.InterpreteWMBus).Single();
+            Assert.IsType<WirelessMBusTelegramObject>(decoded);
+            Assert.Equal(TelegramState.Valid, decoded.State);
+            Assert.Equal(2, decoded.DataObjects.Count);
+            AssertW1Records(decoded);
+
+            var failed = Read(C1.Replace("7A 2A 00 00 00", "7A 2A 00 10 05").Replace("B3 16", "C8 16"), settings: WirelessSettings.InterpreteWMBus).Single();
+            Assert.Equal(TelegramState.EncryptionError, failed.State);
+            Assert.Contains("Container konnte nicht entschlüsselt werden", failed.DataObjects.Single().Description);
+        }
+
+        [Fact]
+        public void CommandFramesForInitialisationAndSlaveSelection()
+        {
+            Assert.Equal("10 40 FE 3E 16", MBusCommandBuilder.CreateSnd_Nke(254).ToHexString(false, true));
+            using (var builder = new MBusCommandBuilder())
+            {
+                Assert.Equal("68 0B 0B 68 53 FD 52 78 56 34 12 FF FF FF FF B2 16", builder.CreateSlaveSelect(12345678, string.Empty).ToHexString(false, true));
+                Assert.Equal("68 0B 0B 68 53 FD 52 78 56 34 12 43 04 FF FF FB 16", builder.CreateSlaveSelect(12345678, "ABC").ToHexString(false, true));
+            }
+        }
+
+        [Fact]
+        public void SynchronisingTakesTheDescriptionsOfTheStoredMeterType()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "xtool-xcml-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var stored = Read(W1).Single();
+                stored.DataObjects[0].Description = "Zählerstand";
+                stored.MeterTypes.Add("Wasserzähler");
+                var descriptor = new MBusMeterDescriptor();
+                descriptor.Telegrams.Add(stored);
+                descriptor.Hashes.Add(stored.TelegramHash);
+                using (var file = File.Create(Path.Combine(folder, "ABC_Wasserzähler.xcml")))
+                {
+                    new XmlSerializer(typeof(MBusMeterDescriptor)).Serialize(file, descriptor);
+                }
+                File.WriteAllText(Path.Combine(folder, "broken.xcml"), "<kein/>");
+
+                MBusIdentifier.InitiatializeHashLookupTables(folder, true);
+                Assert.Single(MBusIdentifier.FailedFiles);
+
+                using (var interpreter = new MBusInterpreter())
+                {
+                    var telegram = (MBusTelegramObject)interpreter.InterpreteData(W1.ToByteArray(), true);
+                    Assert.True(telegram.State.HasFlag(TelegramState.Syncronized));
+                    Assert.Equal("Zählerstand", telegram.DataObjects[0].Description);
+                    Assert.Equal("Wasserzähler", telegram.MeterTypes.Single());
+                    // Another meter type keeps its own texts.
+                    Assert.Equal("Energie", ((MBusTelegramObject)interpreter.InterpreteData(W2.ToByteArray(), true)).DataObjects[0].Description);
+                }
+            }
+            finally
+            {
+                Array.ForEach(Directory.GetFiles(folder), File.Delete);
+                MBusIdentifier.InitiatializeHashLookupTables(folder, false);
+                Directory.Delete(folder);
+            }
+        }
+    }
+}

@@ -4,9 +4,13 @@ using BRADEZA.SolviMex.Protocols.CommandBuilder;
 using BRADEZA.SolviMex.Protocols.Identificator;
 using BRADEZA.SolviMex.Protocols.Interpreter;
 using BRADEZA.SolviMex.Protocols.Objects;
+using Org.BouncyCastle.Crypto.Engines;
+using Org.BouncyCastle.Crypto.Macs;
+using Org.BouncyCastle.Crypto.Parameters;
 using System;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Xml.Serialization;
 using Xunit;
 
@@ -71,6 +75,7 @@ namespace XTool.Tests.Protocols
             Assert.Equal(5, records.Count);
             AssertW1Records(telegram);
             Assert.Equal("Volumen", records[0].Description);
+            Assert.Equal("m³", records[0].ObisInformation.Unit);
             Assert.Equal(1, records[1].RelatedDif.StorageNumber);
             Assert.Equal(11000L, records[1].MbusValue);
             Assert.Equal(new DateTime(2024, 1, 1), records[2].MbusValue);
@@ -85,6 +90,9 @@ namespace XTool.Tests.Protocols
             Assert.Contains("12345678", text);
             Assert.Contains("8-1:80.8.1#/1000", text);
             Assert.Contains("Fehlerflags", text);
+
+            // The same frame given as hex text.
+            Assert.Equal(5, ((MBusTelegramObject)((IInterpreter)new MBusInterpreter()).InterpreteData(W1)).DataObjects.Count);
 
             telegram.NormalizeValue();
             Assert.Equal(12.345, records[0].MbusValue);
@@ -113,6 +121,21 @@ namespace XTool.Tests.Protocols
             Assert.Equal("m³/h", records[6].Unit);
             // Manufacturer data: the bytes after the DIF up to the checksum.
             Assert.Equal(new byte[] { 1, 2, 3 }, records[7].RelatedRawData);
+        }
+
+        [Fact]
+        public void JouleRecordsAreNormalisedToKilowattHoursAndKilowatts()
+        {
+            // 36 x 10^7 J and 36 x 10^7 J/h of a heat meter.
+            byte[] frame = "68 1B 1B 68 08 01 72 78 56 34 12 43 04 01 04 2A 00 00 00 04 0F 24 00 00 00 04 37 24 00 00 00 00 16".ToByteArray();
+            frame[frame.Length - 2] = (byte)LibraryFunctions.CalculateChecksum(frame, 4);
+
+            var records = Read(frame.ToHexString(false, true), normalize: true).Single().DataObjects;
+
+            Assert.Equal(100.0, records[0].MbusValue);
+            Assert.Equal("kWh", records[0].Unit);
+            Assert.Equal(100.0, records[1].MbusValue);
+            Assert.Equal("kW", records[1].Unit);
         }
 
         [Fact]
@@ -162,10 +185,69 @@ namespace XTool.Tests.Protocols
             Assert.Equal(Key.ToByteArray(), encrypted.UsedKey);
             var header = (WirelessMBusHeaderObject)encrypted.Header;
             Assert.Equal("43 04 78 56 34 12 01 07 2A 2A 2A 2A 2A 2A 2A 2A", header.DecryptionInfoObject.InitializationVector.ToHexString(false, true));
+            string text = encrypted.OutputFormated();
+            Assert.Contains("Data Link Layer", text);
+            Assert.Contains("00 01 02 03 04 05 06 07 08 09 0A 0B 0C 0D 0E 0F", text);
 
             var locked = Read(WM5, key: "FF" + Key.Substring(2)).Single();
             Assert.Equal(TelegramState.EncryptionError, locked.State);
             Assert.Empty(locked.DataObjects);
+        }
+
+        [Fact]
+        public void Mode7FrameDecryptsWithTheSessionKeyOfTheMasterKey()
+        {
+            // Kenc = AES-CMAC(master key, 00 | message counter | meter ID | 07 x 7), IV zero.
+            byte[] master = Key.ToByteArray();
+            var cmac = new CMac(new AesEngine());
+            cmac.Init(new KeyParameter(master));
+            byte[] derivation = "00 05 00 00 00 78 56 34 12 07 07 07 07 07 07 07".ToByteArray();
+            cmac.BlockUpdate(derivation, 0, derivation.Length);
+            byte[] sessionKey = new byte[16];
+            cmac.DoFinal(sessionKey, 0);
+            using var aes = Aes.Create();
+            aes.Key = sessionKey;
+            byte[] encrypted = aes.EncryptCbc("2F 2F 0C 13 45 23 01 00 04 6D 1E 0A 0F 35 2F 2F".ToByteArray(), new byte[16], PaddingMode.None);
+            // Link layer, AFL (control bits 2C: message control 25 = 8-byte MAC, counter 5, MAC),
+            // short transport layer with mode 7, one block and its configuration field extension.
+            string frame = "30 44 43 04 78 56 34 12 01 07 90 0F 00 2C 25 05 00 00 00 00 00 00 00 00 00 00 00 7A 2A 00 10 07 10 " + encrypted.ToHexString(false, true);
+
+            var telegram = (WirelessMBusTelegramObject)Read(frame, key: Key).Single();
+
+            Assert.Equal(TelegramState.Valid, telegram.State);
+            AssertW1Records(telegram);
+            var info = (Mode7DecryptionInfo)((WirelessMBusHeaderObject)telegram.Header).DecryptionInfoObject;
+            Assert.Equal(sessionKey, info.SessionKey);
+            Assert.Equal(master, telegram.UsedKey);
+        }
+
+        [Fact]
+        public void EllEncryptedFrameDecryptsInCounterModeWhenThePayloadCrcFits()
+        {
+            byte[] plain = "7A 2A 00 00 00 0C 13 45 23 01 00 04 6D 1E 0A 0F 35".ToByteArray();
+            // CRC of EN 13757: polynomial 3D65, start 0, complemented, high byte first.
+            int crc = 0;
+            foreach (byte b in plain)
+            {
+                crc ^= b << 8;
+                for (int i = 0; i < 8; i++)
+                {
+                    crc = (crc & 0x8000) != 0 ? (crc << 1) ^ 0x3D65 : crc << 1;
+                }
+            }
+            crc = ~crc & 0xFFFF;
+            byte[] payload = new[] { (byte)(crc >> 8), (byte)crc }.Concat(plain).ToArray();
+            using var aes = Aes.Create();
+            aes.Key = Key.ToByteArray();
+            // Counter block: M, ID, version, type, CC, session number, frame number 0, block counter.
+            byte[] encrypted = payload.Select((x, i) => (byte)(x ^ aes.EncryptEcb(("43 04 78 56 34 12 01 07 20 01 00 00 00 00 00 0" + i / 16).ToByteArray(), PaddingMode.None)[i % 16])).ToArray();
+            string frame = "23 44 43 04 78 56 34 12 01 07 8D 20 2A 01 00 00 00 " + encrypted.ToHexString(false, true);
+
+            var telegram = (WirelessMBusTelegramObject)Read(frame, key: Key).Single();
+
+            Assert.Equal(TelegramState.Valid, telegram.State);
+            AssertW1Records(telegram);
+            Assert.Equal(TelegramState.EncryptionError, Read(frame, key: "FF" + Key.Substring(2)).Single().State);
         }
 
         [Fact]

@@ -92,11 +92,10 @@ namespace BRADEZA.SolviMex.Core.Devices
 		{
 			get
 			{
-				// A missing section or key makes this throw a NullReferenceException instead of
-				// returning null.
+				// A missing section or key gives null.
 				var section = Read().Where(e => e.SectionName == sectionFtp).FirstOrDefault();
 
-				return section.Keys.Where(e => e.KeyName == keyAdress).FirstOrDefault().Value;
+				return section?.Keys.Where(e => e.KeyName == keyAdress).FirstOrDefault()?.Value;
 			}
 		}
 		/// <summary>
@@ -109,16 +108,16 @@ namespace BRADEZA.SolviMex.Core.Devices
 			if (section != null)
 			{
 				var controller = new FtpFileSystemWatcher(
-					ServerAdress: section.Keys.Where(e => e.KeyName == keyIp).FirstOrDefault().Value,
-					ServerUser: section.Keys.Where(e => e.KeyName == keyUser).FirstOrDefault().Value,
-					ServerPassword: section.Keys.Where(e => e.KeyName == keyPasswort).FirstOrDefault().Value);
+					host: section.Keys.Where(e => e.KeyName == keyIp).FirstOrDefault().Value,
+					userName: section.Keys.Where(e => e.KeyName == keyUser).FirstOrDefault().Value,
+					password: section.Keys.Where(e => e.KeyName == keyPasswort).FirstOrDefault().Value);
 				try
 				{
 					// Only a directory whose name matches the user exactly counts. A file with
 					// that name does not prevent the folder from being created.
-					if (controller.GetDetailedFileList().Any(y => y.IsDirectory == true && y.FileName == user)== false)
+					if (controller.GetDetailedFileList("").Any(y => y.IsDirectory == true && y.FileName == user)== false)
 					{
-						controller.CreateFolder(folderName: user ?? "");
+						controller.CreateFolder("", user ?? "");
 					}
 					return true;
 				}
@@ -140,11 +139,15 @@ namespace BRADEZA.SolviMex.Core.Devices
 
 		/// <summary>
 		/// Updates the password of an existing user, or creates the user with a home directory
-		/// under basePath. Missing configuration throws rather than returning false.
+		/// under basePath. Returns false only when the server section is missing.
 		/// </summary>
 		public static bool CreateFtpCredentials(string user, string pw)
 		{
 			var section = Read().Where(e => e.SectionName == sectionServer).FirstOrDefault();
+			if (section == null)
+			{
+				return false;
+			}
 
 			var Helper = new FileZillaHelper
 			{

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using JetBrains.Annotations;
-using BRADEZA.SolviMex.Serialisation;
 
 namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel
 {

@@ -5,6 +5,22 @@ namespace BRADEZA.SolviMex.Extensions
     public static class DateTimeExtensions
     {
         /// <summary>
+        /// True when the date is the last day of its month.
+        /// </summary>
+        public static bool IsLastDayInMonth(this DateTime date)
+        {
+            return date.Day == DateTime.DaysInMonth(date.Year, date.Month);
+        }
+
+        /// <summary>
+        /// The same time of day on the last day of the date's month.
+        /// </summary>
+        public static DateTime LastDayOfMonth(this DateTime date)
+        {
+            return date.AddDays(DateTime.DaysInMonth(date.Year, date.Month) - date.Day);
+        }
+
+        /// <summary>
         /// The short date and the short time of the current culture, one space between them.
         /// </summary>
         public static string ToShortDateAndTimeString(this DateTime value)

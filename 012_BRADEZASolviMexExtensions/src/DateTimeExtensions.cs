@@ -19,5 +19,13 @@ namespace BRADEZA.SolviMex.Extensions
         {
             return date.AddDays(DateTime.DaysInMonth(date.Year, date.Month) - date.Day);
         }
+
+        /// <summary>
+        /// The short date and the short time of the current culture, one space between them.
+        /// </summary>
+        public static string ToShortDateAndTimeString(this DateTime value)
+        {
+            return value.ToShortDateString() + " " + value.ToShortTimeString();
+        }
     }
 }

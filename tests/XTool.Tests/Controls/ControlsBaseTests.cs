@@ -1,7 +1,9 @@
 using BRADEZA.SolviMex.Controls.WPF.Collections;
 using BRADEZA.SolviMex.Controls.WPF.HelperClasses;
 using BRADEZA.SolviMex.Controls.WPF.Properties;
+using BRADEZA.SolviMex.Controls.WPF.Windows.LicensInformations;
 using BRADEZA.SolviMex.Core.HelperClasses;
+using BRADEZA.SolviMex.Core.ResourceAccess;
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -102,6 +104,19 @@ namespace XTool.Tests.Controls
             ControlSettings.Default.Reload();
 
             Assert.Equal(next.ToString(), SettingsHelper.ReadSetting(ControlSettings.Default, ".ctor_XTool.Tests.dll"));
+        }
+
+        /// <summary>
+        /// The texts that SignalStrength and the settings dialog open by name are in the control library.
+        /// </summary>
+        [Fact]
+        public void ControlTextsAreFoundUnderTheNamesTheControlsOpen()
+        {
+            var signalStrength = new ResourceHandler(typeof(License), "BRADEZA.SolviMex.Controls.WPF.Controls.Resources", true, "");
+            var common = new ResourceHandler(typeof(License), ControlSettings.Default.ResourceNamespace, false, "Common");
+
+            Assert.Equal("dBm", signalStrength.GetString("SignalStrengthControl_FieldStrength_Unit"));
+            Assert.Equal("Allgemein", common.GetString("Button_Text_General"));
         }
     }
 }

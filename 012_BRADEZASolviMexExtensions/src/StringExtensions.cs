@@ -74,5 +74,24 @@ namespace BRADEZA.SolviMex.Extensions
         {
             return Math.Max(text?.Length ?? 0, other?.Length ?? 0);
         }
+
+        /// <summary>
+        /// The first segment at the start of the text, from its first character up to and including the first
+        /// terminator that is not released (an odd number of release characters before it releases it); empty
+        /// when the text holds no complete segment.
+        /// </summary>
+        public static string SplitInSegments(this string text, char release, char terminator)
+        {
+            int released = 0;
+            for (int i = 0; i < (text?.Length ?? 0); i++)
+            {
+                if (text[i] == terminator && released % 2 == 0)
+                {
+                    return text.Substring(0, i + 1);
+                }
+                released = text[i] == release ? released + 1 : 0;
+            }
+            return string.Empty;
+        }
     }
 }

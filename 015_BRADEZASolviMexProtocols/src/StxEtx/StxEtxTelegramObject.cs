@@ -13,7 +13,10 @@ namespace BRADEZA.SolviMex.Protocols.StxEtx
         }
 
         public byte[] Data { get; set; }
-        public byte[] Raw { get; set; }
+        /// <summary>
+        /// The received bytes, kept as the telegram's RawData that the viewers show.
+        /// </summary>
+        public byte[] Raw { get => RawData; set => RawData = value; }
         /// <summary>
         /// Holds the final byte of the received buffer.
         /// </summary>

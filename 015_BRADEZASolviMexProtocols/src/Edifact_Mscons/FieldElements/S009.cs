@@ -1,5 +1,4 @@
 using BRADEZA.SolviMex.Protocols.Edifact_Mscons.Annotation;
-using BRADEZA.SolviMex.Protocols.Edifact_Mscons.Faults;
 using BRADEZA.SolviMex.Protocols.Edifact_Mscons.Objects;
 
 namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.FieldElements

@@ -35,7 +35,7 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Interpreter
         {
             Grammar = new EdiGrammar();
             SegmentParsed = false;
-            StringEncoding = Encoding.Default;
+            StringEncoding = Encoding.Latin1;
             SegmentLength = 0;
         }
 
@@ -230,6 +230,14 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Interpreter
 
                     if (string.IsNullOrEmpty(segment))
                     {
+                        if (readLength == 0)
+                        {
+                            // Text after the last terminator is taken as a last segment, which
+                            // is read as none.
+                            segment = bstring.ToString();
+                            break;
+                        }
+
                         sb = sb.Remove(0, readLength);
                     }
                     else

@@ -1,7 +1,3 @@
-using BRADEZA.SolviMex.Core.Extensions;
-using BRADEZA.SolviMex.Core.Messages.Protocol_Layer;
-using BRADEZA.SolviMex.Core.XML.SchemaLoader;
-using BRADEZA.SolviMex.Extensions.String;
 using BRADEZA.SolviMex.Protocols.Edifact_Mscons.Annotation;
 using BRADEZA.SolviMex.Protocols.Edifact_Mscons.FieldElements;
 using BRADEZA.SolviMex.Protocols.Edifact_Mscons.Objects;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using BRADEZA.SolviMex.Protocols.Edifact_Mscons.Edi.BaseTypes;
-using BRADEZA.SolviMex.Protocols.Edifact_Mscons.Extensions;
 using BRADEZA.SolviMex.Protocols.Edifact_Mscons.Messages;
 
 namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Objects
@@ -89,6 +89,35 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Objects
 			}
 
 			return result;
+		}
+
+		/// <summary>
+		/// The first location (metering point) of the messages; empty without one.
+		/// </summary>
+		public override string GetSerialNumber()
+		{
+			return this.Messages.SelectMany(x => x.Values).Select(x => x.Name).FirstOrDefault() ?? string.Empty;
+		}
+
+		/// <summary>
+		/// The values of each message: location, item with its unit, then one line a quantity.
+		/// </summary>
+		public override string OutputFormated()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (var location in this.Messages.SelectMany(x => x.Values))
+			{
+				sb.AppendLine(location.Name);
+				foreach (var item in location.Items)
+				{
+					sb.AppendLine(string.Format("  {0} [{1}]", item.Name, item.Unit));
+					foreach (var quantity in item.Values)
+					{
+						sb.AppendLine(string.Format("    {0} - {1}: {2}", quantity.TimeStamp, quantity.EndTimeStamp, quantity.Value));
+					}
+				}
+			}
+			return sb.ToString();
 		}
 	}
 }

@@ -282,6 +282,9 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Objects
         /// Returns the value of the Segment in a human readable form
         /// </summary>
         /// <returns></returns>
-        internal abstract object InterpreteAsValue();
+        internal virtual object InterpreteAsValue()
+        {
+            throw new NotImplementedException();
+        }
     }
 }

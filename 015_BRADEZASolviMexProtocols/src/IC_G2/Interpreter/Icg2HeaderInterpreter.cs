@@ -34,7 +34,7 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
         /// <returns>The filled <see cref="Icg2Header"/> object</returns>
         public Icg2Header InterpretHeader(string file)
         {
-            var lines = File.ReadLines(file).Where(x => !String.IsNullOrEmpty(x));
+            var lines = File.ReadLines(file, Encoding.Latin1).Where(x => !String.IsNullOrEmpty(x));
             return this.InterpretHeader(lines.ToArray());
         }
 
@@ -50,9 +50,8 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
 
         public Icg2Header InterpretHeader(byte[] line)
         {
-            // Decodes with the system's default ANSI code page, not UTF-8, so non-ASCII bytes map
-            // according to the machine's locale.
-            using (var reader = new StreamReader(new MemoryStream(line), Encoding.Default))
+            // The files are Latin-1, so the labels' ä is one byte.
+            using (var reader = new StreamReader(new MemoryStream(line), Encoding.Latin1))
             {
                 // Splits only on Environment.NewLine, so a buffer using bare "\n" stays one line
                 // and only its first key is read.
@@ -121,7 +120,7 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
                             // when parsing.
                             if(DateTime.TryParseExact(value, "dd.MM.yy",
                                       null,
-                                      DateTimeStyles.AssumeUniversal
+                                      DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal
                                       | DateTimeStyles.AllowWhiteSpaces, out result3))
                             {
                                 result.Add(key, result3);

@@ -71,9 +71,9 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
         {
             var lines = new string[] { };
 
-            // On .NET Framework, Encoding.Default is the system ANSI code page. Splitting on
-            // Environment.NewLine with RemoveEmptyEntries drops blank lines.
-            using (var r = new StreamReader(new MemoryStream(bytes), Encoding.Default))
+            // The files are Latin-1 (the labels' ä is the single byte that Validate looks for).
+            // Splitting on Environment.NewLine with RemoveEmptyEntries drops blank lines.
+            using (var r = new StreamReader(new MemoryStream(bytes), Encoding.Latin1))
             {
                 lines = r.ReadToEnd().Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             }
@@ -115,7 +115,7 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
             if (telegram.Header != null)
             {
                 // Empty lines are removed so that line indexes match the byte-array path.
-                var lines = File.ReadLines(file).Where(x => !string.IsNullOrEmpty(x));
+                var lines = File.ReadLines(file, Encoding.Latin1).Where(x => !string.IsNullOrEmpty(x));
                 telegram.MeasureingValues = GetMeasuringValues(lines);
                 telegram.State = telegram.State.AddFlag(TelegramState.Valid);
             }
@@ -185,7 +185,7 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
             }
 
             // 7-4 need no checksum check. 
-            if (outCommand.Group != 7 && outCommand.Value != 4)
+            if (!(outCommand.Group == 7 && outCommand.Value == 4))
             {
                 // Length - 6 leaves out the five checksum digits and the closing byte 3.
                 var data = new Crc16(Crc16Mode.Arc).ComputeChecksum(receivedBytes, receivedBytes.Length - 6);
@@ -196,12 +196,9 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
                 // keeps Substring from throwing on a short tail.
                 if (receivedBytes.Length >= 6 && checksumStart + 5 <= readString.Length && ushort.TryParse(readString.Substring(checksumStart, 5), out ushort recievedChecksum))
                 {
-                    if (!recievedXMLBytes)
+                    if (recievedChecksum != data)
                     {
-                        if (recievedChecksum != data)
-                        {
-                            throw new Exception("Die Checksumme der empfangenen Daten ist ungültig.");
-                        }
+                        throw new Exception("Die Checksumme der empfangenen Daten ist ungültig.");
                     }
                 }
                 else

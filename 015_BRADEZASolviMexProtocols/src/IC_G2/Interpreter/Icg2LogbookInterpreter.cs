@@ -3,6 +3,7 @@ using BRADEZA.SolviMex.Protocols.IC_G2.Objects;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -133,8 +134,8 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
                     IcG2LogEntry result = null;
                     DateTime dTime;
 
-                    // Date and time are joined with a space and parsed with the current culture.
-                    if(DateTime.TryParse((entries[0] + " " + entries[1]), out dTime))
+                    // Date and time are joined with a space and parsed as the German device writes them.
+                    if(DateTime.TryParse((entries[0] + " " + entries[1]), CultureInfo.GetCultureInfo("de-DE"), DateTimeStyles.None, out dTime))
                     {
                         result = new IcG2LogEntry();
                         result.LogDateTime = dTime;

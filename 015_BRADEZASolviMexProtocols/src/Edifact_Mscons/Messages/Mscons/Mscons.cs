@@ -395,6 +395,7 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Messages.Mscons
     {
         public MSCONS_NADMPID()
         {
+            SG4 = new List<MSCONS_CTALoop>();
         }
 
         /// <summary>

@@ -5,11 +5,6 @@ namespace BRADEZA.SolviMex.Core.HelperClasses
     /// </summary>
     public enum HKey
     {
-        CurrentUser,
-
-        /// <summary>
-        /// The name 008 and XTool use for <see cref="CurrentUser"/>.
-        /// </summary>
-        HKEY_CURRENT_USER = CurrentUser
+        CurrentUser
     }
 }

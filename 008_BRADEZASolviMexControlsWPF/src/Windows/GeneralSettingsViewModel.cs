@@ -38,7 +38,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
 
             // The stored access level is applied only when the registry holds an int; any other
             // value leaves the current level untouched.
-            object alevel = RegistryHelper.ReadGlobalAppKey(HKey.HKEY_CURRENT_USER, "AccessLevel");
+            object alevel = RegistryHelper.ReadGlobalAppKey(HKey.CurrentUser, "AccessLevel");
 
             if (alevel is int)
                 AccessManager.Instance.AccessLevel = (AccessLevel) (int) alevel;
@@ -126,7 +126,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             get
             {
                 showing = false;
-                bool.TryParse(RegistryHelper.ReadGlobalAppKey(HKey.HKEY_CURRENT_USER, "IsProduction").ToString(),
+                bool.TryParse(RegistryHelper.ReadGlobalAppKey(HKey.CurrentUser, "IsProduction").ToString(),
                     out showing);
                 return showing;
             }

@@ -238,7 +238,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                     // theme is applied from the saved path.
                     ControlSettings.Default.Save();
                     Core.Properties.CoreSettings.Default.Save();
-                    RegistryHelper.WriteGlobalAppKey(HKey.HKEY_CURRENT_USER, "AccessLevel",
+                    RegistryHelper.WriteGlobalAppKey(HKey.CurrentUser, "AccessLevel",
                         (int) AccessManager.Instance.AccessLevel);
 
                     ThemeHelper.SwitchTheme(ControlSettings.Default.ThemePath);

@@ -18,7 +18,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.HelperClasses
 
         private AccessManager()
         {
-            if (RegistryHelper.ReadGlobalAppKey(HKey.HKEY_CURRENT_USER, "AccessLevel") is int level)
+            if (RegistryHelper.ReadGlobalAppKey(HKey.CurrentUser, "AccessLevel") is int level)
             {
                 accessLevel = (AccessLevel)level;
             }
@@ -48,10 +48,10 @@ namespace BRADEZA.SolviMex.Controls.WPF.HelperClasses
         /// </summary>
         public bool IsProduction
         {
-            get { return Convert.ToBoolean(RegistryHelper.ReadGlobalAppKey(HKey.HKEY_CURRENT_USER, "ShowProductionView") ?? false); }
+            get { return Convert.ToBoolean(RegistryHelper.ReadGlobalAppKey(HKey.CurrentUser, "ShowProductionView") ?? false); }
             set
             {
-                RegistryHelper.WriteGlobalAppKey(HKey.HKEY_CURRENT_USER, "ShowProductionView", value);
+                RegistryHelper.WriteGlobalAppKey(HKey.CurrentUser, "ShowProductionView", value);
                 NotifyPropertyChanged(nameof(IsProduction));
             }
         }

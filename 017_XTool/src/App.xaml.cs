@@ -207,24 +207,24 @@ namespace XTool
 
         private void CheckSettings()
         {
-            ResourceHandler.SwitchCulture(XTool.Properties.Settings.Default.Culture);
-            ThemeHelper.SwitchTheme(BRADEZA.SolviMex.Controls.WPF.Properties.ControlSettings.Default.ThemePath);
             SettingsHelper.DoUpgrade(XTool.Properties.Settings.Default);
             SettingsHelper.DoUpgrade(BRADEZA.SolviMex.Core.Properties.CoreSettings.Default);
             SettingsHelper.DoUpgrade(BRADEZA.SolviMex.Controls.WPF.Properties.ControlSettings.Default);
+            ResourceHandler.SwitchCulture(XTool.Properties.Settings.Default.Culture);
+            ThemeHelper.SwitchTheme(BRADEZA.SolviMex.Controls.WPF.Properties.ControlSettings.Default.ThemePath);
             EventAggregatorHelper.Current.GetEvent<RefreshInputBindingsEvent>().Subscribe(BindCommands);
             // IsProduction is re-evaluated when it is missing or currently true. Once it is
             // written as false, it is never rewritten here.
-            if (RegistryHelper.ReadGlobalAppKey(HKey.HKEY_CURRENT_USER, "IsProduction") == null || Convert.ToBoolean(RegistryHelper.ReadGlobalAppKey(HKey.HKEY_CURRENT_USER, "IsProduction")) == true)
+            if (RegistryHelper.ReadGlobalAppKey(HKey.CurrentUser, "IsProduction") == null || Convert.ToBoolean(RegistryHelper.ReadGlobalAppKey(HKey.CurrentUser, "IsProduction")) == true)
             {
-                RegistryHelper.WriteGlobalAppKey(HKey.HKEY_CURRENT_USER, "IsProduction", NetworkHelper.IsDomainMember("company.example"));
+                RegistryHelper.WriteGlobalAppKey(HKey.CurrentUser, "IsProduction", NetworkHelper.IsDomainMember("company.example"));
             }
 
             // This reads IsProduction after the write above. ShowProductionView is forced to false
             // when it is missing or when the PC is not production.
-            if (RegistryHelper.ReadGlobalAppKey(HKey.HKEY_CURRENT_USER, "ShowProductionView") == null || Convert.ToBoolean(RegistryHelper.ReadGlobalAppKey(HKey.HKEY_CURRENT_USER, "IsProduction")) == false)
+            if (RegistryHelper.ReadGlobalAppKey(HKey.CurrentUser, "ShowProductionView") == null || Convert.ToBoolean(RegistryHelper.ReadGlobalAppKey(HKey.CurrentUser, "IsProduction")) == false)
             {
-                RegistryHelper.WriteGlobalAppKey(HKey.HKEY_CURRENT_USER, "ShowProductionView", false);
+                RegistryHelper.WriteGlobalAppKey(HKey.CurrentUser, "ShowProductionView", false);
             }
             // Saves CoreSettings after the upgrade so the upgraded values persist.
             BRADEZA.SolviMex.Core.Properties.CoreSettings.Default.Save();
@@ -300,10 +300,6 @@ namespace XTool
         {
             mainViewModel = new MainWindowViewModel();
             mainViewModel.BuildBasicMenu();
-            foreach (var item in mainViewModel.InputBindingCollection)
-            {
-                MainWindow.InputBindings.Add(item);
-            }
 
 
 
@@ -318,6 +314,10 @@ namespace XTool
 
             MainWindow = new MainWindow() { DataContext = mainViewModel };
             Current.MainWindow = MainWindow;
+            foreach (var item in mainViewModel.InputBindingCollection)
+            {
+                MainWindow.InputBindings.Add(item);
+            }
         }
         private void LoadPlugins()
         {

@@ -239,6 +239,12 @@ namespace ImageWriter
                         MessageBoxImage.Error);
                     }
                 }
+                catch (Exception ex)
+                {
+                    // A failing fit check or dismount is reported instead of ending the process.
+                    CustomMessageBox.Show("Es ist ein Fehler bei der Übertragung des aufgetreten.", "Übertragung des Images", MessageBoxButton.OK,
+                        MessageBoxImage.Error, ex);
+                }
                 finally
                 {
                     this.dd.OnLogMsg -= this.Dd_OnLogMsg;

@@ -27,5 +27,23 @@ namespace BRADEZA.SolviMex.Extensions
         {
             return value.ToShortDateString() + " " + value.ToShortTimeString();
         }
+
+        /// <summary>
+        /// The time still needed for the bytes left, at the rate since <paramref name="start"/>; zero before
+        /// the first byte.
+        /// </summary>
+        public static TimeSpan TimeLeftG(this DateTime start, long processed, long total, DateTime now)
+        {
+            return processed > 0 ? TimeSpan.FromTicks((long)((now - start).Ticks * ((double)(total - processed) / processed))) : TimeSpan.Zero;
+        }
+
+        /// <summary>
+        /// Bytes per second since <paramref name="start"/>; zero when no time has passed.
+        /// </summary>
+        public static double CalculateTransferSpeed(this DateTime start, long processed, DateTime now)
+        {
+            double seconds = (now - start).TotalSeconds;
+            return seconds > 0 ? processed / seconds : 0;
+        }
     }
 }

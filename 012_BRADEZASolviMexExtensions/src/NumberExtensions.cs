@@ -59,5 +59,13 @@ namespace BRADEZA.SolviMex.Extensions
         {
             return int.Parse(value.ToString(CultureInfo.InvariantCulture), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// Bytes per second as a file size per second ("12,5 MB/s").
+        /// </summary>
+        public static string ToTransferSpeed(this double bytesPerSecond)
+        {
+            return ((long)bytesPerSecond).ToFileSize() + "/s";
+        }
     }
 }

@@ -11,6 +11,11 @@ namespace BRADEZA.SolviMex.Extensions
         /// </summary>
         public static string ToReadableString(this TimeSpan span, bool hours, bool minutes, bool seconds)
         {
+            if (!hours && !minutes && !seconds)
+            {
+                // No unit chosen: the span reads in all three.
+                return span.ToReadableString(true, true, true);
+            }
             var parts = new List<string>();
             var units = new (bool Shown, int Value, string One, string Many)[]
             {

@@ -27,6 +27,8 @@ namespace BRADEZA.SolviMex.Controls.WPF
 
 
             InitializeComponent();
+            // Each control gets its own page sizes instead of the list shared by the default value.
+            SetValue(PageSizesProperty, new ObservableCollection<UInt32>());
             (Content as FrameworkElement).DataContext = this;
             this.Loaded += PaggingControl_Loaded;
 

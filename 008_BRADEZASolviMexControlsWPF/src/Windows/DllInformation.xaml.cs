@@ -47,9 +47,9 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             files = new List<string>();
             dlls = new ObservableCollection<DllInformationObject>();
             PluginMetaDataCollection = new ObservableCollection<Lazy<IDevicePluginContract, IPluginMetadata>>();
-            // The folder is "Plugins" beside the entry assembly; if it does not exist, GetFiles
-            // throws and the view model is not built.
-            var dir = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Plugins"));
+            // The folder is "plugins" beside the entry assembly, where PluginLoader loads from; if
+            // it does not exist, GetFiles throws and the view model is not built.
+            var dir = new DirectoryInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "plugins"));
             files = dir.GetFiles("*.dll", SearchOption.TopDirectoryOnly).Select(x => x.FullName).ToList();
             // LoadRegistered has to run before GetDllInfo, because each DLL's Usable flag is
             // looked up in PluginMetaDataCollection.

@@ -126,7 +126,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             get
             {
                 showing = false;
-                bool.TryParse(RegistryHelper.ReadGlobalAppKey(HKey.CurrentUser, "IsProduction").ToString(),
+                bool.TryParse(RegistryHelper.ReadGlobalAppKey(HKey.CurrentUser, "IsProduction")?.ToString(),
                     out showing);
                 return showing;
             }

@@ -14,6 +14,8 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             InitializeComponent();
             vm = new HyperTerminalVm();
             DataContext = vm;
+            // Closing the window closes the port.
+            Closing += (sender, e) => vm.WindowClosingCommand.DoExecute(null);
         }
 
         /// <summary>

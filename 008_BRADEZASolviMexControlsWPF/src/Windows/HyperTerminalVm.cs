@@ -34,8 +34,8 @@ public class HyperTerminalVm : INotifyPropertyChanged, IDisposable
 		Port = new SerialPort();
 		Port.ReadTimeout = 10000;
 		Port.WriteTimeout = 5000;
-		// DataReceived is raised only once at least 2000 bytes are waiting in the input buffer.
-		Port.ReceivedBytesThreshold = 2000;
+		// DataReceived is raised as soon as a byte is waiting, so short replies show too.
+		Port.ReceivedBytesThreshold = 1;
 	}
 
 	public int Received
@@ -230,6 +230,7 @@ public class HyperTerminalVm : INotifyPropertyChanged, IDisposable
 		Console.WriteLine("Hab was");
 		var data = new byte[Port.BytesToRead];
 		Port.Read(data, 0, data.Count());
+		Received += data.Length;
 
 		if (ShowHex)
 		{

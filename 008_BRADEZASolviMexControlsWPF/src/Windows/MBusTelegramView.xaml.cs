@@ -14,6 +14,10 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
             // The view model is created here, so each window gets its own port list and device
             // table.
             this.DataContext = new MBusTelegramViewViewModel();
+            // Closing the window closes and releases its ports.
+            this.Closing += (sender, e) => ((MBusTelegramViewViewModel)this.DataContext).WindowClosingCommand.DoExecute(null);
+            // The selected meter becomes the one to export.
+            this.mbusgrid.SelectionChanged += (sender, e) => ((MBusTelegramViewViewModel)this.DataContext).SelectedItemChangedCommand.DoExecute(null);
         }
 
         #endregion

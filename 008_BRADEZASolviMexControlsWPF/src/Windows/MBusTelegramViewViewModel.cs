@@ -297,7 +297,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
         /// <value>
         /// The selected baudrate.
         /// </value>
-        public int SelectedBaudrate { get; set; }
+        public int SelectedBaudrate { get; set; } = 115200;
 
         /// <summary>
         /// Gets or sets the size of the selected data.
@@ -305,7 +305,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
         /// <value>
         /// The size of the selected data.
         /// </value>
-        public int SelectedDataBit { get; set; }
+        public int SelectedDataBit { get; set; } = 8;
 
         /// <summary>
         /// Gets the selected item changed command.
@@ -341,7 +341,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
         /// <value>
         /// The selected stop bit.
         /// </value>
-        public StopBits SelectedStopBit { get; set; }
+        public StopBits SelectedStopBit { get; set; } = StopBits.One;
 
         /// <summary>
         /// Gets the window closing command.
@@ -416,11 +416,12 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
             // Shares the lock with AppendToFile, because receive events from several ports arrive
             // on different threads.
             lock (this.locker) {
-                // Matching relies on WirelessMBusTelegramObject.Equals, so the table keeps one row
-                // per device that Equals treats as the same.
-                if (this.MBusDeviceCollection.Count > 0 && this.MBusDeviceCollection.Where(y => y.Equals(telegram)).Any()) {
+                // Matching relies on WirelessMBusTelegramObject.Equals (its header), so the table keeps
+                // one row per device; called as Equals(object), since Equals(MBusTelegramObject)
+                // compares the raw bytes by reference.
+                if (this.MBusDeviceCollection.Count > 0 && this.MBusDeviceCollection.Where(y => y.Equals((object)telegram)).Any()) {
                     WirelessMBusTelegramObject old =
-                        this.MBusDeviceCollection.Where(y => y.Equals(telegram)).FirstOrDefault();
+                        this.MBusDeviceCollection.Where(y => y.Equals((object)telegram)).FirstOrDefault();
                     // Carries the previous reception time over to the new telegram before the old
                     // row is replaced.
                     if (telegram.Received != old.Received) {
@@ -526,9 +527,9 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
                             (interpreter as MBusInterpreter).WirelessSettings = (interpreter as MBusInterpreter).WirelessSettings.AddFlag(WirelessSettings.InterpreteWMBus);
 
                             for (int i = 0; i < arr.Length; i++) {
+                                // A wired frame gives no wireless telegram and is skipped.
                                 WirelessMBusTelegramObject telegramInterpreted =
-                                    (WirelessMBusTelegramObject)
-                                    interpreter.InterpreteData(arr[i], false, false);
+                                    interpreter.InterpreteData(arr[i], false, false) as WirelessMBusTelegramObject;
                                 if (telegramInterpreted != null) {
                                     // Telegrams weaker than DbValue (default -130) are neither
                                     // logged nor shown.
@@ -620,7 +621,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
                     int ex;
                     // Matches on both id and receiving port, so the same meter heard on two ports
                     // gets a separate gap for each port.
-                    if (lines.Length >= 3 && lines[2].TryParse(out ex) && ex == id.Header.IdentificationNumber
+                    if (lines.Length >= 5 && lines[2].TryParse(out ex) && ex == id.Header.IdentificationNumber
                         && lines[4] == id.ReceivedAt) {
                         return DateTime.Parse(lines[0]);
                     }
@@ -650,11 +651,11 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
 
                 else {
                     // The handler is attached before Open so no data is missed. If Open throws,
-                    // the handler stays attached and the button text already reads "Schließen".
+                    // the handler stays attached and the button text still reads "Öffnen".
                     serialPort.DataReceived += new SerialDataReceivedEventHandler(this.Comport_DataReceived);
-                    this.ButtonText = "Schließen";
 
                     serialPort.Open();
+                    this.ButtonText = "Schließen";
                 }
             }
         }

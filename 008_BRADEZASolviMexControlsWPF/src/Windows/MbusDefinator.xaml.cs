@@ -64,7 +64,11 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             this.ExpandFile = false;
             this.ActualTelegram = new MBusTelegramObject();
 
-            MBusIdentifier.InitiatializeHashLookupTables("C:\\Users\\jdoe\\Documents\\Visual Studio 2017\\Projects\\ReportingSystem\\ReportingService\\bin\\Debug\\MBusMeterPointDescriptions", true);
+            // The stored descriptions are read from the description folder of the settings.
+            if (Directory.Exists(this.DescriptionPath))
+            {
+                MBusIdentifier.InitiatializeHashLookupTables(this.DescriptionPath, true);
+            }
         }
 
         private string filePreview = string.Empty;
@@ -627,6 +631,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                                if (desc != null)
                                {
                                    this.StoredTelegrams.Clear();
+                                   this.StoredTelegrams.AddRange(desc.Telegrams);
                                }
                            }
                            return;

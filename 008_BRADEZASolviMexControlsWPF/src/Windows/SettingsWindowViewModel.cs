@@ -103,8 +103,8 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
         void CultureManager_UICultureChanged(object sender, EventArgs e)
         {
             CreateSettings();
-            // This General page is built without the general view model.
-            SettingsView = new GeneralSettings();
+            // The General page is built again in the new language, on the same view model.
+            SettingsView = new GeneralSettings(gsvm);
         }
 
         /// <summary>
@@ -169,7 +169,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             // before this comparison holds again.
             if ((string)parameter == rh.GetString("Button_Text_General"))
             {
-                SettingsView = new GeneralSettings();
+                SettingsView = new GeneralSettings(gsvm);
                 return;
             }
 

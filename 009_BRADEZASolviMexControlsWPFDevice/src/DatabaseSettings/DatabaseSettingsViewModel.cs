@@ -98,7 +98,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Devices.SharedGuis.DatabaseSettings
                         // Any exception, not only SqlException, counts as a failed test, including
                         // a malformed connection string.
                         TestResult = false;
-                        CustomMessageBox.Show($"Bei der Verbindung zu der Datenbank {BRADEZA.SolviMex.Core.HelperClasses.DatabaseAbstraction.Instance.DatabaseName} ist ein Fehler aufgetreten.\nBitte überprüfen Sie die Eingaben.\n\nEs wurde folgender Fehler zurückgegeben:\n{e.Message}", "Datenbankverbindung hergestellt", MessageBoxButton.OK, MessageBoxImage.Error, null);
+                        CustomMessageBox.Show($"Bei der Verbindung zu der Datenbank {BRADEZA.SolviMex.Core.HelperClasses.DatabaseAbstraction.Instance.DatabaseName} ist ein Fehler aufgetreten.\nBitte überprüfen Sie die Eingaben.\n\nEs wurde folgender Fehler zurückgegeben:\n{e.Message}", "Datenbankverbindung fehlgeschlagen", MessageBoxButton.OK, MessageBoxImage.Error, null);
                     }
                 }, true);
             }

@@ -301,10 +301,11 @@ namespace BRADEZA.SolviMex.Protocols.Objects
             var container = this.GetWirelessContainer();
             if (container != null && container is WirelessMBusTelegramObject)
             {
-                // maxNumber is not used further. The renumbering below restores Number == index
-                // for the remaining records.
+                // The wrapped records stand right after the container record, where
+                // AddWirelessContainer put them (Number taken as the list index). The renumbering
+                // below restores Number == index for the remaining records.
                 var maxNumber = this.DataObjects.Where(x => ((x.RelatedVif.VifIntegralValue == VifIntegralValues.LinearExtensionFD) && (x.RelatedVif.ExistExtension(59)))).FirstOrDefault().Number;
-                DataObjects.RemoveRange(container.DataObjects);
+                DataObjects.RemoveRange(maxNumber + 1, container.DataObjects.Count);
                 for (int i = 0; i < DataObjects.Count; i++)
                 {
                     DataObjects[i].Number = i;

@@ -10,6 +10,7 @@ namespace XTool.Tests.Devices
     /// <summary>
     /// The settings are changed in memory only (never saved) and reloaded at the end.
     /// </summary>
+    [Collection("DatabaseSettings")]
     public class DatabaseSettingsTests
     {
         [Fact]

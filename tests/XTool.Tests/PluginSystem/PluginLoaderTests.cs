@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO;
+using System.Reflection;
 using Xunit;
 
 namespace XTool.Tests.PluginSystem
@@ -12,7 +13,8 @@ namespace XTool.Tests.PluginSystem
     [ExportMetadata("PluginId", "5C0A3E52-7B1D-4F0E-9A61-2D8C4B7E1F30")]
     public class DemoPlugin : BasicPluginContract
     {
-        public override string DllName => "Demo";
+        // As a real plug-in names itself: the product of its assembly.
+        public override string DllName => typeof(DemoPlugin).Assembly.GetCustomAttribute<AssemblyProductAttribute>().Product;
         public override bool PossibleCloud => false;
         public override string Title => "Demo";
         public override bool HasSettings => false;

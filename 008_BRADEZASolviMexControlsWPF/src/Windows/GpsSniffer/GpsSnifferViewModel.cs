@@ -50,6 +50,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows.GpsSniffer
             {
 
                 gpsComport.DataReceived += gpsComport_DataReceived;
+                gpsComport.PortName = GpsPort;
                 gpsComport.BaudRate = 9600;
                 gpsComport.Parity = Parity.None;
                 gpsComport.DataBits = 8;
@@ -86,6 +87,12 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows.GpsSniffer
 
         public string StartPosition { get => start; set { start = value; NotifyPropertyChanged(nameof(StartPosition)); } }
 
+        /// <summary>
+        /// The serial ports of the GPS receiver and of the wireless M-Bus receiver.
+        /// </summary>
+        public string GpsPort { get; set; } = "COM1";
+        public string WmbusPort { get; set; } = "COM1";
+
         public Command WmbusConnectButtonCommand => new Command((() =>
         {
             if (wmbusComport.IsOpen)
@@ -98,6 +105,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows.GpsSniffer
             {
 
                 wmbusComport.DataReceived += wmbusComport_DataReceived;
+                wmbusComport.PortName = WmbusPort;
                 wmbusComport.BaudRate = 115200;
                 wmbusComport.Parity = Parity.None;
                 wmbusComport.DataBits = 8;
@@ -204,12 +212,12 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows.GpsSniffer
                     return;
                 }
                 IInterpreter inter = new ProtocolInterpreterFactory().GetInterpreter(data);
-                if (inter != null)
+                // Only a wireless telegram gets a row; a wired frame or unknown data is skipped.
+                WirelessMBusTelegramObject telegram = inter?.InterpreteData(data, false, false) as WirelessMBusTelegramObject;
+                if (telegram != null)
                 {
-                    // The cast requires the interpreter to return a WirelessMBusTelegramObject;
-                    // any other result throws here.
-                    WirelessMBusTelegramObject telegram = (WirelessMBusTelegramObject)inter.InterpreteData(data, false, false);
-
+                    // A position read earlier (such as the one for the start point) does not count.
+                    reset.Reset();
                     gpsComport.DataReceived += gpsComport_DataReceived;
 
                     // Blocks this port's event thread until the GPS handler has read once. If the

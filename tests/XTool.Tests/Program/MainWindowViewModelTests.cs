@@ -19,19 +19,12 @@ using XTool.ViewModel;
 namespace XTool.Tests.Program
 {
     /// <summary>
-    /// The main view model as App makes it. Shares the collection of the worker tests: each subscribes a worker to
-    /// FunctionEvent.
+    /// The main view model as App makes it. Its collection holds the tests that use the program's one FunctionEvent
+    /// (each subscribes a worker) or fill the folder plugins beside the tests.
     /// </summary>
-    [Collection("FunctionEvent")]
+    [Collection("ProgramState")]
     public class MainWindowViewModelTests
     {
-        private sealed class Metadata : IPluginMetadata
-        {
-            public string Name { get; set; }
-
-            public string PluginId { get; set; }
-        }
-
         [Fact]
         public async Task DeviceTaskOfAPluginRunsThroughTheWorkerOfTheViewModelAndReportsBack()
         {
@@ -82,6 +75,13 @@ namespace XTool.Tests.Program
             Assert.Equal(new byte[] { 0x10, 0x40, 0xFE, 0x3E, 0x16 }, await device.WaitAsync(TimeSpan.FromSeconds(10)));
             Assert.Equal(ExecutionState.Finished, context.ExexutionState);
             listener.Stop();
+        }
+
+        private sealed class Metadata : IPluginMetadata
+        {
+            public string Name { get; set; }
+
+            public string PluginId { get; set; }
         }
 
         /// <summary>

@@ -106,7 +106,11 @@ namespace BRADEZA.SolviMex.Core.QueueHandling
                 byte[] data = connection.Read();
                 if (data.Length > 0)
                 {
-                    answer = item.CallBackSending?.Invoke(data) ?? true;
+                    // Under the lock: a CallBackSending that wakes ExecuteSending must have its answer kept first.
+                    lock (received)
+                    {
+                        answer = item.CallBackSending?.Invoke(data) ?? true;
+                    }
                     received.Set();
                 }
             };
@@ -126,7 +130,11 @@ namespace BRADEZA.SolviMex.Core.QueueHandling
                 connection.DataAvailableHandler += handler;
                 if (item.ExecuteSending != null)
                 {
-                    return item.ExecuteSending(connection) && answer != false;
+                    bool sent = item.ExecuteSending(connection);
+                    lock (received)
+                    {
+                        return sent && answer != false;
+                    }
                 }
 
                 connection.Write(item.Transmission);

@@ -12,6 +12,7 @@ using BRADEZA.SolviMex.Controls.WPF.Dialogs.CustomMessageBox;
 using BRADEZA.SolviMex.Controls.WPF.Dialogs.TasksFinishedDialog;
 using BRADEZA.SolviMex.Controls.WPF.HelperClasses;
 using BRADEZA.SolviMex.Controls.WPF.Properties;
+using BRADEZA.SolviMex.Controls.WPF.Windows;
 using BRADEZA.SolviMex.Core.Events;
 using BRADEZA.SolviMex.Core.HelperClasses;
 using BRADEZA.SolviMex.Core.QueueHandling;
@@ -130,6 +131,11 @@ namespace XTool.ViewModel
             var tools = new MenuItem { Header = "_Extras" };
             tools.Items.Add(new MenuItem { Header = "_Protokollansicht", Command = new Command(WindowCommands.ShowProtocolViewCommand) });
             tools.Items.Add(new MenuItem { Header = "_Telegrammansicht", Command = new Command(WindowCommands.ShowTelegramViewCommand) });
+            // The tool windows that no other place of the program opens.
+            tools.Items.Add(new MenuItem { Header = "_Zählerbeschreibung", Command = new Command(() => new Window { Title = "Zählerbeschreibung", Content = new DefinatorWindow() }.Show()) });
+            tools.Items.Add(new MenuItem { Header = "Te_rminal", Command = new Command(() => new HyperTerminal().Show()) });
+            tools.Items.Add(new MenuItem { Header = "_GPS-Vermessung", Command = new Command(() => new GpsSnifferView().Show()) });
+            tools.Items.Add(new MenuItem { Header = "_Erweiterungen", Command = new Command(() => new DllInformation().Show()) });
             var help = new MenuItem { Header = "_Hilfe" };
             help.Items.Add(new MenuItem { Header = "_Über...", Command = about, InputGestureText = "F1" });
             basicMenu = new List<MenuItem> { file, tools, help };

@@ -226,10 +226,10 @@ namespace Ml4c
         }
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Toggles the parameter's bit in the value last seen by Convert, so the result depends
-            // on Convert having run for the same binding first; the converter instance holds that
-            // state.
-            target ^= (ExecutionTask)parameter;
+            // Sets or clears the parameter's bits, as the check box says, in the value last seen by
+            // Convert, so the result depends on Convert having run for the same binding first; the
+            // converter instance holds that state.
+            target = (bool)value ? target | (ExecutionTask)parameter : target & ~(ExecutionTask)parameter;
             return target;
         }
     }

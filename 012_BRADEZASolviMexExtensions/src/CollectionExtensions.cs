@@ -59,5 +59,39 @@ namespace BRADEZA.SolviMex.Extensions
         {
             return Array.FindIndex(array, match);
         }
+
+        /// <summary>
+        /// Adds the items that the collection does not hold yet; with <paramref name="removeMissing"/> the items
+        /// of the collection that are not among the given ones are removed too (a list kept equal to a new reading).
+        /// </summary>
+        public static void AddNonContainingRange<T>(this ICollection<T> collection, IEnumerable<T> items, bool removeMissing)
+        {
+            List<T> given = new List<T>(items ?? Array.Empty<T>());
+            if (removeMissing)
+            {
+                foreach (T item in new List<T>(collection))
+                {
+                    if (!given.Contains(item))
+                    {
+                        collection.Remove(item);
+                    }
+                }
+            }
+            foreach (T item in given)
+            {
+                if (!collection.Contains(item))
+                {
+                    collection.Add(item);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The entry of the key, as key and value.
+        /// </summary>
+        public static KeyValuePair<TKey, TValue> GetEntry<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
+        {
+            return new KeyValuePair<TKey, TValue>(key, dictionary[key]);
+        }
     }
 }

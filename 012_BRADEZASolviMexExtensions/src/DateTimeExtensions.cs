@@ -27,5 +27,14 @@ namespace BRADEZA.SolviMex.Extensions
         {
             return value.ToShortDateString() + " " + value.ToShortTimeString();
         }
+
+        /// <summary>
+        /// Seconds since 1970-01-01 00:00 UTC; a time that is not local counts as UTC.
+        /// </summary>
+        public static long ToUnixTimestamp(this DateTime value)
+        {
+            DateTime utc = value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : value;
+            return (long)(utc - DateTime.UnixEpoch).TotalSeconds;
+        }
     }
 }

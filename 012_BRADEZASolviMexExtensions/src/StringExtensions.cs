@@ -109,5 +109,18 @@ namespace BRADEZA.SolviMex.Extensions
             }
             return string.Empty;
         }
+
+        /// <summary>
+        /// The prefix length of a subnet mask ("255.255.255.0" gives 24): the number of its set bits.
+        /// </summary>
+        public static int SubnetToCIDR(this string subnetMask)
+        {
+            int bits = 0;
+            foreach (byte part in System.Net.IPAddress.Parse(subnetMask).GetAddressBytes())
+            {
+                bits += System.Numerics.BitOperations.PopCount(part);
+            }
+            return bits;
+        }
     }
 }

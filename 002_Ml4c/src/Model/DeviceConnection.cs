@@ -2,7 +2,7 @@ namespace Ml4c.Model
 {
 	using System.Runtime.Serialization;
 	using BRADEZA.SolviMex.Core.Classes;
-	using Ml4c.Properties;
+	using global::Ml4c.Properties;
 
 	public class DeviceConnection: ModelBase
 	{
@@ -10,9 +10,6 @@ namespace Ml4c.Model
 		public string extPw;
 		public DeviceConnection()
 		{
-			// Writing Address here overwrites and saves the last persisted IP address with "n/a"
-			// each time an instance is built.
-			Address = "n/a";
 			// Assigning RootPw its own stored value still triggers a save and a change
 			// notification.
 			RootPw = ML4CSettings.Default.LastRootPw;

@@ -3,7 +3,7 @@ namespace Ml4c.Model
 	using System;
 	using System.Runtime.Serialization;
 	using BRADEZA.SolviMex.Core.Classes;
-	using Ml4c.Properties;
+	using global::Ml4c.Properties;
 
 	public class DeviceParameter: ModelBase
 	{

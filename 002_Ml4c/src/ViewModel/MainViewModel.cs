@@ -1,5 +1,4 @@
 using BRADEZA.SolviMex.Controls.WPF.BaseClasses;
-using BRADEZA.SolviMex.Controls.WPF.Controls.ModalWindows.MyListBox;
 using BRADEZA.SolviMex.Controls.WPF.Dialogs.CustomMessageBox;
 using BRADEZA.SolviMex.Controls.WPF.HelperClasses;
 using BRADEZA.SolviMex.Core;
@@ -187,7 +186,7 @@ namespace Ml4c.ViewModel
                 return new Command(param =>
                 {
                     this.ToolPara.ToDoTasks.Clear();
-                    this.CheckedTask(ExecutionTask.All);
+                    this.CheckedTask(this.ExeTask = ExecutionTask.All);
                 }, true);
             }
         }
@@ -288,7 +287,7 @@ namespace Ml4c.ViewModel
             {
                 return new Command(param =>
                 {
-                    DatabaseSetting.Instance.Save();
+                    DatabaseAbstraction.Instance.Save();
                     DbInitializer.SetInitializer();
                     this.TestDataBase.DoExecute(new object());
                 }, true);
@@ -301,7 +300,7 @@ namespace Ml4c.ViewModel
             {
                 return new Command(param =>
                 {
-                    DatabaseSetting.Instance.Restore();
+                    DatabaseAbstraction.Instance.Restore();
                 }, true);
             }
         }
@@ -325,7 +324,7 @@ namespace Ml4c.ViewModel
                             }
                         }   
                         this.TestResult = true;
-                        CustomMessageBox.Show($"Die Verbindung zu der Datenbank {DatabaseSetting.Instance.DatabaseName} konnte erfolgreich hergestellt werden",
+                        CustomMessageBox.Show($"Die Verbindung zu der Datenbank {DatabaseAbstraction.Instance.DatabaseName} konnte erfolgreich hergestellt werden",
                             "Datenbankverbindung hergestellt",
                             MessageBoxButton.OK,
                             MessageBoxImage.Asterisk);
@@ -333,7 +332,7 @@ namespace Ml4c.ViewModel
                     catch (Exception e)
                     {
                         this.TestResult = false;
-                        CustomMessageBox.Show($"Bei der Verbindung zu der Datenbank {DatabaseSetting.Instance.DatabaseName} ist ein Fehler aufgetreten.\nBitte überprüfen Sie die Eingaben.\n\nEs wurde folgender Fehler zurückgegeben:\n{e.Message}",
+                        CustomMessageBox.Show($"Bei der Verbindung zu der Datenbank {DatabaseAbstraction.Instance.DatabaseName} ist ein Fehler aufgetreten.\nBitte überprüfen Sie die Eingaben.\n\nEs wurde folgender Fehler zurückgegeben:\n{e.Message}",
                             "Datenbankverbindung hergestellt",
                             MessageBoxButton.OK,
                             MessageBoxImage.Hand);
@@ -632,6 +631,7 @@ namespace Ml4c.ViewModel
             #endregion
             tt.Add(item);
             tt.Add(item2);
+            tt.Add(item3);
 
             return tt.ToArray();
         }
@@ -1728,6 +1728,9 @@ namespace Ml4c.ViewModel
                         {
                             return;
                         }
+
+                        // the console items of the task list take the console that exists now
+                        this.CheckedTask(this.ExeTask);
                     }
 
                     if (this.conn.IsOpen)
@@ -1830,8 +1833,6 @@ namespace Ml4c.ViewModel
         {
             get
             {
-                try
-                {
                     return new Command(() =>
                     {
                         #region Request IP-Adress
@@ -1903,11 +1904,6 @@ namespace Ml4c.ViewModel
                         EventAggregatorHelper.Current.GetEvent<FunctionEvent>().Publish(wc); 
                         #endregion
                     }, true);
-                }
-                finally
-                {
-                    this.sendNewParamizationCommand = null;
-                }
             }
         }
 
@@ -1915,15 +1911,7 @@ namespace Ml4c.ViewModel
         {
             get
             {
-                try
-                {
                     return new Command(this.ResetSearch, true);
-                    
-                }
-                finally
-                {
-                    this.sendNewParamizationCommand = null;
-                }
             }
         }
 
@@ -1956,8 +1944,8 @@ namespace Ml4c.ViewModel
                 this.NotifyPropertyChanged("ExeTask");
             }
         }
-        public EthernetSettings Ethernet { get;
-            set; }
+        public EthernetSettings Ethernet { get => this.ethernet;
+            set { this.ethernet = value; this.NotifyPropertyChanged(nameof(this.Ethernet)); } }
 
         public DeviceConnection DeviceCon { get; set; }
 
@@ -1993,6 +1981,7 @@ namespace Ml4c.ViewModel
         }
         private string searchString;
         private bool? testResult;
+        private EthernetSettings ethernet;
         #endregion
     }
 }

@@ -29,6 +29,24 @@ namespace BRADEZA.SolviMex.Extensions
         }
 
         /// <summary>
+        /// The time still needed for the bytes left, at the rate since <paramref name="start"/>; zero before
+        /// the first byte.
+        /// </summary>
+        public static TimeSpan TimeLeftG(this DateTime start, long processed, long total, DateTime now)
+        {
+            return processed > 0 ? TimeSpan.FromTicks((long)((now - start).Ticks * ((double)(total - processed) / processed))) : TimeSpan.Zero;
+        }
+
+        /// <summary>
+        /// Bytes per second since <paramref name="start"/>; zero when no time has passed.
+        /// </summary>
+        public static double CalculateTransferSpeed(this DateTime start, long processed, DateTime now)
+        {
+            double seconds = (now - start).TotalSeconds;
+            return seconds > 0 ? processed / seconds : 0;
+        }
+
+        /// <summary>
         /// Seconds since 1970-01-01 00:00 UTC; a time that is not local counts as UTC.
         /// </summary>
         public static long ToUnixTimestamp(this DateTime value)

@@ -1911,7 +1911,7 @@ namespace Ml4c.ViewModel
         {
             get
             {
-                    return new Command(this.ResetSearch, true);
+                return new Command(this.ResetSearch, true);
             }
         }
 

@@ -85,24 +85,6 @@ namespace XTool.Tests.Ml4c
             File.Delete(file);
         }
 
-        [Fact]
-        public void RetrieveSettingShowsTheStoredDatabaseSettings()
-        {
-            var vm = new MainViewModel();
-            var settings = DatabaseAbstraction.Instance;
-            string stored = settings.ServerAddress;
-            string shown = null;
-            settings.PropertyChanged += (sender, e) => shown ??= settings.ServerAddress;
-            settings.ServerAddress = "nicht gespeichert";
-            Assert.True(settings.HasChangings);
-            shown = null;
-
-            vm.RetrieveSetting.DoExecute(null);
-
-            Assert.Equal(stored, shown);
-            Assert.False(settings.HasChangings);
-        }
-
         /// <summary>
         /// The run's SSH, M-Bus (TCP 1234) and PostgreSQL (5432) items against peers on 127.0.0.1: sshd runs in a
         /// mount namespace of its own, where the device's folders and /etc/hostname are folders of the test.
@@ -247,6 +229,31 @@ namespace XTool.Tests.Ml4c
             WorkerContext run = published;
             Assert.True(SpinWait.SpinUntil(() => run.ExexutionState != ExecutionState.Queued && run.ExexutionState != ExecutionState.Running, TimeSpan.FromSeconds(90)));
             return run;
+        }
+    }
+
+    /// <summary>
+    /// The database settings of the plug-in's view, in the collection of the other tests that change them.
+    /// </summary>
+    [Collection("DatabaseSettings")]
+    public class Ml4cDatabaseSettingsTests
+    {
+        [Fact]
+        public void RetrieveSettingShowsTheStoredDatabaseSettings()
+        {
+            var vm = new MainViewModel();
+            var settings = DatabaseAbstraction.Instance;
+            string stored = settings.ServerAddress;
+            string shown = null;
+            settings.PropertyChanged += (sender, e) => shown ??= settings.ServerAddress;
+            settings.ServerAddress = "nicht gespeichert";
+            Assert.True(settings.HasChangings);
+            shown = null;
+
+            vm.RetrieveSetting.DoExecute(null);
+
+            Assert.Equal(stored, shown);
+            Assert.False(settings.HasChangings);
         }
     }
 }

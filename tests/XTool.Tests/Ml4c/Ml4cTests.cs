@@ -230,14 +230,7 @@ namespace XTool.Tests.Ml4c
             Assert.True(SpinWait.SpinUntil(() => run.ExexutionState != ExecutionState.Queued && run.ExexutionState != ExecutionState.Running, TimeSpan.FromSeconds(90)));
             return run;
         }
-    }
 
-    /// <summary>
-    /// The database settings of the plug-in's view, in the collection of the other tests that change them.
-    /// </summary>
-    [Collection("DatabaseSettings")]
-    public class Ml4cDatabaseSettingsTests
-    {
         [Fact]
         public void RetrieveSettingShowsTheStoredDatabaseSettings()
         {

@@ -21,6 +21,7 @@ namespace XTool.Tests.Controls
     /// The view models of 008's tool windows, run as their windows bind them. The serial devices are
     /// pseudo-terminal pairs of socat: the view model opens one end, the test talks on the other.
     /// </summary>
+    [Collection("ProgramState")]
     public class ToolWindowTests
     {
         private const string W1 = "68 2A 2A 68 08 01 72 78 56 34 12 43 04 01 07 2A 00 00 00 0C 13 45 23 01 00 4C 13 00 10 01 00 42 6C 01 31 04 6D 1E 0A 0F 35 02 FD 17 00 00 D3 16";

@@ -23,7 +23,7 @@ namespace XTool.Tests.Ml4c
     /// paths that show a message box need WPF or a serial port and are not run here; the plug-in stays behind its
     /// gate (nothing here sets <c>Usable</c> or the production flag).
     /// </summary>
-    [Collection("FunctionEvent")]
+    [Collection("ProgramState")]
     public class Ml4cTests
     {
         private static readonly string nl = Environment.NewLine;

@@ -1,44 +1,40 @@
-using System;
 using System.Linq;
 using System.Security.Cryptography;
 
 namespace BRADEZA.SolviMex.Core.HelperClasses
 {
     /// <summary>
-    /// The characters a generated key is made of.
+    /// The characters a key is made of.
     /// </summary>
     public enum Guidline
     {
-        /// <summary>Letters, digits and the printable special characters.</summary>
-        LowerUpperNumberAndSpecial,
-        /// <summary>Letters and digits.</summary>
+        /// <summary>
+        /// Letters, digits and punctuation.
+        /// </summary>
+        AllCharacters,
+
         LowerUppperAndNumber
     }
 
     /// <summary>
-    /// Random keys and passwords.
+    /// Makes random keys and passwords.
     /// </summary>
     public static class KeyGeneratorHelper
     {
-        private const string letters = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-        private const string special = "!#$%&()*+,-./:;<=>?@[]^_{|}~";
+        private const string LettersAndDigits = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+        private const string Punctuation = "!#%&()*+,-./:;<=>?[]_{}~";
 
         /// <summary>
-        /// A random key of <paramref name="length"/> characters of the guideline's set, without the characters of
-        /// <paramref name="exclude"/>, with the characters of <paramref name="wildcards"/> added to the set.
+        /// A key of <paramref name="length"/> characters of the guideline, drawn by a
+        /// cryptographic random generator, without the characters of <paramref name="excludes"/>
+        /// and with those of <paramref name="wildcards"/>.
         /// </summary>
-        public static string GetUniqueKey(int length, Guidline guidline = default, string[] exclude = null, string[] wildcards = null)
+        public static string GetUniqueKey(int length, Guidline guidline = default, string[] excludes = null, string[] wildcards = null)
         {
-            string set = guidline == Guidline.LowerUppperAndNumber ? letters : letters + special;
-            char[] excluded = string.Concat(exclude ?? Array.Empty<string>()).ToCharArray();
-            char[] chars = (set + string.Concat(wildcards ?? Array.Empty<string>())).Distinct().Where(c => !excluded.Contains(c)).ToArray();
-            return string.Create(length, chars, (key, pool) =>
-            {
-                for (int i = 0; i < key.Length; i++)
-                {
-                    key[i] = pool[RandomNumberGenerator.GetInt32(pool.Length)];
-                }
-            });
+            string characters = guidline == Guidline.LowerUppperAndNumber ? LettersAndDigits : LettersAndDigits + Punctuation;
+            characters += string.Concat(wildcards ?? new string[0]);
+            char[] allowed = characters.Except(string.Concat(excludes ?? new string[0])).ToArray();
+            return new string(Enumerable.Range(0, length).Select(x => allowed[RandomNumberGenerator.GetInt32(allowed.Length)]).ToArray());
         }
     }
 }

@@ -4,8 +4,7 @@ using System.Runtime.CompilerServices;
 namespace BRADEZA.SolviMex.Core.HelperClasses
 {
     /// <summary>
-    /// The assembly information of the library (a plug-in) whose code asks, unlike
-    /// <see cref="ApplicationAssemblyInformtion"/>, which describes the program.
+    /// The assembly information of the library that asks (a plug-in), not of the program.
     /// </summary>
     public static class LibraryAssemblyInformation
     {
@@ -21,7 +20,7 @@ namespace BRADEZA.SolviMex.Core.HelperClasses
             get
             {
                 Assembly library = Assembly.GetCallingAssembly();
-                var title = library.GetCustomAttribute<AssemblyTitleAttribute>()?.Title;
+                string title = library.GetCustomAttribute<AssemblyTitleAttribute>()?.Title;
                 return string.IsNullOrEmpty(title) ? library.GetName().Name : title;
             }
         }

@@ -61,23 +61,16 @@ namespace BRADEZA.SolviMex.Extensions
         }
 
         /// <summary>
-        /// Adds the items that the collection does not hold yet; with <paramref name="removeMissing"/> the items
-        /// of the collection that are not among the given ones are removed too (a list kept equal to a new reading).
+        /// Adds the items the collection does not hold yet (by Equals); <paramref name="clear"/>
+        /// empties the collection first.
         /// </summary>
-        public static void AddNonContainingRange<T>(this ICollection<T> collection, IEnumerable<T> items, bool removeMissing)
+        public static void AddNonContainingRange<T>(this ICollection<T> collection, IEnumerable<T> items, bool clear)
         {
-            List<T> given = new List<T>(items ?? Array.Empty<T>());
-            if (removeMissing)
+            if (clear)
             {
-                foreach (T item in new List<T>(collection))
-                {
-                    if (!given.Contains(item))
-                    {
-                        collection.Remove(item);
-                    }
-                }
+                collection.Clear();
             }
-            foreach (T item in given)
+            foreach (T item in items ?? Array.Empty<T>())
             {
                 if (!collection.Contains(item))
                 {

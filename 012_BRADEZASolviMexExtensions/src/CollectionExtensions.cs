@@ -59,5 +59,32 @@ namespace BRADEZA.SolviMex.Extensions
         {
             return Array.FindIndex(array, match);
         }
+
+        /// <summary>
+        /// Adds the items the collection does not hold yet (by Equals); <paramref name="clear"/>
+        /// empties the collection first.
+        /// </summary>
+        public static void AddNonContainingRange<T>(this ICollection<T> collection, IEnumerable<T> items, bool clear)
+        {
+            if (clear)
+            {
+                collection.Clear();
+            }
+            foreach (T item in items ?? Array.Empty<T>())
+            {
+                if (!collection.Contains(item))
+                {
+                    collection.Add(item);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The entry of the key, as key and value.
+        /// </summary>
+        public static KeyValuePair<TKey, TValue> GetEntry<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
+        {
+            return new KeyValuePair<TKey, TValue>(key, dictionary[key]);
+        }
     }
 }

@@ -33,11 +33,11 @@ namespace BRADEZA.SolviMex.Core.HelperClasses
         }
 
         /// <summary>
-        /// Reads a value of the program, or null when it is missing.
+        /// Reads a value of the program, or null when it is missing (as on a system without a registry).
         /// </summary>
         public static object ReadGlobalAppKey(HKey hive, string name)
         {
-            using (RegistryKey key = OpenHive(hive).OpenSubKey(AppKeyPath))
+            using (RegistryKey key = OpenHive(hive)?.OpenSubKey(AppKeyPath))
             {
                 return key?.GetValue(name);
             }
@@ -98,7 +98,7 @@ namespace BRADEZA.SolviMex.Core.HelperClasses
         {
             List<string> ports = new List<string>();
             Regex pattern = new Regex($"^VID_{vid}.PID_{pid}", RegexOptions.IgnoreCase);
-            using (RegistryKey enumKey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum"))
+            using (RegistryKey enumKey = Registry.LocalMachine?.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum"))
             {
                 if (enumKey == null)
                 {

@@ -1,5 +1,7 @@
 using System;
 using System.Text;
+using System.Runtime.Serialization;
+using System.Xml;
 
 namespace BRADEZA.SolviMex.Extensions
 {
@@ -170,6 +172,22 @@ namespace BRADEZA.SolviMex.Extensions
                 value = value * 100 + data[littleEndian ? data.Length - 1 - i : i].BcdToInt();
             }
             return value;
+        }
+
+        /// <summary>
+        /// The object that <see cref="CollectionExtensions.FormatBinary{T}"/> wrote; the default for
+        /// no bytes.
+        /// </summary>
+        public static T FormatBinaryToObject<T>(this byte[] data)
+        {
+            if (data == null || data.Length == 0)
+            {
+                return default;
+            }
+            using (XmlDictionaryReader reader = XmlDictionaryReader.CreateBinaryReader(data, XmlDictionaryReaderQuotas.Max))
+            {
+                return (T)new DataContractSerializer(typeof(T)).ReadObject(reader);
+            }
         }
     }
 }

@@ -27,5 +27,19 @@ namespace BRADEZA.SolviMex.Extensions
         {
             return value.ToShortDateString() + " " + value.ToShortTimeString();
         }
+
+        /// <summary>
+        /// The time still needed for <paramref name="all"/> steps when <paramref name="done"/> of
+        /// them took the time since <paramref name="start"/>; zero before the first step.
+        /// </summary>
+        public static TimeSpan EtaLeft(this DateTime start, int done, int all)
+        {
+            if (done <= 0)
+            {
+                return TimeSpan.Zero;
+            }
+            TimeSpan elapsed = DateTime.Now - start;
+            return TimeSpan.FromTicks((long)(elapsed.Ticks * ((double)(all - done) / done)));
+        }
     }
 }

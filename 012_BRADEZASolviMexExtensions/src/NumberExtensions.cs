@@ -59,5 +59,13 @@ namespace BRADEZA.SolviMex.Extensions
         {
             return int.Parse(value.ToString(CultureInfo.InvariantCulture), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
         }
+
+        /// <summary>
+        /// The share of <paramref name="all"/> that the value is, in percent (0 when all is 0).
+        /// </summary>
+        public static double CalcProgressBarPercentage(this int value, int all)
+        {
+            return all == 0 ? 0 : value * 100.0 / all;
+        }
     }
 }

@@ -109,5 +109,29 @@ namespace BRADEZA.SolviMex.Extensions
             }
             return string.Empty;
         }
+
+        /// <summary>
+        /// Reads "true"/"false" in any case or a number (0 false, any other true); false when the
+        /// text is neither.
+        /// </summary>
+        public static bool ExtendedTryParseBool(this string text, out bool value)
+        {
+            value = false;
+            if (string.IsNullOrWhiteSpace(text))
+            {
+                return false;
+            }
+            text = text.Trim();
+            if (bool.TryParse(text, out value))
+            {
+                return true;
+            }
+            if (long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out long number))
+            {
+                value = number != 0;
+                return true;
+            }
+            return false;
+        }
     }
 }

@@ -23,12 +23,12 @@ namespace MLogXPlugin.Model
         /// <summary>
         /// New instances start at 2400 baud and with communication disabled.
         /// </summary>
-        private Baudrates baudrate = Baudrates.Baud2400;
+        private Baudrates baudrate = Baudrates.TwoThousendFourHundredBaud;
         private Confirmations communicationState = Confirmations.Disabled;
         private string generationByte = string.Empty;
         private string manufacturer = string.Empty;
         private string manufacturerByte = string.Empty;
-        private VariableDataMediums medium = VariableDataMediums.Reserved;
+        private VariableDataMediums medium = VariableDataMediums.None;
         private string mediumByte = string.Empty;
         private string secondaryID = string.Empty;
 
@@ -70,7 +70,7 @@ namespace MLogXPlugin.Model
         {
             // Baudrate and DeviceNumber keep their current values. Everything else returns to the
             // unset pattern.
-            LoggingInterval = LogIntervals.QH;
+            LoggingInterval = LogIntervals.FifteenMinute;
             GenerationByte = "FF";
             DeviceNumber = DeviceNumber;
             ManufacturerByte = "FFFF";

@@ -167,9 +167,9 @@ namespace MLogXPlugin.ViewModel
                         uint value = 0;
                         if (uint.TryParse(data[i].Value, out value))
                         {
-                            // The port is stored in the edited values only, so the backup keeps
-                            // its own port for the comparison.
                             Ftp.Port = value;
+                            if (!MLogXPlugin.FactoryReset)
+                                BackupFtp.Port = Ftp.Port.DeepCopy();
                         }
                     }
                     else if (data[i].Key == MLogXCommands.FtpUsername)

@@ -3,7 +3,6 @@ using BRADEZA.SolviMex.Controls.WPF.BaseClasses;
 using BRADEZA.SolviMex.Controls.WPF.HelperClasses;
 using BRADEZA.SolviMex.Core;
 using BRADEZA.SolviMex.Core.Commands.MLogX.Model;
-using BRADEZA.SolviMex.Core.CoreResources;
 using BRADEZA.SolviMex.Core.Devices;
 using BRADEZA.SolviMex.Core.Event_Arguments;
 using BRADEZA.SolviMex.Core.HelperClasses;
@@ -235,8 +234,8 @@ namespace MLogXPlugin.ViewModel
         {
             if (!string.IsNullOrEmpty(Gprs.Apn))
             {
-                using (var iniFile = new IniFile(Environment.GetFolderPath(Environment.SpecialFolder.Personal)
-                        + @"\" + ApplicationAssemblyInformtion.AssemblyTitle + @"\Provider.ini", false))
+                using (var iniFile = new IniFile(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal),
+                        ApplicationAssemblyInformtion.AssemblyTitle, "Provider", "Provider.ini"), false))
                 {
                     iniFile.WriteToIni("User", Gprs.Username, Gprs.Apn);
                     iniFile.WriteToIni("Password", Gprs.Password, Gprs.Apn);

@@ -1,8 +1,7 @@
 namespace MLogXPlugin.ViewModel
 {
     using KellermanSoftware.CompareNetObjects;
-    using MLogXPlugin.Model;
-    using BRADEZA.SolviMex.Connection;
+    using global::MLogXPlugin.Model;
     using BRADEZA.SolviMex.Controls.WPF.BaseClasses;
     using BRADEZA.SolviMex.Controls.WPF.Collections;
     using BRADEZA.SolviMex.Controls.WPF.Dialogs.CustomMessageBox;
@@ -351,12 +350,12 @@ namespace MLogXPlugin.ViewModel
                 MainViewModel.mbusDeviceCount = (ushort)this.MBusDeviceCollection.Count;
  
                 int changedSettings = Properties.Settings.Default.ChangedSettings;
-                if (FlagsHelper.IsSet((SettingsSet)changedSettings, SettingsSet.LevelConverterPort) || MLogXPlugin.FactoryReset)
+                if (FlagsHelper.IsSet((SettingsSet)changedSettings, SettingsSet.Level) || MLogXPlugin.FactoryReset)
                 {
                     returns.Add(MLogXCommands.PegelwandlerPort, Properties.Settings.Default.LevelConverterPort.ToString());
                 }
 
-                if (FlagsHelper.IsSet((SettingsSet)changedSettings, SettingsSet.LevelConverterBaudrate) || MLogXPlugin.FactoryReset)
+                if (FlagsHelper.IsSet((SettingsSet)changedSettings, SettingsSet.Baudrate) || MLogXPlugin.FactoryReset)
                 {
                     returns.Add(MLogXCommands.PegelwandlerBaudrate, Properties.Settings.Default.LevelConverterBaudrate.ToString());
                 }

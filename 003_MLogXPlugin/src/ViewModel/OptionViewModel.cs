@@ -17,7 +17,7 @@ namespace MLogXPlugin.ViewModel
     using BRADEZA.SolviMex.Core.HelperClasses;
     using BRADEZA.SolviMex.Core.Serialisation;
     using BRADEZA.SolviMex.Extensions;
-    using MLogXPlugin.Properties;
+    using global::MLogXPlugin.Properties;
     using Ookii.Dialogs.Wpf;
     using System.IO;
 
@@ -254,7 +254,7 @@ namespace MLogXPlugin.ViewModel
                                             var recentList = new List<NetworkRecentOpen>();
                                             // Each line is split on ';' as written by the export:
                                             // one field is taken as the path with an empty
-                                            // context, two fields as context followed by path.
+                                            // context, two fields as path followed by context.
                                             // Lines with more than two fields still produce an
                                             // entry, with both values empty.
                                             foreach (var line in st)
@@ -268,8 +268,8 @@ namespace MLogXPlugin.ViewModel
                                                 }
                                                 else if (lstq.Length == 2)
                                                 {
-                                                    path = lstq[1];
-                                                    context = lstq[0];
+                                                    path = lstq[0];
+                                                    context = lstq[1];
                                                 }
 
                                                 recentList.Add(new NetworkRecentOpen(LibraryAssemblyInformation.LibraryAssemblyProduct, path, context));
@@ -303,7 +303,7 @@ namespace MLogXPlugin.ViewModel
                     Settings.Default.LevelConverterBaudrate = (int)value;
                     // The bit is ORed into the mask kept in settings, so several changes add up
                     // until the mask is reset.
-                    this.Sendingmask = this.sendingmask.Set(SettingsSet.LCBaudRate);
+                    this.Sendingmask = this.Sendingmask.AddFlag(SettingsSet.Baudrate);
                     this.NotifyPropertyChanged();
                 }
             }
@@ -321,7 +321,7 @@ namespace MLogXPlugin.ViewModel
                 {
                     this.ValidateProperty(value);
                     Settings.Default.LevelConverterPort = value;
-                    this.Sendingmask = this.sendingmask.Set(SettingsSet.LCPort);
+                    this.Sendingmask = this.Sendingmask.AddFlag(SettingsSet.Level);
                     this.NotifyPropertyChanged();
                 }
             }

@@ -24,28 +24,20 @@ using BRADEZA.SolviMex.Core;
 using BRADEZA.SolviMex.Core.Controller.Segger;
 using BRADEZA.SolviMex.Core.HelperClasses;
 using BRADEZA.SolviMex.Controls.WPF.Dialogs.CustomMessageBox;
-using BRADEZA.SolviMex.Core.DataLogger;
 using BRADEZA.SolviMex.Core.QueueHandling;
 using BRADEZA.SolviMex.Protocols.Interpreter;
 using BRADEZA.SolviMex.Controls.WPF.BaseClasses;
 using BRADEZA.SolviMex.Protocols.CommandBuilder;
 using BRADEZA.SolviMex.Core.Connection;
 using BRADEZA.SolviMex.Controls.WPF.Dialogs;
-using static BRADEZA.SolviMex.Connection.ConnectionFactory;
 using BRADEZA.SolviMex.Controls.WPF.HelperClasses;
 using BRADEZA.SolviMex.Extensions;
 using BRADEZA.SolviMex.Core.Classes;
 using BRADEZA.SolviMex.Core.Events;
-using BRADEZA.SolviMex.Core.Exceptions;
-using BRADEZA.SolviMex.Core.Forms.Dialogs;
 using BRADEZA.SolviMex.Core.Model.Production;
-using BRADEZA.SolviMex.Core.Protocols;
-using BRADEZA.SolviMex.Maths;
 using DatabaseModel = BRADEZA.SolviMex.Core.Devices.DatabaseModel;
 using Devices = BRADEZA.SolviMex.Core.Devices;
 using MLogXModel = BRADEZA.SolviMex.Core.Devices.DatabaseModel.MLogX.MLogXModel;
-using BRADEZA.SolviMex.Core.Model.Archive;
-using BRADEZA.SolviMex.Core.Model.Record;
 using BRADEZA.SolviMex.Core.Devices;
 
 namespace MLogXPlugin.ViewModel
@@ -155,7 +147,7 @@ namespace MLogXPlugin.ViewModel
             {
                 // Only one probe entry is requested, so with several probes attached only the
                 // first one listed is used.
-                flasher._JLINKARM_EMU_GetList(JLINKARM_HostIFs.HOSTIF_USB, ref deviceInfo, 1);
+                flasher._JLINKARM_EMU_GetList(JLINKARM_HostIFs.JLINKARM_HOSTIF_USB, ref deviceInfo, 1);
                 // When no probe is found the method returns false silently, and the message box
                 // below is not shown.
                 if (deviceInfo.Connection > 0)
@@ -925,15 +917,13 @@ namespace MLogXPlugin.ViewModel
                 var text = data.ToText();
                 var lines = text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
-                // lines.Any() makes this true whenever the reply has at least one non-empty line,
-                // so the TransmitFailure check on the right is only evaluated when lines is empty.
-                // On an empty reply lines.First() throws before it is ever used.
-                result = lines.Any() || lines.First().ToUpper().Contains(MLogXCommands.TransmitFailure);
+                // A reply succeeds when it has a non-empty line and its first line reports no
+                // TransmitFailure.
+                result = lines.Any() && !lines.First().ToUpper().Contains(MLogXCommands.TransmitFailure);
 
-                // lines[0] throws IndexOutOfRangeException when the reply contains only line
-                // breaks or nothing at all. Only replies whose first line contains "frei" update
-                // the SD card result.
-                if (lines[0].Contains("frei"))
+                // Only replies whose first line contains "frei" update the SD card result; a reply
+                // of line breaks only leaves it as it is.
+                if (lines.Any() && lines[0].Contains("frei"))
                 {
                     if (result)
                     {

@@ -10,7 +10,6 @@ using BRADEZA.SolviMex.Core.Event_Arguments;
 using BRADEZA.SolviMex.Core.Events;
 using BRADEZA.SolviMex.Core.HelperClasses;
 using BRADEZA.SolviMex.Extensions.ValueTypes;
-using SolviMex.Core.Devices.DeviceCommands;
 using BRADEZA.SolviMex.Controls.WPF.Dialogs.CustomMessageBox;
 
 namespace MLogXPlugin.ViewModel

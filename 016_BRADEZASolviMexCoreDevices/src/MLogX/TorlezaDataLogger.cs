@@ -47,7 +47,12 @@ namespace BRADEZA.SolviMex.Core.Devices.MLogX
             OK = 0,
             CONF = 1,
             UNCONF = 2,
-            READ_ERR = 3
+            READ_ERR = 3,
+
+            /// <summary>
+            /// The meter is not read (a new or reset entry).
+            /// </summary>
+            Disabled = 4
 
     }
 

@@ -19,6 +19,7 @@ namespace XTool.Tests.QueueHandling
     /// <summary>
     /// Device tasks published on FunctionEvent, as the plug-ins do, run by the worker that the program subscribes.
     /// </summary>
+    [Collection("FunctionEvent")]
     public class QueueWorkerTests
     {
         private static readonly byte[] SndNke = { 0x10, 0x40, 0xFE, 0x3E, 0x16 };

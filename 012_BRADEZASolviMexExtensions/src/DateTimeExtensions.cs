@@ -29,17 +29,30 @@ namespace BRADEZA.SolviMex.Extensions
         }
 
         /// <summary>
+        /// The time still needed for the bytes left, at the rate since <paramref name="start"/>; zero before
+        /// the first byte.
+        /// </summary>
+        public static TimeSpan TimeLeftG(this DateTime start, long processed, long total, DateTime now)
+        {
+            return processed > 0 ? TimeSpan.FromTicks((long)((now - start).Ticks * ((double)(total - processed) / processed))) : TimeSpan.Zero;
+        }
+
+        /// <summary>
+        /// Bytes per second since <paramref name="start"/>; zero when no time has passed.
+        /// </summary>
+        public static double CalculateTransferSpeed(this DateTime start, long processed, DateTime now)
+        {
+            double seconds = (now - start).TotalSeconds;
+            return seconds > 0 ? processed / seconds : 0;
+        }
+
+        /// <summary>
         /// The time still needed for <paramref name="all"/> steps when <paramref name="done"/> of
         /// them took the time since <paramref name="start"/>; zero before the first step.
         /// </summary>
         public static TimeSpan EtaLeft(this DateTime start, int done, int all)
         {
-            if (done <= 0)
-            {
-                return TimeSpan.Zero;
-            }
-            TimeSpan elapsed = DateTime.Now - start;
-            return TimeSpan.FromTicks((long)(elapsed.Ticks * ((double)(all - done) / done)));
+            return start.TimeLeftG(done, all, DateTime.Now);
         }
     }
 }

@@ -61,6 +61,14 @@ namespace BRADEZA.SolviMex.Extensions
         }
 
         /// <summary>
+        /// Bytes per second as a file size per second ("12,5 MB/s").
+        /// </summary>
+        public static string ToTransferSpeed(this double bytesPerSecond)
+        {
+            return ((long)bytesPerSecond).ToFileSize() + "/s";
+        }
+
+        /// <summary>
         /// The share of <paramref name="all"/> that the value is, in percent (0 when all is 0).
         /// </summary>
         public static double CalcProgressBarPercentage(this int value, int all)

@@ -12,6 +12,7 @@ using Xunit;
 
 namespace XTool.Tests.Controls
 {
+    [Collection("DatabaseSettings")]
     public class ControlsBaseTests
     {
         public class Meter

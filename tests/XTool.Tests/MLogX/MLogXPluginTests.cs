@@ -36,7 +36,7 @@ namespace XTool.Tests.MLogX
     /// plug-in class (a WPF PluginContract; its FactoryReset and Compare are read by the pages' StoreValue and
     /// ReturnValues), message boxes, dialogs, the scan's DispatcherTimer and the production page's constructor.
     /// </summary>
-    [Collection("FunctionEvent")]
+    [Collection("ProgramState")]
     public class MLogXPluginTests : IDisposable
     {
         private const string Meter3 = "1,12345678,0443,01,07,2400,15";

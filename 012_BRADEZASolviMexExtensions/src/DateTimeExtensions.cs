@@ -54,5 +54,14 @@ namespace BRADEZA.SolviMex.Extensions
             DateTime utc = value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : value;
             return (long)(utc - DateTime.UnixEpoch).TotalSeconds;
         }
+
+        /// <summary>
+        /// The time still needed for <paramref name="all"/> steps when <paramref name="done"/> of
+        /// them took the time since <paramref name="start"/>; zero before the first step.
+        /// </summary>
+        public static TimeSpan EtaLeft(this DateTime start, int done, int all)
+        {
+            return start.TimeLeftG(done, all, DateTime.Now);
+        }
     }
 }

@@ -67,5 +67,13 @@ namespace BRADEZA.SolviMex.Extensions
         {
             return ((long)bytesPerSecond).ToFileSize() + "/s";
         }
+
+        /// <summary>
+        /// The share of <paramref name="all"/> that the value is, in percent (0 when all is 0).
+        /// </summary>
+        public static double CalcProgressBarPercentage(this int value, int all)
+        {
+            return all == 0 ? 0 : value * 100.0 / all;
+        }
     }
 }

@@ -197,24 +197,11 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
         /// </summary>
         private static byte[] DecryptMode5(byte[] frame, WirelessMBusHeaderObject header, int start, byte[] key)
         {
-            List<byte> iv = new List<byte>();
-            if (header.TransportLayer is TransportLayerLongObject tpl)
-            {
-                iv.AddRange(tpl.ManufacturerBytes);
-                iv.AddRange(tpl.IdentificationNumberBytes);
-                iv.Add(tpl.GenerationByte);
-                iv.Add(tpl.MediumByte);
-            }
-            else
-            {
-                iv.AddRange(header.DataLinkLayer.ManufacturerBytes);
-                iv.AddRange(header.DataLinkLayer.IdentificationNumberBytes);
-                iv.Add(header.DataLinkLayer.GenerationByte);
-                iv.Add(header.DataLinkLayer.MediumByte);
-            }
-
-            iv.AddRange(Enumerable.Repeat(header.AccessNumber, 8));
-            DecryptionInfoObject info = new DecryptionInfoObject { UsedKey = key, InitializationVector = iv.ToArray() };
+            DataLinkLayerObject dll = header.DataLinkLayer;
+            IEnumerable<byte> iv = header.TransportLayer is TransportLayerLongObject tpl
+                ? Address(tpl.ManufacturerBytes, tpl.IdentificationNumberBytes, tpl.GenerationByte, tpl.MediumByte)
+                : Address(dll.ManufacturerBytes, dll.IdentificationNumberBytes, dll.GenerationByte, dll.MediumByte);
+            DecryptionInfoObject info = new DecryptionInfoObject { UsedKey = key, InitializationVector = iv.Concat(Enumerable.Repeat(header.AccessNumber, 8)).ToArray() };
             header.DecryptionInfoObject = info;
             return DecryptCbc(frame, start, header.Blocks, key, info);
         }
@@ -257,13 +244,12 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
         private static byte[] DecryptMode6(byte[] frame, WirelessMBusHeaderObject header, byte[] key)
         {
             ExtendedLinkLayerObject ell = header.ExtendedLinkLayer;
+            DataLinkLayerObject dll = header.DataLinkLayer;
             bool ownAddress = ell.ManufacturerBytes != null;
             int start = ell.StartIndex + (ownAddress ? 15 : 7);
-            List<byte> address = new List<byte>();
-            address.AddRange(ownAddress ? ell.ManufacturerBytes : header.DataLinkLayer.ManufacturerBytes);
-            address.AddRange(ownAddress ? ell.IdentificationNumberBytes : header.DataLinkLayer.IdentificationNumberBytes);
-            address.Add(ownAddress ? ell.GenerationByte : header.DataLinkLayer.GenerationByte);
-            address.Add(ownAddress ? ell.MediumByte : header.DataLinkLayer.MediumByte);
+            List<byte> address = new List<byte>(ownAddress
+                ? Address(ell.ManufacturerBytes, ell.IdentificationNumberBytes, ell.GenerationByte, ell.MediumByte)
+                : Address(dll.ManufacturerBytes, dll.IdentificationNumberBytes, dll.GenerationByte, dll.MediumByte));
             address.Add(ell.CommunicationControlField);
             address.AddRange(ell.SessionNumberBytes);
             address.AddRange(new byte[] { 0x00, 0x00 });
@@ -324,6 +310,15 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
             }
 
             return info.DecryptedData.Concat(frame.Skip(start + length)).ToArray();
+        }
+
+        /// <summary>
+        /// Manufacturer, identification number, version and type: the address that the IV of mode 5
+        /// and the counter block of mode 6 begin with.
+        /// </summary>
+        private static IEnumerable<byte> Address(byte[] manufacturer, byte[] id, byte version, byte medium)
+        {
+            return manufacturer.Concat(id).Concat(new[] { version, medium });
         }
 
         private static byte[] Cmac(byte[] key, byte[] message)

@@ -89,7 +89,8 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
             // it is the frame of a record being decoded (its timestamp is then held).
             foreach (byte[] item in GetTelegramData(data))
             {
-                valid = (GetMBusProtocol(item) != item || mlogXData != null) && base.Validate(GetMBusProtocol(item));
+                byte[] frame = GetMBusProtocol(item);
+                valid = (frame != item || mlogXData != null) && base.Validate(frame);
                 if (valid)
                     break;
             }

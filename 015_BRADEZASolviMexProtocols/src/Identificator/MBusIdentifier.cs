@@ -46,10 +46,7 @@ namespace BRADEZA.SolviMex.Protocols.Identificator
                             MBusMeterDescriptor descriptor = (MBusMeterDescriptor)serializer.Deserialize(stream);
                             foreach (MBusTelegramObject telegram in descriptor.Telegrams)
                             {
-                                using (MBusIdentifier identifier = new MBusIdentifier())
-                                {
-                                    hashLookup[string.IsNullOrEmpty(telegram.TelegramHash) ? identifier.ComputeMD5Hash(telegram) : telegram.TelegramHash] = telegram;
-                                }
+                                hashLookup[string.IsNullOrEmpty(telegram.TelegramHash) ? telegram.ComputeHash() : telegram.TelegramHash] = telegram;
                             }
                         }
                     }

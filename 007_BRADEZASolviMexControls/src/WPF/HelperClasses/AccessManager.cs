@@ -13,8 +13,6 @@ namespace BRADEZA.SolviMex.Controls.WPF.HelperClasses
         private static AccessManager instance;
 
         private AccessLevel accessLevel;
-        private bool isCloud;
-        private bool isNormalDevice = true;
 
         private AccessManager()
         {
@@ -57,31 +55,15 @@ namespace BRADEZA.SolviMex.Controls.WPF.HelperClasses
         }
 
         /// <summary>
-        /// Whether the device being set up is a cloud device; false until the program says so.
+        /// Whether the device being set up is a cloud device; nothing in the program marks one, so false.
         /// </summary>
-        public bool IsCloud
-        {
-            get { return isCloud; }
-            set
-            {
-                isCloud = value;
-                NotifyPropertyChanged(nameof(IsCloud));
-            }
-        }
+        public bool IsCloud { get; }
 
         /// <summary>
-        /// Whether the device being set up takes the network settings of the pages; true until the program says
-        /// otherwise.
+        /// Whether the device being set up takes the network settings of the pages; nothing in the program says
+        /// otherwise, so true.
         /// </summary>
-        public bool IsNormalDevice
-        {
-            get { return isNormalDevice; }
-            set
-            {
-                isNormalDevice = value;
-                NotifyPropertyChanged(nameof(IsNormalDevice));
-            }
-        }
+        public bool IsNormalDevice { get; } = true;
 
         /// <summary>
         /// A cloud device set up in the production view.

@@ -8,7 +8,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.CustomControls
 {
     /// <summary>
     /// A text block that shows <see cref="FullText"/> with each occurrence of <see cref="HighlightText"/> (case
-    /// ignored) on the <see cref="HighlightBrush"/>.
+    /// ignored) on yellow.
     /// </summary>
     public class HighlightingTextBlock : TextBlock
     {
@@ -17,9 +17,6 @@ namespace BRADEZA.SolviMex.Controls.WPF.CustomControls
 
         public static readonly DependencyProperty HighlightTextProperty =
             DependencyProperty.Register("HighlightText", typeof(string), typeof(HighlightingTextBlock), new PropertyMetadata(string.Empty, OnTextChanged));
-
-        public static readonly DependencyProperty HighlightBrushProperty =
-            DependencyProperty.Register("HighlightBrush", typeof(Brush), typeof(HighlightingTextBlock), new PropertyMetadata(Brushes.Yellow, OnTextChanged));
 
         public string FullText
         {
@@ -31,12 +28,6 @@ namespace BRADEZA.SolviMex.Controls.WPF.CustomControls
         {
             get => (string)GetValue(HighlightTextProperty);
             set => SetValue(HighlightTextProperty, value);
-        }
-
-        public Brush HighlightBrush
-        {
-            get => (Brush)GetValue(HighlightBrushProperty);
-            set => SetValue(HighlightBrushProperty, value);
         }
 
         private static void OnTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -51,7 +42,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.CustomControls
                  found = text.IndexOf(part, start, StringComparison.OrdinalIgnoreCase))
             {
                 block.Inlines.Add(new Run(text.Substring(start, found - start)));
-                block.Inlines.Add(new Run(part.Length == 0 ? string.Empty : text.Substring(found, part.Length)) { Background = block.HighlightBrush });
+                block.Inlines.Add(new Run(text.Substring(found, part.Length)) { Background = Brushes.Yellow });
                 start = found + part.Length;
             }
             block.Inlines.Add(new Run(text.Substring(start)));

@@ -13,9 +13,6 @@ namespace BRADEZA.SolviMex.Controls.WPF.CustomControls
         public static readonly DependencyProperty ValueProperty =
             DependencyProperty.Register("Value", typeof(double), typeof(ColoredTextProgressBar), new PropertyMetadata(0d));
 
-        public static readonly DependencyProperty MaximumProperty =
-            DependencyProperty.Register("Maximum", typeof(double), typeof(ColoredTextProgressBar), new PropertyMetadata(100d));
-
         public static readonly DependencyProperty TextProperty =
             DependencyProperty.Register("Text", typeof(string), typeof(ColoredTextProgressBar), new PropertyMetadata(string.Empty));
 
@@ -23,7 +20,6 @@ namespace BRADEZA.SolviMex.Controls.WPF.CustomControls
         {
             var bar = new ProgressBar();
             bar.SetBinding(RangeBase.ValueProperty, new Binding(nameof(Value)) { Source = this });
-            bar.SetBinding(RangeBase.MaximumProperty, new Binding(nameof(Maximum)) { Source = this });
             bar.SetBinding(ForegroundProperty, new Binding(nameof(Foreground)) { Source = this });
             var text = new TextBlock
             {
@@ -36,18 +32,12 @@ namespace BRADEZA.SolviMex.Controls.WPF.CustomControls
         }
 
         /// <summary>
-        /// How far the bar is filled, from 0 to <see cref="Maximum"/>.
+        /// How far the bar is filled, from 0 to 100.
         /// </summary>
         public double Value
         {
             get => (double)GetValue(ValueProperty);
             set => SetValue(ValueProperty, value);
-        }
-
-        public double Maximum
-        {
-            get => (double)GetValue(MaximumProperty);
-            set => SetValue(MaximumProperty, value);
         }
 
         /// <summary>

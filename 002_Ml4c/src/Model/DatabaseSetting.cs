@@ -104,14 +104,13 @@ namespace Ml4c.Model
 		}
 
 		/// <summary>
-		/// The flag is cleared and bindings notified before Reload runs, so a re-read during
-		/// notification may still see the unsaved values.
+		/// Reloads the stored values, then clears the flag and notifies the bindings.
 		/// </summary>
 		public void Restore()
 		{
+			DatabaseSettings.Default.Reload();
 			this.HasChangings = false;
 			base.NotifyAllProperties();
-			DatabaseSettings.Default.Reload();
 		}
 	}
 }

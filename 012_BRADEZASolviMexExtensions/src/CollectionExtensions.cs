@@ -34,21 +34,6 @@ namespace BRADEZA.SolviMex.Extensions
         }
 
         /// <summary>
-        /// Removes each of the items from the list (the first equal entry of each).
-        /// </summary>
-        public static void RemoveRange<T>(this List<T> list, IEnumerable<T> items)
-        {
-            if (items == null)
-            {
-                return;
-            }
-            foreach (T item in items)
-            {
-                list.Remove(item);
-            }
-        }
-
-        /// <summary>
         /// Runs the action for each item of the array.
         /// </summary>
         public static void ForEach<T>(this T[] array, Action<T> action)

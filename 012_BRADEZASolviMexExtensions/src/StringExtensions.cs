@@ -71,16 +71,7 @@ namespace BRADEZA.SolviMex.Extensions
         /// </summary>
         public static bool ToBoolean(this string text)
         {
-            if (string.IsNullOrWhiteSpace(text))
-            {
-                return false;
-            }
-            text = text.Trim();
-            if (bool.TryParse(text, out bool flag))
-            {
-                return flag;
-            }
-            return long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out long number) && number != 0;
+            return text.ExtendedTryParseBool(out bool value) && value;
         }
 
         /// <summary>

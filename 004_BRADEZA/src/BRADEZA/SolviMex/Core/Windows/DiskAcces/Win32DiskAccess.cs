@@ -38,11 +38,7 @@ namespace BRADEZA.SolviMex.Core.Windows.DiskAcces
             if (physicalPath != drive)
             {
                 this.volume = NativeMethods.Open(NativeMethods.DevicePath(drive), NativeMethods.GenericRead | NativeMethods.GenericWrite);
-                if (!NativeMethods.Control(this.volume, NativeMethods.FsctlLockVolume, null)
-                    || !NativeMethods.Control(this.volume, NativeMethods.FsctlDismountVolume, null))
-                {
-                    throw new Win32Exception();
-                }
+                new USBEjectHelper().DisMount(this.volume);
             }
             this.disk = NativeMethods.Open(physicalPath, NativeMethods.GenericRead | NativeMethods.GenericWrite);
         }

@@ -10,12 +10,12 @@ namespace BRADEZA.SolviMex.Core.Commands.MLogX.Model
     public class GprsValues : ModelBase
     {
         private string username;
-        private string password = string.Empty;
+        private string password;
         private string dnsAdress;
         private int signalStrength;
         private string imei;
         private string apn;
-        private string pin = string.Empty;
+        private string pin;
         private string ipAdress;
 
         public GprsValues()

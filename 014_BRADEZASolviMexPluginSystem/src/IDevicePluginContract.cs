@@ -9,10 +9,6 @@ namespace BRADEZA.SolviMex.PluginSystem
     {
         string DllName { get; }
 
-        bool PossibleCloud { get; }
-
-        string Title { get; }
-
         bool HasSettings { get; }
 
         bool Usable { get; set; }
@@ -22,10 +18,6 @@ namespace BRADEZA.SolviMex.PluginSystem
         void RefuseSettings();
 
         void SaveSettings();
-
-        bool ShowMsg(bool d);
-
-        void LoadFirmware();
 
         void OnSettingsActualized();
 

@@ -9,6 +9,10 @@ namespace BRADEZA.SolviMex.PluginSystem
     {
         string DllName { get; }
 
+        bool PossibleCloud { get; }
+
+        string Title { get; }
+
         bool HasSettings { get; }
 
         bool Usable { get; set; }
@@ -18,6 +22,10 @@ namespace BRADEZA.SolviMex.PluginSystem
         void RefuseSettings();
 
         void SaveSettings();
+
+        bool ShowMsg(bool d);
+
+        void LoadFirmware();
 
         void OnSettingsActualized();
 

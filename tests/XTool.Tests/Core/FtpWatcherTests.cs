@@ -1,6 +1,7 @@
 using BRADEZA.SolviMex.Core.Ftp;
 using Cv = ReportingService.DataSourceConnector.Channels;
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -72,6 +73,35 @@ namespace XTool.Tests.Core
             Assert.True(raised.Wait(TimeSpan.FromSeconds(10)));
             watcher.StopWatching();
             Assert.Equal(("new.csv", "watch", "127.0.0.1:" + port), (args.RemoteFile, args.RemoteFolder, args.Host));
+
+            watcher.FileNamePattern = "a*";
+            Assert.Equal("a.csv", Assert.Single(watcher.GetDetailedFileList("in")).FileName);
+        }
+
+        /// <summary>
+        /// In a folder that holds a file, the files that come in are each reported once, though they come
+        /// within the minute (the LIST dates' resolution) of the check before them.
+        /// </summary>
+        [Fact]
+        public void FtpFileSystemWatcherReportsEachNewFileOnce()
+        {
+            int port = LocalPeer.FreePort();
+            using var server = StartServer(port);
+            using var watcher = new FtpFileSystemWatcher("127.0.0.1:" + port, User, password, "watch", useSsl: false);
+            var reported = new ConcurrentQueue<string>();
+            watcher.DataAvailable += (s, e) => reported.Enqueue(e.RemoteFile);
+            // Early in a minute, so that the checks (every second) and the files below share it.
+            SpinWait.SpinUntil(() => DateTime.UtcNow.Second is >= 1 and < 50);
+            File.WriteAllBytes(Path.Combine(root, "watch", "old.csv"), content);
+            watcher.StartWatching();
+
+            Assert.True(SpinWait.SpinUntil(() => reported.Contains("old.csv"), TimeSpan.FromSeconds(10)));
+            PutNewFile();
+            Assert.True(SpinWait.SpinUntil(() => reported.Contains("new.csv"), TimeSpan.FromSeconds(10)));
+            File.WriteAllBytes(Path.Combine(root, "watch", "later.csv"), content);
+            Assert.True(SpinWait.SpinUntil(() => reported.Contains("later.csv"), TimeSpan.FromSeconds(10)));
+            watcher.StopWatching();
+            Assert.Equal(new[] { "old.csv", "new.csv", "later.csv" }, reported);
         }
 
         [Fact]

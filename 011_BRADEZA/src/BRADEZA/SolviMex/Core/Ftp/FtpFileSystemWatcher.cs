@@ -57,6 +57,11 @@ namespace BRADEZA.SolviMex.Core.Ftp
         /// </summary>
         private int sendBufferSize = 2048;
 
+        /// <summary>
+        /// The files of the last check, by name and LIST date
+        /// </summary>
+        private HashSet<Tuple<string, DateTime>> lastListed = new HashSet<Tuple<string, DateTime>>();
+
         #endregion Fields
 
         #region Constructors
@@ -208,7 +213,7 @@ namespace BRADEZA.SolviMex.Core.Ftp
         /// Gets or sets the last watch.
         /// </summary>
         /// <value>
-        /// The last watch.
+        /// The LIST date (server clock) of the newest file reported; older files are not reported.
         /// </value>
         public DateTime LastWatch { get; set; }
 
@@ -664,9 +669,10 @@ namespace BRADEZA.SolviMex.Core.Ftp
             {
                 for (int i = 0; i < allFiles.Length; i++)
                 {
-                    if (string.IsNullOrEmpty(FileNamePattern) || (!string.IsNullOrEmpty(FileNamePattern) && Regex.IsMatch(allFiles[i], CreateRegex(FileNamePattern))))
+                    FtpFileDirectoryInfo info = new FtpFileDirectoryInfo(allFiles[i]);
+                    if (string.IsNullOrEmpty(FileNamePattern) || (!string.IsNullOrEmpty(FileNamePattern) && Regex.IsMatch(info.FileName ?? string.Empty, CreateRegex(FileNamePattern))))
                     {
-                        yield return new FtpFileDirectoryInfo(allFiles[i]);
+                        yield return info;
                     }
                 }
             }
@@ -837,16 +843,24 @@ namespace BRADEZA.SolviMex.Core.Ftp
                         {
                             return;
                         }
+                        // LIST dates have minute resolution and the server's clock, so LastWatch keeps the newest
+                        // reported date, and a file of that minute is new unless the last check listed it.
+                        var listed = new HashSet<Tuple<string, DateTime>>();
+                        var newest = LastWatch;
                         foreach (FtpFileDirectoryInfo info in fileInfo)
                         {
                             var fileDate = info.FileDate;
-                            if (!info.IsDirectory && fileDate > LastWatch)
+                            var entry = Tuple.Create(info.FileName, fileDate);
+                            if (!info.IsDirectory && fileDate >= LastWatch && !lastListed.Contains(entry))
                             {
                                 FtpFilSystemEventArgs args = new FtpFilSystemEventArgs(info.FileName, LocationToWatch, Host);
                                 OnDataAvailable(args);
+                                newest = fileDate > newest ? fileDate : newest;
                             }
+                            listed.Add(entry);
                         }
-                        LastWatch = e.SignalTime;
+                        LastWatch = newest;
+                        lastListed = listed;
                     }
                 }
                 catch

@@ -13,7 +13,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows;
 public class HyperTerminalVm : INotifyPropertyChanged, IDisposable
 {
 	/// <summary>
-	/// Starts signaled, so the first close does not wait for the handler.
+	/// Starts signaled and is signaled again after each close, so a close does not wait for the handler.
 	/// </summary>
 	private AutoResetEvent okToClose = new(true);
 	private bool enableLf;
@@ -340,6 +340,8 @@ public class HyperTerminalVm : INotifyPropertyChanged, IDisposable
 			Port.DataReceived -= Port_DataReceived;
 			okToClose.WaitOne(new TimeSpan(0, 0, 10));
 			Port.Close();
+			isClosing = false;
+			okToClose.Set();
 		}
 		else
 		{

@@ -851,12 +851,17 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                     this.Mbus.Hash = telegram.TelegramHash;
                 }
 
-                // Generation and manufacturer bytes are taken only from variable-data headers.
+                // Generation and manufacturer bytes are taken from variable-data and wireless headers.
                 // With any other header type the model keeps its earlier values for these fields.
                 if (telegram.Header is MBusVariableDataHeaderObject)
                 {
                     this.Mbus.Gen = ((MBusVariableDataHeaderObject)telegram.Header).GenerationByte;
                     this.Mbus.ManuBytes = ((MBusVariableDataHeaderObject)telegram.Header).ManufacturerBytes;
+                }
+                else if (telegram.Header is WirelessMBusHeaderObject)
+                {
+                    this.Mbus.Gen = ((WirelessMBusHeaderObject)telegram.Header).GenerationByte;
+                    this.Mbus.ManuBytes = ((WirelessMBusHeaderObject)telegram.Header).ManufacturerBytes;
                 }
 
                 // Ensure the header

@@ -119,6 +119,13 @@ namespace XTool.Tests.Controls
 
             vm.WindowClosingCommand.DoExecute(null);
             Assert.False(vm.Port.IsOpen);
+
+            vm.OpenCloseCommand.DoExecute(null);
+            Assert.True(vm.Port.IsOpen);
+            var closing = Stopwatch.StartNew();
+            vm.OpenCloseCommand.DoExecute(null);
+            Assert.False(vm.Port.IsOpen);
+            Assert.True(closing.Elapsed < TimeSpan.FromSeconds(5), "the second close waited");
         }
 
         /// <summary>
@@ -266,6 +273,16 @@ namespace XTool.Tests.Controls
             Assert.Equal("ABC (4304)", model.Manufacturer);
             Assert.Equal("7 - Wasser", model.Medium);
             Assert.Equal("1 (01)", model.Generation);
+
+            // AddToView (WPF window, not run here) fills the model from the wireless header; a description
+            // built from it as CreateTelegram builds it hashes as the meter's telegram.
+            var header = Assert.IsType<WirelessMBusHeaderObject>(telegram.Header);
+            var description = new MBusTelegramObject { TelegramHashVersion = 1 };
+            description.Header.ManufacturerBytes = header.ManufacturerBytes;
+            description.Header.MediumByte = telegram.Header.MediumByte;
+            ((MBusVariableDataHeaderObject)description.Header).GenerationByte = header.GenerationByte;
+            description.DataObjects.AddRange(telegram.DataObjects);
+            Assert.Equal(telegram.ComputeHash(), description.ComputeHash());
         }
 
         /// <summary>

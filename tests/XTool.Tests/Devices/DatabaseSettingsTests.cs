@@ -46,6 +46,21 @@ namespace XTool.Tests.Devices
         }
 
         [Fact]
+        public void PasswordClearedOnThePageMeansTheBuiltInAccount()
+        {
+            var settings = DatabaseAbstraction.Instance;
+            try
+            {
+                settings.Password = string.Empty;
+                Assert.Equal("<password>", new SqlConnectionStringBuilder(DatabaseAbstraction.ConnectionString).Password);
+            }
+            finally
+            {
+                settings.Restore();
+            }
+        }
+
+        [Fact]
         public void RestoreDropsUnsavedChangesBeforeTheViewsAreTold()
         {
             var settings = DatabaseAbstraction.Instance;

@@ -68,7 +68,7 @@ namespace BRADEZA.SolviMex.Core.HelperClasses
         }
 
         /// <summary>
-        /// Plain text here; the settings hold only the encoded form.
+        /// Plain text here; the settings hold only the encoded form, or empty for the built-in account.
         /// </summary>
         public string Password
         {
@@ -83,7 +83,7 @@ namespace BRADEZA.SolviMex.Core.HelperClasses
             {
                 using (var crypt = new TripleDESCryptoService())
                 {
-                    DatabaseSettings.Default.Password = crypt.EncodeAsString(value);
+                    DatabaseSettings.Default.Password = string.IsNullOrEmpty(value) ? string.Empty : crypt.EncodeAsString(value);
                     NotifyPropertyChanged(nameof(Password));
                 }
             }

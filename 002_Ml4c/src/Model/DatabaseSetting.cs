@@ -77,7 +77,7 @@ namespace Ml4c.Model
 			{
 				using (TripleDESCryptoService crypt = new TripleDESCryptoService())
 				{
-					DatabaseSettings.Default.Password = crypt.EncodeAsString(value);
+					DatabaseSettings.Default.Password = string.IsNullOrEmpty(value) ? string.Empty : crypt.EncodeAsString(value);
 					this.NotifyPropertyChanged("Password");
 				}
 			}

@@ -1837,7 +1837,8 @@ namespace Ml4c.ViewModel
                     {
                         #region Request IP-Adress
 
-                        WorkerContext wc = new WorkerContext() { SilentMode = true };
+                        WorkerContext wc = new WorkerContext() { SilentMode = true, CloseConnetion = false };
+                        wc.CallBack = (p) => this.conn.IsTunnled = true;
                         List<QueueItem> waitTasks = new List<QueueItem>();
 
                         QueueItem localIpCommand =

@@ -1,3 +1,4 @@
+using BRADEZA.SolviMex.Core.Connection;
 using BRADEZA.SolviMex.Core.Cryptography;
 using BRADEZA.SolviMex.Core.Events;
 using BRADEZA.SolviMex.Core.HelperClasses;
@@ -12,6 +13,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
@@ -229,6 +231,48 @@ namespace XTool.Tests.Ml4c
             WorkerContext run = published;
             Assert.True(SpinWait.SpinUntil(() => run.ExexutionState != ExecutionState.Queued && run.ExexutionState != ExecutionState.Running, TimeSpan.FromSeconds(90)));
             return run;
+        }
+
+        /// <summary>
+        /// The IP query on the console: unanswered, it leaves the console open and hands it back to the watch. The
+        /// console is a TCP link to the test (a serial port would be a pseudo-terminal here, which takes no DTR); an
+        /// answer goes to the query's CallBackSending, which shows a message box and needs WPF, so none is sent.
+        /// </summary>
+        [Fact]
+        public void IpQueryLeavesTheConsoleOpenAndBackWithTheWatch()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var functionEvent = EventAggregatorHelper.Current.GetEvent<FunctionEvent>();
+            var finished = new ManualResetEventSlim();
+            var worker = new QueueWorker();
+            var token = functionEvent.Subscribe(c => { c.FinishedCallBack.Add(s => finished.Set()); worker.Enqueue(c); });
+            var vm = new MainViewModel();
+            var console = new EthernetConnection("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port) { IsTunnled = true };
+            typeof(MainViewModel).GetField("conn", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(vm, console);
+            try
+            {
+                vm.DeviceCon.RootPw = "geheim";
+                vm.OpenConsoleCommand.DoExecute(null);
+                using TcpClient peer = listener.AcceptTcpClient();
+
+                vm.CallIPCommand.DoExecute(null);
+
+                Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
+                string query = "\nroot\ngeheim\n/usr/local/getipaddress.sh\n";
+                byte[] received = new byte[query.Length];
+                peer.GetStream().ReadExactly(received);
+                Assert.Equal(query, received.ToText());
+                Assert.True(vm.IsConnected);
+                Assert.True(console.IsTunnled);
+            }
+            finally
+            {
+                functionEvent.Unsubscribe(token);
+                console.Dispose();
+                listener.Stop();
+                ML4CSettings.Default.Reset();
+            }
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using BRADEZA.SolviMex.Controls.WPF;
 using BRADEZA.SolviMex.Core.HelperClasses;
@@ -81,7 +82,9 @@ namespace MLogXPlugin
             var menu = new MenuItem { Header = Strings.Menu_Parametrization };
             menu.Items.Add(new MenuItem { Header = Strings.Menu_Parametrization_Read, Command = viewModel.ReadCommand });
             menu.Items.Add(new MenuItem { Header = Strings.Menu_Parametrization_Send, Command = viewModel.SendCommand });
-            menu.Items.Add(new MenuItem { Header = Strings.Menu_Parametrization_Save, Command = viewModel.SaveCommand });
+            var save = new MenuItem { Header = Strings.Menu_Parametrization_Save, Command = viewModel.SaveCommand };
+            save.SetBinding(MenuItem.IsEnabledProperty, new Binding(nameof(Settings.CanFileExport)) { Source = Settings.Default });
+            menu.Items.Add(save);
             menu.Items.Add(new MenuItem { Header = Strings.Menu_Parametrization_Resore, Command = viewModel.RestoreCommand });
             menu.Items.Add(factoryDefault);
             return new ObservableCollection<MenuItem> { menu };

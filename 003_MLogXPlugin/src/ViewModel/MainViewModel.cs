@@ -155,7 +155,7 @@ namespace MLogXPlugin.ViewModel
                     {
                         Save(dialog.FileName);
                     }
-                }, Settings.Default.CanFileExport);
+                }, true);
             }
         }
 

@@ -1225,7 +1225,7 @@ namespace MLogXPlugin.ViewModel
 
                             if (string.IsNullOrEmpty(strAddIp))
                             {
-                                strAddIp = Settings.Default.NetworkAdress;
+                                strAddIp = Settings.Default.NetworkAdress.Split(',')[0].Trim();
                             }
 
                             Ping pingSender = new Ping();

@@ -14,9 +14,10 @@ namespace BRADEZA.SolviMex.Core.Controller.Segger
     public class SeggerProgrammer : IDisposable
     {
         /// <summary>
-        /// The vendor's library, found beside the program or on the search path.
+        /// The vendor's library for the process (JLink_x64.dll in a 64-bit one, JLinkARM.dll otherwise),
+        /// found beside the program or on the search path.
         /// </summary>
-        public const string LibraryName = "JLinkARM.dll";
+        public static readonly string LibraryName = Environment.Is64BitProcess ? "JLink_x64.dll" : "JLinkARM.dll";
 
         private IntPtr library;
 

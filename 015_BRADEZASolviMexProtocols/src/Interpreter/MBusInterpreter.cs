@@ -765,7 +765,7 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 
 				int tariff = dif.Tariff + 1;
 
-				switch (vif.Value)
+				switch (vif.Value is 0xFB or 0xFD ? vif.Value : vif.Value & 0x7F)
 				{
 					case 0x00:
 						resultBuilder.Append($"1.8.{tariff}#/1000000");
@@ -1472,12 +1472,18 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 							retValue = CalcValueWithFactor(item) / 1000;
 							unitValue = VifUnits.PowerkW;
 						}
-						else if (item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + VifUnits.VolumeFlowm3min)
+						else if (item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + "l" || item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + "l/h")
+						{
+							// Litre-based units: Factor is in m³, so the value is m³ or m³/h already.
+							retValue = CalcValueWithFactor(item);
+							unitValue = item.RelatedVif.Unit.EndsWith('l') ? VifUnits.Volumem3 : VifUnits.VolumeFlowm3h;
+						}
+						else if (item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + VifUnits.VolumeFlowm3min || item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + "l/min")
 						{
 							retValue = CalcValueWithFactor(item) * 60;
 							unitValue = VifUnits.VolumeFlowm3h;
 						}
-						else if (item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + VifUnits.VolumeFlowm3s)
+						else if (item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + VifUnits.VolumeFlowm3s || item.RelatedVif.Unit == item.RelatedVif.UnitPrefix + "l/sek")
 						{
 							// Example: 0.5 m³/s × 3600 → 1800 m³/h.
 							retValue = CalcValueWithFactor(item) * 60 * 60;

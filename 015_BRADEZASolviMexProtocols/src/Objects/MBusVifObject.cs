@@ -235,7 +235,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
                break;
             case -2:
-               if (Value == 0x14 || Value == 0x94)
+               if (VifIntegralValue is VifIntegralValues.Volumem3 or VifIntegralValues.VolumeFlowm3H or VifIntegralValues.VolumeFlowm3Min or VifIntegralValues.VolumeFlowm3S)
                   unit = "10 ";
                else if (Value != 0x59 && Value != 0x65)
                   unit = "10 m";
@@ -244,7 +244,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
                break;
             case -3:
-               if (Value != 0x13 && Value != 0x93 && Value != 0x3B)
+               if (VifIntegralValue is not (VifIntegralValues.Volumem3 or VifIntegralValues.VolumeFlowm3H or VifIntegralValues.VolumeFlowm3Min or VifIntegralValues.VolumeFlowm3S))
                {
                   if (Value == 0xFB && Vifes.Count > 0 && ((Vifes[0].Value & 127) >= 0x2C) && ((Vifes[0].Value & 127) < 0x30))
                      unit = "0,1 ";
@@ -260,10 +260,10 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                break;
             case -4:
                // For volume values, GetUnit switches to litres between 1e-6 and 1e-2, so the
-               // prefix here is relative to litres. Example: 1e-4 m³ is shown as "0,1 m" followed
+               // prefix here is relative to litres. Example: 1e-4 m³ is shown as "100 m" followed
                // by "l".
                if (VifIntegralValue == VifIntegralValues.VolumeFlowm3H || VifIntegralValue == VifIntegralValues.VolumeFlowm3Min || VifIntegralValue == VifIntegralValues.VolumeFlowm3S || VifIntegralValue == VifIntegralValues.Volumem3)
-                  unit = "0,1 m";
+                  unit = "100 m";
                else if (Value != 0x13 && Value != 0x93 && Value != 0x3B)
                   unit = "100 μ";
                else
@@ -272,7 +272,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                break;
             case -5:
                if (VifIntegralValue == VifIntegralValues.VolumeFlowm3H || VifIntegralValue == VifIntegralValues.VolumeFlowm3Min || VifIntegralValue == VifIntegralValues.VolumeFlowm3S || VifIntegralValue == VifIntegralValues.Volumem3)
-                  unit = "0,01 m";
+                  unit = "10 m";
                else if (Value != 0x13 && Value != 0x93 && Value != 0x3B)
                   unit = "10 μ";
                else
@@ -281,7 +281,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                break;
             case -6:
                if (VifIntegralValue == VifIntegralValues.VolumeFlowm3H || VifIntegralValue == VifIntegralValues.VolumeFlowm3Min || VifIntegralValue == VifIntegralValues.VolumeFlowm3S || VifIntegralValue == VifIntegralValues.Volumem3)
-                  unit = "0,001 m";
+                  unit = "m";
                else if (Value != 0x13 && Value != 0x93 && Value != 0x3B)
                   unit = "μ";
                else
@@ -329,9 +329,9 @@ namespace BRADEZA.SolviMex.Protocols.Objects
          string result = string.Empty;
 
          // The sum is multiplied by Factor, which already includes the codes 120 to 123, so for
-         // those codes the scale is applied twice.
+         // those codes the scale is applied twice. On GetUnit's litre base the scale is in litres.
          if (vifeFactor > 0)
-            result = $"{Factor * vifeFactor} ";
+            result = $"{Factor * vifeFactor * (GetUnit().StartsWith('l') ? 1000 : 1)} ";
          else
             result = result + unit;
 

@@ -153,7 +153,7 @@ namespace BRADEZA.SolviMex.Protocols.StxEtx
             var mod = new Dictionary<string, object>();
 
             // Byte 0 is skipped, and the two frequencies each take two bytes.
-            if (data.Length == 4)
+            if (data.Length == 5)
             {
                 mod.Add(Commands.WMbus_FrequenceT, data.GetSubArray(1, 2));
                 mod.Add(Commands.WMbus_FrequenceS, data.GetSubArray(3, 2));
@@ -187,7 +187,7 @@ namespace BRADEZA.SolviMex.Protocols.StxEtx
                         }
                         else
                         {
-                            return null;
+                            return new Dictionary<string, object>();
                         }
 
                     }
@@ -204,8 +204,7 @@ namespace BRADEZA.SolviMex.Protocols.StxEtx
                         return GetHfFrequencies(data);
                     }
                 default:
-                    // Unknown commands give null InterpretedData, so callers must check for it.
-                    return null;
+                    return new Dictionary<string, object>();
             }
         }
     }

@@ -28,6 +28,8 @@ namespace XTool.Tests.Protocols
         private const string WM5 = "1E 44 43 04 78 56 34 12 01 07 7A 2A 00 10 05 AC B3 85 2B 88 D7 8E 51 48 8F 49 05 C9 5F 55 77";
         private const string C1 = "68 2D 2D 68 08 02 72 11 22 33 44 43 04 01 31 05 00 00 00 0D FD 3B 1A 44 43 04 78 56 34 12 01 07 7A 2A 00 00 00 0C 13 45 23 01 00 04 6D 1E 0A 0F 35 B3 16";
         private const string Key = "000102030405060708090A0B0C0D0E0F";
+        // Water meter: 123456 x 10^-2 m³ (VIF 14), 300 x 10^-3 m³/min (VIF 44), 10000 x 10^-3 m³ with VIFE 74 (x 10^-2).
+        private const string W3 = "68 20 20 68 08 01 72 78 56 34 12 43 04 01 07 2B 00 00 00 0C 14 56 34 12 00 02 44 2C 01 0C 93 74 00 00 01 00 4C 16";
 
         private static IInterpreter Pick(byte[] data)
         {
@@ -121,6 +123,30 @@ namespace XTool.Tests.Protocols
             Assert.Equal("m³/h", records[6].Unit);
             // Manufacturer data: the bytes after the DIF up to the checksum.
             Assert.Equal(new byte[] { 1, 2, 3 }, records[7].RelatedRawData);
+        }
+
+        [Fact]
+        public void LitreVolumesAndFlowsShowTheirScaleAndNormaliseToCubicMetres()
+        {
+            var telegram = Read(W3).Single();
+            var records = telegram.DataObjects;
+            Assert.Equal("10 l", records[0].Unit);
+            Assert.Equal("l/min", records[1].Unit);
+            Assert.Equal("0.01 l", records[2].Unit.Replace(',', '.'));
+
+            telegram.NormalizeValue();
+            Assert.Equal(1234.56, records[0].MbusValue);
+            Assert.Equal("m³", records[0].Unit);
+            Assert.Equal(18.0, records[1].MbusValue);
+            Assert.Equal("m³/h", records[1].Unit);
+            Assert.Equal(0.1, records[2].MbusValue);
+            Assert.Equal("m³", records[2].Unit);
+        }
+
+        [Fact]
+        public void VifFollowedByAnExtensionGetsTheObisCodeOfItsQuantity()
+        {
+            Assert.Equal("8-1:80.8.1#/1000", Read(W3).Single().DataObjects[2].ObisCode);
         }
 
         [Fact]

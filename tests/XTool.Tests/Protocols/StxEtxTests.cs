@@ -35,5 +35,23 @@ namespace XTool.Tests.Protocols
             Assert.Equal(new DateTime(2021, 7, 3, 10, 23, 0), date.InterpretedData["Datum"]);
             Assert.Contains("Datum: ", date.OutputFormated());
         }
+
+        [Fact]
+        public void HfFrequencyReplyGivesBothFrequencies()
+        {
+            var hf = Read("02 80 42 00 68 03 6C 03 9E 03");
+            Assert.Equal(new byte[] { 0x68, 0x03 }, hf.InterpretedData["Frequency T"]);
+            Assert.Equal(new byte[] { 0x6C, 0x03 }, hf.InterpretedData["Frequency S"]);
+        }
+
+        [Fact]
+        public void UnknownReplyAndDateOfWrongLengthPrintWithoutValues()
+        {
+            foreach (var reply in new[] { Read("02 80 55 01 02 03 DD 03"), Read("02 80 21 03 07 15 0A 17 00 E3 03") })
+            {
+                Assert.Equal(string.Empty, reply.OutputFormated());
+                Assert.Equal(string.Empty, reply.GetSerialNumber());
+            }
+        }
     }
 }

@@ -24,9 +24,8 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseContext
         {
             AddColumn("dbo.MLogCloudPro", "FtpSetting_ID", c => c.Guid(nullable: false));
             Sql("update dbo.MLogCloudPro set FtpSetting_ID = MlogProFtp_ID");
-            CreateIndex("dbo.MLogCloudPro", "FtpSetting_ID");
-            AddForeignKey("dbo.MLogCloudPro", "FtpSetting_ID", "dbo.MlogProFtps", "ID", name: "FK_dbo.MLogPro_dbo.FtpModels_FtpSetting_ID");
             DropColumn("dbo.MLogCloudPro", "MlogProFtp_ID");
+            AddColumn("dbo.MlogProFtps", "Address", c => c.String());
             DropColumn("dbo.MlogProFtps", "UseSsl");
             DropColumn("dbo.MlogProFtps", "UsePassiveMode");
             RenameTable(name: "dbo.MlogProFtps", newName: "FtpModels");

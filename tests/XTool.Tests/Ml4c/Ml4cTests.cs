@@ -124,7 +124,9 @@ namespace XTool.Tests.Ml4c
             var functionEvent = EventAggregatorHelper.Current.GetEvent<FunctionEvent>();
             WorkerContext published = null;
             var worker = new QueueWorker();
-            var token = functionEvent.Subscribe(c => { published = (WorkerContext)c; worker.Enqueue(c); });
+            // The plug-in's CallBack names WPF's CustomMessageBox, which doesn't load here; the worker would fail the
+            // context for it, so the runs go without it.
+            var token = functionEvent.Subscribe(c => { published = (WorkerContext)c; published.CallBack = null; worker.Enqueue(c); });
             try
             {
                 LocalPeer.Run("chpasswd", user + ":" + password + "\n", true);

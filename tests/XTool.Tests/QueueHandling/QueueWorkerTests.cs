@@ -26,12 +26,13 @@ namespace XTool.Tests.QueueHandling
 
         /// <summary>
         /// Publishes the context to a subscribed worker, waits for its WorkerFinishedEvent and returns what its
-        /// CallBack received.
+        /// CallBack received (the context's own CallBack, if any, is called after that).
         /// </summary>
         private static async Task<object[]> RunPublished(WorkerContext context, QueueWorker worker)
         {
             object[] result = null;
-            context.CallBack = p => result = (object[])p;
+            Action<object> given = context.CallBack;
+            context.CallBack = p => { result = (object[])p; given?.Invoke(p); };
             var finished = new TaskCompletionSource();
             var functionEvent = EventAggregatorHelper.Current.GetEvent<FunctionEvent>();
             var finishedEvent = EventAggregatorHelper.Current.GetEvent<WorkerFinishedEvent>();
@@ -183,6 +184,24 @@ namespace XTool.Tests.QueueHandling
             connection.CloseConnection();
             await device.WaitAsync(TimeSpan.FromSeconds(10));
             listener.Stop();
+        }
+
+        /// <summary>
+        /// A CallBack that throws (Ml4c's stores its record there) fails the context, which still ends with
+        /// WorkerFinishedEvent, so that the program leaves its busy state and shows the failure.
+        /// </summary>
+        [Fact]
+        public async Task ContextWhoseCallBackThrowsStillEndsWithWorkerFinishedEventAsFailed()
+        {
+            var context = new WorkerContext
+            {
+                CallBack = p => throw new InvalidOperationException("Der Datenbankserver ist nicht erreichbar."),
+                WorkerCommands = { new QueueItem(1, ExecutionState.Queued) { Execute = () => true } }
+            };
+
+            await RunPublished(context, new QueueWorker());
+
+            Assert.Equal(ExecutionState.Failed, context.ExexutionState);
         }
     }
 }

@@ -82,8 +82,16 @@ namespace BRADEZA.SolviMex.Core.QueueHandling
             }
 
             context.ExexutionState = state == ExecutionState.Successfull ? ExecutionState.Finished : state;
-            workerContext?.CallBack?.Invoke(new object[] { state, workerContext.Parameters?.FirstOrDefault() });
-            context.FinishedCallBack.ForEach(x => x(state));
+            try
+            {
+                workerContext?.CallBack?.Invoke(new object[] { state, workerContext.Parameters?.FirstOrDefault() });
+                context.FinishedCallBack.ForEach(x => x(state));
+            }
+            catch (Exception)
+            {
+                // A callback that throws fails the context, which the program then shows as it shows a failed item.
+                context.ExexutionState = ExecutionState.Failed;
+            }
             EventAggregatorHelper.Current.GetEvent<WorkerFinishedEvent>().Publish(context);
         }
 

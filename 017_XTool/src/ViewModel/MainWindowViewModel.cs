@@ -55,8 +55,7 @@ namespace XTool.ViewModel
         public ObservableCollection<Lazy<IDevicePluginContract, IPluginMetadata>> Plugins { get; }
 
         /// <summary>
-        /// Set before <see cref="ImportSelectedPlugin"/> when the plug-in was named at the start (by the jump list),
-        /// which then has its entry already.
+        /// Set before <see cref="ImportSelectedPlugin"/> when the plug-in was named at the start (by the jump list).
         /// </summary>
         public bool OpenByJumpList { get; set; }
 
@@ -169,7 +168,6 @@ namespace XTool.ViewModel
         public void ImportSelectedPlugin(string pluginName)
         {
             var plugin = Plugins.FirstOrDefault(x => x.Metadata.Name == pluginName);
-            bool byJumpList = OpenByJumpList;
             OpenByJumpList = false;
             if (plugin == null || !plugin.Value.Usable)
             {
@@ -189,10 +187,7 @@ namespace XTool.ViewModel
             EventAggregatorHelper.Current.GetEvent<RefreshInputBindingsEvent>()
                 .Publish(basicBindings.Concat(contract.GetInputBindings() ?? Enumerable.Empty<InputBinding>()).ToList());
             WindowTitle = (ApplicationAssemblyInformtion.AssemblyTitle + " - " + pluginName + " " + contract.GetWindowsTitleEx()).Trim();
-            if (!byJumpList)
-            {
-                AddToJumpList(pluginName);
-            }
+            AddToJumpList(pluginName);
         }
 
         /// <summary>

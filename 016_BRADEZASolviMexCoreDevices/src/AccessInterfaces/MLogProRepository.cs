@@ -18,6 +18,11 @@ namespace BRADEZA.SolviMex.Core.Devices.AccessInterfaces
         private bool disposedValue;
         public MLogProRepository()
         {
+            // The tables are ProductionContext's: its initializer migrates them once, on the first use in the process.
+            using (var production = new ProductionContext())
+            {
+                production.Database.Initialize(false);
+            }
             context = new MLogProContext();
         }
 

@@ -1,8 +1,13 @@
 using BRADEZA.SolviMex.Core.Cryptography;
+using BRADEZA.SolviMex.Core.Devices.AccessInterfaces;
 using BRADEZA.SolviMex.Core.Devices.DatabaseContext;
 using BRADEZA.SolviMex.Core.Devices.Properties;
 using BRADEZA.SolviMex.Core.HelperClasses;
+using System;
 using System.Data.SqlClient;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace XTool.Tests.Devices
@@ -80,6 +85,33 @@ namespace XTool.Tests.Devices
             Assert.False(settings.HasChangings);
             Assert.Equal(stored, settings.DatabaseName);
             Assert.Equal(stored, notified);
+        }
+
+        /// <summary>
+        /// 002 stores its production records through MLogProRepository, whose context migrates nothing: the repository
+        /// has the production migrations run on the database of the settings first (a listener on 127.0.0.1 stands in
+        /// for the server and sees the connection before any query).
+        /// </summary>
+        [Fact]
+        public void ProductionRepositoryGoesToTheDatabaseToMigrateItWhenItIsMade()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                DatabaseSettings.Default.ServerAddress = "127.0.0.1," + ((IPEndPoint)listener.LocalEndpoint).Port;
+                Task<TcpClient> accepted = listener.AcceptTcpClientAsync();
+                // Without a server the migration fails after the connection; the task ends with that error on its own.
+                Task.Run(() => new MLogProRepository().Dispose());
+
+                Assert.True(accepted.Wait(TimeSpan.FromSeconds(60)), "the repository did not connect");
+                accepted.Result.Dispose();
+            }
+            finally
+            {
+                listener.Stop();
+                DatabaseSettings.Default.Reload();
+            }
         }
     }
 }

@@ -118,6 +118,12 @@ public static class Extensions
         if (isLSB)
             insertBytes = insertBytes.Reverse().ToArray();
 
+        // An F in the most significant digit is the minus sign. Example: {0x50,0xF1} with isLSB
+        // gives -150.
+        var isNegative = insertBytes.Length > 0 && insertBytes[0] >> 4 == 0x0F;
+        if (isNegative)
+            insertBytes = new[] { (byte)(insertBytes[0] & 0x0F) }.Concat(insertBytes.Skip(1)).ToArray();
+
         foreach (var val in insertBytes)
         {
             data *= 100;
@@ -125,7 +131,7 @@ public static class Extensions
             data += val & 0x0f;
         }
 
-        return data;
+        return isNegative ? -data : data;
     }
 
     /// <summary>
@@ -142,7 +148,8 @@ public static class Extensions
             return -1;
 
         // The sign comes from bit 7 of the last byte, which is the most significant because bytes
-        // are read from the end. When it is set, every byte is inverted before it is accumulated.
+        // are read from the end. When it is set, every byte is inverted before it is accumulated
+        // and the two's complement is finished at the end (value = -value - 1).
         var isNegative = System.Convert.ToBoolean(array[array.Length - 1] & 0x80);
 
         for (var index = array.Length; index > 0; index--)
@@ -153,7 +160,7 @@ public static class Extensions
                 data = (data << 8) + array[index - 1];
         }
 
-        return data;
+        return isNegative ? -data - 1 : data;
     }
 
     /// <summary>
@@ -180,7 +187,7 @@ public static class Extensions
                 data = (data << 8) + array[dataIndex - 1];
         }
 
-        return data;
+        return isNegative ? -data - 1 : data;
     }
 
     /// <summary>
@@ -238,10 +245,6 @@ public static class Extensions
         year = ((array[2] & 0xe0) >> 5) | ((array[3] & 0xF0) >> 1);
         // Two-digit year pivot: 0-79 map to 2000-2079 and 80-127 map to 1980-2027.
         year += year < 80 ? 2000 : 1900;
-
-        // When bit 7 of the hour byte is set, one hour is added.
-        if ((array[1] & 0x80) > 0)
-            hour += 1;
 
         // An out-of-range field returns default(DateTime) (0001-01-01) instead of letting the
         // DateTime constructor throw.

@@ -1405,6 +1405,7 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 					if (item.CanNormalize == false)
 					{
 						item.MbusValue = item.OriginalMbusValue;
+						item.Unit = item.OriginalUnit;
 					}
 					else if (item != null && item.RelatedDif.Encoding != DifLengthEncodings.SpecialFunction)
 					{
@@ -1622,7 +1623,7 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 
 		/// <summary>
 		/// Returns the smallest n ≥ 1 for which value × 10^n is whole; 0 for values that are not
-		/// decimal, double or float. Zero and negative values give 1. Examples: 4 → 1, 2.5 → 1,
+		/// decimal, double or float. Zero gives 1. Examples: 4 → 1, 2.5 → 1, -0.002 → 3,
 		/// 2.125 → 3.
 		/// </summary>
 		public int GetDecimalPlaces(object a)
@@ -1655,7 +1656,7 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 			decimalPlaces = 1;
 			decimal tmpValue = new decimal(100, 0, 0, false, 1);
 
-			if (b > new decimal(0, 0, 0, false, 1))
+			if (b != new decimal(0, 0, 0, false, 1))
 			{
 				while (((b * tmpValue) % 1) != new decimal(0, 0, 0, false, 1))
 				{

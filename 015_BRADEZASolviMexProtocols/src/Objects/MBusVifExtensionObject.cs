@@ -257,7 +257,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
             }
             else if (vif == 0x7B)
             {
-                if ((vife >= 0x00 && vife < 0x03) ||
+                if ((vife >= 0x00 && vife < 0x02) ||
                     (vife >= 0x0C && vife < 0x10) ||
                     (vife >= 0x08 && vife < 0x0A) ||
                     (vife >= 0x1A && vife < 0x1C) ||
@@ -278,8 +278,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                 }
                 else if (vife >= 0x02 && vife < 0x06)
                 {
-                    // This test runs after the first group; that group already takes code 0x02, so
-                    // only 0x03 to 0x05 reach this point.
+                    // Reactive and apparent energy: 10^n kVARh and kVAh.
                     return factor = 1.0 * Math.Pow(10, this.RangeCoding);
                 }
                 else if ((vife >= 0x10 && vife < 0x12) || (vife >= 0x18 && vife < 0x1A))
@@ -301,8 +300,8 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
         /// <summary>
         /// Gives the exponent field of the extension code. 0x7D codes in 0x4x and 0x5x use the low
-        /// nibble. For 0x7B, codes 0x78 to 0x7F use three bits; the groups at 0x0C, 0x2C and 0x54
-        /// use two bits; every other code uses bit 0. Other preceding bytes give 0.
+        /// nibble. For 0x7B, codes 0x78 to 0x7F use three bits; the groups at 0x0C, 0x14, 0x2C and
+        /// 0x54 use two bits; every other code uses bit 0. Other preceding bytes give 0.
         /// </summary>
         private int GetRange()
         {
@@ -336,6 +335,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                     switch (vifeValue & 0x7C)
                     {
                         case 0x0C:
+                        case 0x14:
                         case 0x54:
                         case 0x2C:
                             range = vifeValue & 0x03;
@@ -424,7 +424,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                 }
                 else if (vifeValue >= 0x14 && vifeValue < 0x18)
                 {
-                    return VifUnits.ReactiveEnergykVARh;
+                    return VifUnits.ReactivePowerkVAR;
                 }
                 else if (vifeValue >= 0x10 && vifeValue < 0x12)
                 {
@@ -432,7 +432,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                 }
                 else if (vifeValue >= 0x20 && vifeValue < 0x22)
                 {
-                    return VifUnits.Volumeft3;
+                    return vifeValue == 0x21 ? VifUnits.Volume01ft3 : VifUnits.Volumeft3;
                 }
                 else if (vifeValue >= 0x18 && vifeValue < 0x1A)
                 {

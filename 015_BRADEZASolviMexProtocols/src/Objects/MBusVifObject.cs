@@ -247,7 +247,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                if (VifIntegralValue is not (VifIntegralValues.Volumem3 or VifIntegralValues.VolumeFlowm3H or VifIntegralValues.VolumeFlowm3Min or VifIntegralValues.VolumeFlowm3S))
                {
                   if (Value == 0xFB && Vifes.Count > 0 && ((Vifes[0].Value & 127) >= 0x2C) && ((Vifes[0].Value & 127) < 0x30))
-                     unit = "0,1 ";
+                     unit = "m";
                   else
                   {
                      if (Value != 0xFB && Value != 0xFD || Vifes.Count <= 0 || ((Vifes[0].Value & 127) < 0x34 || (Vifes[0].Value & 127) >= 0x38) && ((Vifes[0].Value & 127) < 0x54 || (Vifes[0].Value & 127) >= 0x60) && ((Vifes[0].Value & 127) < 0x14 || (Vifes[0].Value & 127) >= 0x18))
@@ -308,11 +308,12 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                break;
          }
 
-         int i = 0;
+         // The first extension of an FB code is its quantity, not a scaling extension.
+         int i = VifIntegralValue == VifIntegralValues.LinearExtensionFB ? 1 : 0;
          double vifeFactor = 0;
 
          // Scaling extensions 112 to 123, masked with 127, are summed here. A non-zero sum
-         // replaces the prefix with the numeric factor. Example: code 121 adds 10^(1-3) = 0.01.
+         // replaces the prefix with the numeric factor.
          if (VifIntegralValue != VifIntegralValues.LinearExtensionFD)
             while (i < Vifes.Count)
             {
@@ -328,10 +329,11 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
          string result = string.Empty;
 
-         // The sum is multiplied by Factor, which already includes the codes 120 to 123, so for
-         // those codes the scale is applied twice. On GetUnit's litre base the scale is in litres.
+         // The numeric factor is the one the normaliser uses: Factor, which already includes the
+         // codes 120 to 123, times CorrectionFactor (codes 112 to 119). On GetUnit's litre base the
+         // scale is in litres. Example: VIF 0x93 with code 122 gives 10^-4 m³, shown as "0.1 l".
          if (vifeFactor > 0)
-            result = $"{Factor * vifeFactor * (GetUnit().StartsWith('l') ? 1000 : 1)} ";
+            result = $"{Factor * CorrectionFactor * (GetUnit().StartsWith('l') ? 1000 : 1)} ";
          else
             result = result + unit;
 
@@ -401,6 +403,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
             case VifIntegralValues.TemperaturReturn:
             case VifIntegralValues.TemperatureDifference:
             case VifIntegralValues.TemperatureExternal:
+            case VifIntegralValues.Pressurebar:
                // The exponent comes from the low bits of the code. Example: RangeCoding 3 gives
                // 10^0 = 1, so the value is in Wh or kg as read; RangeCoding 0 gives 0.001.
                factor = 1 * Math.Pow(10, RangeCoding - 3);
@@ -648,6 +651,9 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                break;
             case VifIntegralValues.HcaUnit:
                result = VifUnits.UnitHCA;
+               break;
+            case VifIntegralValues.Pressurebar:
+               result = VifUnits.Pressure;
                break;
             case VifIntegralValues.OnTime:
             case VifIntegralValues.OperatingTime:

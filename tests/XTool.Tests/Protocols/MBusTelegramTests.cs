@@ -343,5 +343,43 @@ namespace XTool.Tests.Protocols
                 Directory.Delete(folder);
             }
         }
+
+        [Fact]
+        public void RecordsShowSignSummerTimeDurationUnitCorrectionPressureAndFbScalesRawAndNormalised()
+        {
+            // One record each in a heat meter's frame: the record, then value and unit raw and normalised (EN 13757-3).
+            string[][] cases =
+            {
+                new[] { "02 65 38 FF", "-200 0.01 °c", "-2 °c" },
+                new[] { "02 5B FF FF", "-1 °c", "-1 °c" },
+                new[] { "04 2B 18 FC FF FF", "-1000 W", "-1 kW" },
+                new[] { "06 13 FE FF FF FF FF FF", "-2 l", "-0.002 m³" },
+                new[] { "0A 65 50 F1", "-150 0.01 °c", "-1.5 °c" },
+                new[] { "04 6D 1E 8D 2E 33", "03/14/2025 13:30:00 ", "03/14/2025 13:30:00 " },
+                new[] { "04 6D 1E 97 2E 33", "03/14/2025 23:30:00 ", "03/14/2025 23:30:00 " },
+                new[] { "02 22 E8 03", "1000 Stunde(-n)", "1000 Stunde(-n)" },
+                new[] { "02 93 7A 05 00", "5 0.1 l", "0.0005 m³" },
+                new[] { "02 86 79 05 00", "5 10 Wh", "0.05 kWh" },
+                new[] { "02 69 2C 01", "300 10 mbar", "3 bar" },
+                new[] { "02 FB 02 E8 03", "1000 kVARh", "1000 kVARh" },
+                new[] { "02 FB 16 E8 03", "1000 100 mkVAR", "100 kVAR" },
+                new[] { "02 FB 17 E8 03", "1000 kVAR", "1000 kVAR" },
+                new[] { "02 FB 21 E8 03", "1000 Ft3", "2.83165793572136 m³" },
+                new[] { "02 FB 2C E8 03", "1000 mHz", "1 Hz" },
+                new[] { "02 FB 74 E8 03", "1000 m°c", "1 °c" },
+                new[] { "02 FB 78 E8 03", "1000 mW", "0.001 kW" },
+            };
+            foreach (string[] c in cases)
+            {
+                byte[] frame = ("68 00 00 68 08 05 72 21 43 65 87 2D 2C 19 04 33 00 00 00 " + c[0] + " 00 16").ToByteArray();
+                frame[1] = frame[2] = (byte)(frame.Length - 6);
+                frame[frame.Length - 2] = (byte)LibraryFunctions.CalculateChecksum(frame, 4);
+                for (int n = 0; n < 2; n++)
+                {
+                    var record = Read(frame.ToHexString(false, true), normalize: n == 1).Single().DataObjects.Single();
+                    Assert.Equal(c[0] + ": " + c[n + 1], c[0] + ": " + FormattableString.Invariant($"{record.MbusValue} {record.Unit}").Replace(',', '.'));
+                }
+            }
+        }
     }
 }

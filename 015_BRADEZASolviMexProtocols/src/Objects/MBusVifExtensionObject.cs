@@ -300,8 +300,8 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
         /// <summary>
         /// Gives the exponent field of the extension code. 0x7D codes in 0x4x and 0x5x use the low
-        /// nibble. For 0x7B, codes 0x78 to 0x7F use three bits; the groups at 0x0C, 0x14, 0x2C and
-        /// 0x54 use two bits; every other code uses bit 0. Other preceding bytes give 0.
+        /// nibble. For 0x7B, codes 0x78 to 0x7F use three bits; the groups at 0x0C, 0x14, 0x2C,
+        /// 0x54 and 0x74 use two bits; every other code uses bit 0. Other preceding bytes give 0.
         /// </summary>
         private int GetRange()
         {
@@ -336,6 +336,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                     {
                         case 0x0C:
                         case 0x14:
+                        case 0x74:
                         case 0x54:
                         case 0x2C:
                             range = vifeValue & 0x03;

@@ -367,6 +367,7 @@ namespace XTool.Tests.Protocols
                 new[] { "02 FB 21 E8 03", "1000 Ft3", "2.83165793572136 m³" },
                 new[] { "02 FB 2C E8 03", "1000 mHz", "1 Hz" },
                 new[] { "02 FB 74 E8 03", "1000 m°c", "1 °c" },
+                new[] { "02 FB 76 E8 03", "1000 100 m°c", "100 °c" },
                 new[] { "02 FB 78 E8 03", "1000 mW", "0.001 kW" },
             };
             foreach (string[] c in cases)

@@ -62,5 +62,57 @@ namespace XTool.Tests.Protocols
             Assert.NotNull(contact.Com);
             Assert.NotNull(party.Nad_Receiver);
         }
+
+        [Fact]
+        public void QuantitiesAreReadWithTheDecimalMarkOfUna()
+        {
+            var transmission = Read(Sample1.Replace("UNA:+.", "UNA:+,").Replace("QTY+220:12345.678", "QTY+220:12,5:KWH'QTY+220:1234,567"));
+
+            var item = transmission.Messages.Single().Values.Single().Items.Single();
+            Assert.Equal(new object[] {12.5, 1234.567}, item.Values.Select(x => x.Value));
+        }
+
+        [Fact]
+        public void MessagesOfFunctionalGroupsAreRead()
+        {
+            const string Group = "UNG+MSCONS+9900000000001:500+9900000000002:500+240102:0815+G{0}+UN+D:04B'";
+            var transmission = Read(Sample1.Replace("'UNH", "'" + string.Format(Group, 1) + "UNH")
+                .Replace("'UNZ", "'UNE+1+G1'" + string.Format(Group, 2) + "UNH+2+MSCONS:D:04B:UN:2.2e'UNT+2+2'UNE+1+G2'UNZ"));
+
+            Assert.True(transmission.Validate());
+            Assert.Equal(new[] {16, 2}, transmission.Messages.Select(x => x.Segments.Count));
+        }
+
+        [Theory]
+        [InlineData("DE?+01?+X", "DE+01+X")]
+        [InlineData("DE01??", "DE01?")]
+        public void ReleasedCharactersAreData(string text, string name)
+        {
+            var transmission = Read(Sample1.Replace("LOC+172+DE0000000000000000000000000000001", "LOC+172+" + text));
+
+            Assert.Equal(name, transmission.Messages.Single().Values.Single().Name);
+        }
+
+        [Theory]
+        [InlineData("031125:3", "2025-03-11T00:00:00")]
+        [InlineData("20250314081530?+01:304", "2025-03-14T07:15:30")]
+        public void DateFormatsOfCodeList2379(string date, string time)
+        {
+            var transmission = Read(Sample1.Replace("DTM+163:202401010000:203", "DTM+163:" + date));
+
+            var quantity = transmission.Messages.Single().Values.Single().Items.Single().Values.Single();
+            Assert.Equal(DateTime.Parse(time), quantity.TimeStamp);
+        }
+
+        [Theory]
+        [InlineData("M1", "M2")]
+        [InlineData("1", "2")]
+        public void MessageWithOtherReferenceInTrailerInvalidatesTheTransmission(string header, string trailer)
+        {
+            var transmission = Read(Sample1.Replace("UNH+1+", "UNH+" + header + "+").Replace("UNT+16+1", "UNT+16+" + trailer));
+
+            Assert.Single(transmission.Messages);
+            Assert.False(transmission.Validate());
+        }
     }
 }

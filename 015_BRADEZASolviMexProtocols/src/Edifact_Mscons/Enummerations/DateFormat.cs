@@ -13,10 +13,7 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Enummerations
         [EnumMember]
         DDMMYY = 2,
 
-        /// <summary>
-        /// Uses the same pattern as DDMMYY.
-        /// </summary>
-        [Format("ddMMyy")]
+        [Format("MMddyy")]
         MMDDDY = 3,
 
         [Format("ddMMyyyy")]
@@ -39,6 +36,9 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Enummerations
         /// </summary>
         [Format("yyyyMMddHHmmzzz")]
         CCYYMMDDHHMMZZZ = 303,
+
+        [Format("yyyyMMddHHmmsszzz")]
+        CCYYMMDDHHMMSSZZZ = 304,
 
         [Format("yyyyMM")]
         CCYYMM = 610

@@ -1,7 +1,7 @@
 namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Enummerations
 {
     /// <summary>
-    /// The segment tags that are read; each name equals the class of its segment (UNG has none).
+    /// The segment tags that are read; each name equals the class of its segment.
     /// </summary>
     public enum SegmentType
     {

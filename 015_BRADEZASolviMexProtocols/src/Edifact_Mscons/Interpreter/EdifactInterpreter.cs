@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Interpreter
 {
@@ -87,6 +88,17 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Interpreter
                     // the next UNH are not collected.
                     interpreter = SetInterpreter(type);
                     msg = interpreter?.ReturnInstance();
+                    if (msg != null)
+                    {
+                        // Each message is added once, at its header, so an invalid one makes the
+                        // transmission invalid; its quantities are read with the UNA decimal mark.
+                        msg.DecimalMark = Grammar.DecimalMark ?? '.';
+                        edt.Messages.Add(msg);
+                    }
+                    break;
+                case SegmentType.UNG:
+                    // A group header carries no message data, so it is added to no message.
+                    msg = null;
                     break;
                 case SegmentType.UNZ:
                     edt.InterchargeTrailer = segment as UNZ;
@@ -107,13 +119,6 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Interpreter
             if (msg != null)
             {
                 msg.Segments.Add(segment);
-
-                // A message counts as finished once valid; as it is added here, a message still
-                // valid after later segments would be added more than once.
-                if (msg.IsValid())
-                {
-                    edt.Messages.Add(msg);
-                }
             }
 
             return msg;
@@ -264,62 +269,32 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Interpreter
         }
 
         /// <summary>
-        /// Splits one data element into its components; a component ending in the release character
-        /// is joined with the next one and the release characters are removed.
+        /// Splits one data element into its components at the unreleased separators; then each
+        /// release character gives up its place to the character it releases.
         /// </summary>
         private void AddField(ref List<ComponentText> components, string field)
         {
-            var unreleasedField = string.Empty;
-            var fieldList = field.Split(Grammar.ComponentDataElementSeparator);
-            var elems = new List<string>();
-
-            for (var j = 0; j < fieldList.Length; j++)
-            {
-                var idx = fieldList[j].LastIndexOf(Grammar.ReleaseCharacter);
-                if (idx > -1 && j + 1 < fieldList.Length)
-                {
-                    if (idx == fieldList[j].Length - 1 ||
-                        (fieldList[j].Length >= idx + 1 && fieldList[j][idx + 1] != Grammar.ComponentSeparator))
-                    {
-                        unreleasedField = fieldList[j];
-                        continue;
-                    }
-                }
-
-                if (!string.IsNullOrWhiteSpace(unreleasedField))
-                {
-                    unreleasedField =
-                        (unreleasedField + Grammar.ComponentDataElementSeparator + fieldList[j]).Replace(
-                            Grammar.ReleaseCharacter.ToString(), "");
-                }
-                else
-                {
-                    unreleasedField = fieldList[j];
-                }
-
-                elems.Add(unreleasedField);
-                unreleasedField = string.Empty;
-            }
+            var release = Regex.Escape(Grammar.ReleaseCharacter.ToString());
+            var elems = SplitUnreleased(field, Grammar.ComponentDataElementSeparator)
+                .Select(x => Regex.Replace(x, release + "(.)", "$1")).ToList();
 
             components.Add(new ComponentText {Component = field, DataElements = elems.ToArray()});
+        }
+
+        /// <summary>
+        /// Splits text at each separator that does not follow an odd number of release characters
+        /// (those are released); the release characters stay in the parts.
+        /// </summary>
+        private string[] SplitUnreleased(string text, char separator)
+        {
+            var release = Regex.Escape(Grammar.ReleaseCharacter.ToString());
+            return Regex.Split(text, "(?<=(?<!" + release + ")(?:" + release + release + ")*)" + Regex.Escape(separator.ToString()));
         }
 
         private SegmentInstance CreateSegment(SegmentType type, string segment)
         {
             var returnSegment = (SegmentInstance) null;
-            var dataElements = segment.Split(Grammar.ComponentSeparator);
-
-            // Only the first data element that ends in the release character is joined with the
-            // one after it.
-            var release = dataElements.FindIndex(x => x.EndsWith(Grammar.ReleaseCharacter.ToString()));
-            if (release > -1)
-            {
-                dataElements[release] = (dataElements[release] + Grammar.ComponentSeparator + dataElements[release + 1])
-                    .Replace(Grammar.ReleaseCharacter.ToString(), "");
-                dataElements =
-                    dataElements.Where((val, idx) => idx != release + 1)
-                        .ToArray(); // Bei release wird immer dateElements[release],dateElements[release nextIndex = release] zusammengefasst.
-            }
+            var dataElements = SplitUnreleased(segment, Grammar.ComponentSeparator);
 
             var components = new List<ComponentText>();
             var component = string.Empty;
@@ -338,22 +313,7 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Interpreter
                     }
                 }
 
-                if (dataElements[i].LastIndexOf(Grammar.ReleaseCharacter) > -1 && i + 1 < dataElements.Length)
-                {
-                    if (!dataElements[i + 1].StartsWith(Grammar.ComponentDataElementSeparator.ToString()))
-                    {
-                        component = dataElements[i];
-                        component = component.Replace(Grammar.ReleaseCharacter.ToString(), "");
-                    }
-                    else
-                    {
-                        component = dataElements[i];
-                    }
-                }
-                else
-                {
-                    component = dataElements[i];
-                }
+                component = dataElements[i];
 
                 AddField(ref components, component);
                 component = string.Empty;

@@ -32,6 +32,10 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Objects
 		/// constructor.
 		/// </summary>
 		public virtual List<Location> Values { get; } = new List<Location>();
+		/// <summary>
+		/// The decimal mark of the interchange (UNA position 3), a point without UNA.
+		/// </summary>
+		public char DecimalMark { get; internal set; } = '.';
 
 		public EdiMessageStructure()
 		{

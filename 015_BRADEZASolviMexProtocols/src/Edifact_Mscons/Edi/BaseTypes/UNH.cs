@@ -56,7 +56,7 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Edi.BaseTypes
         /// Message reference number
         /// </summary>
         [Required, StringLength(1, 14), DataElement("0062"), Position(1)]
-        internal uint MessageReferenceNumber { get; set; }
+        internal string MessageReferenceNumber { get; set; }
 
         /// <summary>
         /// Message subset identification

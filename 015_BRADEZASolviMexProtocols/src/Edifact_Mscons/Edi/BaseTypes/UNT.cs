@@ -20,7 +20,7 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Edi.BaseTypes
         /// Nachrichtenreferenznummer
         /// </summary>
         [Required, StringLength(1, 14), DataElement("0062"), Position(2)]
-        public uint MessageReferenceNumber { get; set; }
+        public string MessageReferenceNumber { get; set; }
 
         /// <summary>
         /// Every component is passed by index, so a third or later component would be handed to

@@ -23,7 +23,7 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Messages.Mscons
             if(Unh != null && Unt != null)
             {
                 // The message counts as valid only when both UNH and UNT exist and carry the same
-                // message reference number; a missing one gives false.
+                // message reference number (an..14, compared as text); a missing one gives false.
                 valid = Unh.MessageReferenceNumber == Unt.MessageReferenceNumber;
             }
             return valid;
@@ -158,11 +158,11 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Messages.Mscons
                                     Quantity q = new Quantity();
 
                                     double quantity = 0;
-                                    // The value is parsed with en-US culture so a decimal point
-                                    // reads the same on any machine, for example "12.5" gives
-                                    // 12.5. Text that fails to parse drops the quantity
-                                    // altogether.
-                                    if (double.TryParse(qty.Qty.QuantitiyDetails.Quantity.ToString(), NumberStyles.Any, CultureInfo.GetCultureInfo("en-US"), out quantity))
+                                    // The interchange's decimal mark is read as a point and the
+                                    // value parsed with en-US culture, so "12,5" under UNA:+,? '
+                                    // gives 12.5 on any machine. Text that fails to parse drops
+                                    // the quantity altogether.
+                                    if (double.TryParse(qty.Qty.QuantitiyDetails.Quantity.Replace(DecimalMark, '.'), NumberStyles.Any, CultureInfo.GetCultureInfo("en-US"), out quantity))
                                     {
                                         q.Value = quantity;
                                         DTM dtm = qty.Dtm.Where(x => x.DateTimePeriod.DateTimeFunctionCode == 163).FirstOrDefault();

@@ -46,13 +46,14 @@ public class ProtocolInterpreterFactory : InterpreterFactory
         {
             // Order matters, because the first interpreter whose Validate accepts the data is
             // returned. Moving an entry changes which protocol wins when several would accept the
-            // same data.
+            // same data. The plain STX/ETX check (an STX anywhere, ETX last) accepts the most, so
+            // it comes last.
             protocols.Add(new WzStxEtxInterpreter());
-            protocols.Add(new StxEtxInterpreter());
             protocols.Add(new Icg2Interpreter());
             protocols.Add(new BradezaMLogXInterpreter());
             protocols.Add(new WirelessMBusInterpreter());
             protocols.Add(new MBusInterpreter());
+            protocols.Add(new StxEtxInterpreter());
 
             for (int index = 0; index < protocols.Count; index++)
             {

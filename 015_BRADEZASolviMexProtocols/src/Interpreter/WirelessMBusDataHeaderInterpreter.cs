@@ -126,7 +126,6 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
                 case 0x5a:
                 case 0x70:
                 case 0x71:
-                case 0x78:
                 case 0x7a:
                 case 0x8a:
                     // Short transport header: CI, access number, status and a two-byte
@@ -160,6 +159,11 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
                         }
                         header.TransportLayer = tl;
                     }
+                    break;
+                case 0x78:
+                    // No transport-layer header (EN 13757-7): the records follow the CI directly.
+                    header.TransportLayer = new TransportLayerObject { Length = 1, StartIndex = (uint)startIdx, CIField = data[startIdx], SignatureBytes = Array.Empty<byte>() };
+                    index = index + 1;
                     break;
                 case 0x5b:
                 case 0x6b:

@@ -54,11 +54,13 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 
         /// <summary>
         /// True when a frame is as long as its L-field tells and carries a layer after the link layer.
+        /// Data holding a wired frame start (68 L L 68) are wired: their 68 is no L-field.
         /// </summary>
         public override bool Validate(byte[] received)
         {
+            bool wired = GetTelegramFormat(received) is MBusFrame.Long or MBusFrame.Control;
             telegramOffset = 0;
-            return GetTelegramData(received).Any(x => ReadHeader(x, out _) != null);
+            return !wired && GetTelegramData(received).Any(x => ReadHeader(x, out _) != null);
         }
 
         /// <summary>
@@ -146,6 +148,8 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
                 return null;
             }
 
+            // As on the wired path: the structural hash finds the meter description.
+            telegram.TelegramHash = telegram.ComputeHash();
             telegram.State = TelegramState.Valid;
             return telegram;
         }

@@ -1,4 +1,5 @@
 using System.Text;
+using BRADEZA.SolviMex.Extensions;
 using BRADEZA.SolviMex.Protocols.Properties.WZ;
 
 namespace BRADEZA.SolviMex.Protocols.StxEtx
@@ -14,14 +15,14 @@ namespace BRADEZA.SolviMex.Protocols.StxEtx
         }
 
         /// <summary>
-        /// The interpreted values, one "name: value" line each.
+        /// The interpreted values, one "name: value" line each; byte values as hex ("03 6A").
         /// </summary>
         public override string OutputFormated()
         {
             StringBuilder sb = new StringBuilder();
             foreach (var item in InterpretedData)
             {
-                sb.AppendLine(string.Format("{0}: {1}", item.Key, item.Value));
+                sb.AppendLine(string.Format("{0}: {1}", item.Key, item.Value is byte[] bytes ? bytes.ToHexString(false, true) : item.Value));
             }
             return sb.ToString();
         }

@@ -64,6 +64,15 @@ namespace XTool.Tests.Protocols
         }
 
         [Fact]
+        public void MeterNumberKeepsItsLeadingZeros()
+        {
+            byte[] data = DataFile.Replace("12345678", "00123456").ToBytes();
+            var telegram = (Icg2Telegram)new ProtocolInterpreterFactory().GetInterpreter(data).InterpreteData(data, false, false);
+            Assert.Equal("00123456", telegram.GetSerialNumber());
+            Assert.Contains("Zählernummer: 00123456", telegram.OutputFormated());
+        }
+
+        [Fact]
         public void LongMBusFilesStillReachTheMBusInterpreter()
         {
             byte[] frame = "68 2A 2A 68 08 01 72 78 56 34 12 43 04 01 07 2A 00 00 00 0C 13 45 23 01 00 4C 13 00 10 01 00 42 6C 01 31 04 6D 1E 0A 0F 35 02 FD 17 00 00 D3 16".ToByteArray();

@@ -277,6 +277,96 @@ namespace XTool.Tests.Protocols
         }
 
         [Fact]
+        public void WiredFramesThatAlsoReadAsWirelessFramesStayWired()
+        {
+            // Read as wireless, the start byte 68 is an L-field of 105 bytes and the first ID's high
+            // byte (52, 72) a CI.
+            string file = W1.Replace("78 56 34 12", "44 33 22 52").Replace("D3 16", "AA 16") + " " + W1 + " " + W1.Replace("78 56 34 12", "21 43 65 87").Replace("D3 16", "0F 16");
+            Assert.IsType<MBusInterpreter>(Pick(file.ToByteArray()));
+            Assert.Equal(new[] { 52223344, 12345678, 87654321 }, Read(file).Select(x => x.Header.IdentificationNumber));
+
+            // One frame of L 99 (manufacturer data fill it) is 105 bytes long.
+            byte[] single = W1.Replace("2A 2A", "63 63").Replace("78 56 34 12", "78 56 34 72").Replace("D3 16", "0F " + string.Join(" ", Enumerable.Repeat("00", 56)) + " 00 16").ToByteArray();
+            single[single.Length - 2] = (byte)LibraryFunctions.CalculateChecksum(single, 4);
+            Assert.IsType<MBusInterpreter>(Pick(single));
+            Assert.Equal(72345678, Read(single.ToHexString(false, true)).Single().Header.IdentificationNumber);
+        }
+
+        [Fact]
+        public void WirelessFrameWithStxAndEtxBytesIsDecodedAsWireless()
+        {
+            // Firmware version 3 makes the last byte 03; the frame holds an 02 too.
+            const string frame = "1D 44 2D 2C 88 77 66 55 1B 16 7A 5C 00 00 00 04 13 CD 81 01 00 02 FD 17 00 00 01 FD 0E 03";
+            Assert.IsType<WirelessMBusInterpreter>(Pick(frame.ToByteArray()));
+            var records = Read(frame).Single().DataObjects;
+            Assert.Equal(3, records.Count);
+            Assert.Equal(98765.0, Convert.ToDouble(records[0].MbusValue));
+            Assert.Equal("Firmwareversion", records[2].Description);
+        }
+
+        [Fact]
+        public void Ci78FrameHasNoTransportHeaderAlsoBehindTheEll()
+        {
+            // CI 78 (EN 13757-4/-7): the records follow the CI directly.
+            byte[] plain = "78 04 13 CD 81 01 00 44 13 90 5F 01 00 42 6C 3C 32 02 FD 17 00 00".ToByteArray();
+            ushort crc = (ushort)~LibraryFunctions.CalculateChecksum13757(plain, 0, 0x3D65);
+            byte[] payload = new[] { (byte)(crc >> 8), (byte)crc }.Concat(plain).ToArray();
+            using var aes = Aes.Create();
+            aes.Key = Key.ToByteArray();
+            byte[] encrypted = payload.Select((x, i) => (byte)(x ^ aes.EncryptEcb(("2D 2C 88 77 66 55 1B 16 20 01 00 00 00 00 00 0" + i / 16).ToByteArray(), PaddingMode.None)[i % 16])).ToArray();
+            string ell = "28 44 2D 2C 88 77 66 55 1B 16 8D 20 2A 01 00 00 00 " + encrypted.ToHexString(false, true);
+
+            foreach (var telegram in new[] { Read("1F 44 2D 2C 88 77 66 55 1B 16 " + plain.ToHexString(false, true)).Single(), Read(ell, key: Key).Single() })
+            {
+                Assert.Equal(TelegramState.Valid, telegram.State);
+                var records = telegram.DataObjects;
+                Assert.Equal(new[] { 98765.0, 90000.0 }, records.Take(2).Select(x => Convert.ToDouble(x.MbusValue)));
+                Assert.Equal("l", records[0].Unit);
+                Assert.Equal(1, records[1].RelatedDif.StorageNumber);
+                Assert.Equal(new DateTime(2025, 2, 28), records[2].MbusValue);
+                Assert.Equal(0.0, Convert.ToDouble(records[3].MbusValue));
+                Assert.Contains("Data Link Layer", telegram.OutputFormated());
+            }
+        }
+
+        [Fact]
+        public void DescriptionOfAWirelessMeterApplies()
+        {
+            byte[] frame = WM0.ToByteArray();
+            var meter = Read(WM0).Single();
+            // Made as the description editor makes it: header bytes, records, texts, hash version 1.
+            var description = new MBusTelegramObject { TelegramHashVersion = 1 };
+            description.Header.ManufacturerBytes = meter.Header.ManufacturerBytes;
+            description.Header.MediumByte = meter.Header.MediumByte;
+            ((MBusVariableDataHeaderObject)description.Header).GenerationByte = ((WirelessMBusHeaderObject)meter.Header).GenerationByte;
+            description.DataObjects.AddRange(meter.DataObjects);
+            description.DataObjects[0].Description = "Zählerstand";
+            description.MeterTypes.Add("Funkwasserzähler");
+            description.TelegramHash = description.ComputeHash();
+            var descriptor = new MBusMeterDescriptor();
+            descriptor.Telegrams.Add(description);
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            try
+            {
+                using (var file = File.Create(Path.Combine(folder, "ABC_Funkwasserzähler.xcml")))
+                {
+                    new XmlSerializer(typeof(MBusMeterDescriptor)).Serialize(file, descriptor);
+                }
+                MBusIdentifier.InitiatializeHashLookupTables(folder, false);
+
+                var telegram = (MBusTelegramObject)Pick(frame).InterpreteData(frame, true, false);
+                Assert.Equal("Zählerstand", telegram.DataObjects[0].Description);
+                Assert.Equal("Funkwasserzähler", telegram.MeterTypes.Single());
+            }
+            finally
+            {
+                Array.ForEach(Directory.GetFiles(folder), File.Delete);
+                MBusIdentifier.InitiatializeHashLookupTables(folder, false);
+                Directory.Delete(folder);
+            }
+        }
+
+        [Fact]
         public void ContainerHoldsTheWirelessFrameAndIsDecodedOnRequest()
         {
             var shown = Read(C1).Single();

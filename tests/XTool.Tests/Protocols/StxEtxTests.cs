@@ -45,6 +45,12 @@ namespace XTool.Tests.Protocols
         }
 
         [Fact]
+        public void ExportTextShowsByteValuesAsHex()
+        {
+            Assert.Contains("Frequency T: 03 6A", Read("02 80 42 00 03 6A 03 68 9C 03").OutputFormated());
+        }
+
+        [Fact]
         public void UnknownReplyAndDateOfWrongLengthPrintWithoutValues()
         {
             foreach (var reply in new[] { Read("02 80 55 01 02 03 DD 03"), Read("02 80 21 03 07 15 0A 17 00 E3 03") })

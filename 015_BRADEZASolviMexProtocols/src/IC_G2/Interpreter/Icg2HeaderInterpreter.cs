@@ -1,5 +1,6 @@
 using BRADEZA.SolviMex.Extensions;
 using BRADEZA.SolviMex.Protocols.IC_G2.Objects;
+using BRADEZA.SolviMex.Protocols.Properties;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -103,14 +104,15 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
 
                             // Order matters: uint first, then negative ints, then a dd.MM.yy date,
                             // else the trimmed string. "42" becomes uint 42, "-5" int -5,
-                            // "03.07.21" a DateTime.
-                            if (uint.TryParse(value, out result2))
+                            // "03.07.21" a DateTime. The meter number is an identifier and stays
+                            // text as written ("00123456").
+                            if (key != Icg2Resources.Icg2Serial && uint.TryParse(value, out result2))
                             {
                                 result.Add(key, result2);
                                 continue;
                             }
 
-                            if (int.TryParse(value, out result1))
+                            if (key != Icg2Resources.Icg2Serial && int.TryParse(value, out result1))
                             {
                                 result.Add(key, result1);
                                 continue;

@@ -70,9 +70,9 @@ namespace XTool
             // any view is built. The view model must exist before LoadPlugins and CreateWindow use
             // it.
             startupTasks.Add(startCheckSettings);
-            // The update task is queued only when a debugger is attached, and CheckForUpdates
+            // The update task is queued only when no debugger is attached, and CheckForUpdates
             // returns a task only when the CheckForUpdates setting is true.
-            if (Debugger.IsAttached)
+            if (!Debugger.IsAttached)
             {
                 startupTasks.Add(CheckForUpdates());
             }

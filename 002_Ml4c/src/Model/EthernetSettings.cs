@@ -81,10 +81,11 @@ namespace Ml4c.Model
 				writer.WriteLine("DHCP=" + (UseDhcp ? "yes" : "no"));
 				writer.WriteLine("Address=" + Address + (!string.IsNullOrEmpty(Subnet) ? "/" + Subnet.SubnetToCIDR().ToString() : string.Empty));
 				writer.WriteLine("Gateway=" + Gateway);
-				// Both DNS lines are always written, even when a value is empty, which yields
-				// lines like "DNS=".
-				writer.WriteLine("DNS=" + Dns1);
-				writer.WriteLine("DNS=" + Dns2);
+				// A DNS line is written only for a value: an empty "DNS=" clears the servers before it.
+				if (!string.IsNullOrEmpty(Dns1))
+					writer.WriteLine("DNS=" + Dns1);
+				if (!string.IsNullOrEmpty(Dns2))
+					writer.WriteLine("DNS=" + Dns2);
 			}
 			return settingFile;
 		}

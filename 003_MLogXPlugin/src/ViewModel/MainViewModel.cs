@@ -183,10 +183,17 @@ namespace MLogXPlugin.ViewModel
         }
 
         /// <summary>
-        /// Reads the device's information and configuration; the pages fill from the readout.
+        /// Reads the device's information and configuration; the pages fill from the readout, which
+        /// starts empty, as does the M-Bus page's list of meters.
         /// </summary>
         public void Read()
         {
+            lock (readout)
+            {
+                readout.Clear();
+            }
+
+            ((MbusTabPageViewModel)MbusTab).DeleteMBusCollectionCommand.DoExecute(null);
             Publish(CreateContext(new Dictionary<string, string> { { MLogXCommands.GetInfo, null }, { MLogXCommands.GetConfig, null } }));
         }
 

@@ -451,6 +451,7 @@ namespace MLogXPlugin.ViewModel
 
                             this.Process = 0;
                             this.ProcessText = string.Empty;
+                            start = default;
                             this.IsIndeterminate = false;
                         }
 
@@ -525,9 +526,15 @@ namespace MLogXPlugin.ViewModel
                     int scanned = (data[count].Value.Replace('A', '0').Replace('B', '0').Replace('C', '0').Replace('D', '0').Replace('E', '0').Replace('F', '0')).ToByteArray().BcdToInt(false);
                     var percentage = scanned.CalcProgressBarPercentage(all);
                     // The time left is taken from the moment the scan command was sent and the
-                    // share of addresses already done, so it is only meaningful after
-                    // OnScanMBusDevices has set start.
-                    this.ProcessText = "Adresse: " + data[count].Value + " - Restzeit: " + start.EtaLeft(scanned, all).ToReadableString(false, false, false);
+                    // share of addresses already done; for a scan not started here, from the first
+                    // scan address seen and the time it came.
+                    if (start == default)
+                    {
+                        start = DateTime.Now;
+                        startAddress = scanned;
+                    }
+
+                    this.ProcessText = "Adresse: " + data[count].Value + " - Restzeit: " + start.EtaLeft(scanned - startAddress, all - startAddress).ToReadableString(false, false, false);
                     this.Process = percentage;
 
                     // Once the whole address range is reported, the five-second poll timer is
@@ -572,6 +579,7 @@ namespace MLogXPlugin.ViewModel
 
 
         private DateTime start;
+        private int startAddress;
         public double Process
         {
             get
@@ -743,6 +751,7 @@ namespace MLogXPlugin.ViewModel
             // The start time must be set before the command is sent, because the time-left
             // estimate is measured from it.
             start = DateTime.Now;
+            startAddress = 0;
             this.OnCommandSend(commands);
         }
 
@@ -764,10 +773,11 @@ namespace MLogXPlugin.ViewModel
 
         private void SetConfigData(MBusValues mbus)
         {
-            // A meter that is not yet listed is added unchanged, so its Medium is not parsed from
-            // the medium byte on this path.
+            // A meter that is not yet listed is added with its Medium parsed from the medium byte
+            // as the replace below parses it.
             if (!MBusDeviceCollection.Where(item => item.DeviceNumber == mbus.DeviceNumber).Any())
             {
+                mbus.Medium = (VariableDataMediums)(int.TryParse(mbus.MediumByte, System.Globalization.NumberStyles.AllowHexSpecifier, null, out int medium) ? medium : 0xFF);
                 MBusDeviceCollection.Add(mbus);
             }
             else

@@ -893,8 +893,8 @@ namespace MLogXPlugin.ViewModel
         internal bool ReadData(byte[] data)
         {
             bool result = false;
-            // A one-byte reply is tried as an M-Bus acknowledgement first. If validation fails,
-            // the same bytes fall through to the text parsing below.
+            // A one-byte reply is an M-Bus acknowledgement; one that fails validation fails the
+            // test.
             if (data.Length == 1)
             {
                 using (MBusInterpreter interpreter = new MBusInterpreter())
@@ -908,6 +908,7 @@ namespace MLogXPlugin.ViewModel
                         // The failure text includes the scan baud rate, because TestingMBus opens
                         // the port at ScanBaudrate rather than 115200.
                         MBusTestResult = MLogXCommands.TestFailure + " Baudrate: " + Settings.Default.ScanBaudrate.ToString() + " Baud";
+                        return false;
                     }
                 }
             }

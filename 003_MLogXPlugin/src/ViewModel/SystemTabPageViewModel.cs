@@ -114,7 +114,7 @@ namespace MLogXPlugin.ViewModel
 
             if (System.ConstructionYear > 0 && AccessManager.Instance.IsProduction)
             {
-                tmp.Add(MLogXCommands.ConstructionYear, System.ConstructionYear.ToString());
+                tmp.Add(MLogXCommands.ConstructionYear, (System.ConstructionYear - 2000).ToString("D2"));
             }
 
             if (System.SerialNumber > 0 && AccessManager.Instance.IsProduction)

@@ -143,9 +143,6 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             get { return AccessManager.Instance.IsProduction; }
             set
             {
-                // Each change first records the current value as the backup, so cancelling
-                // restores the value from before the last change.
-                BackupShowProductionView = AccessManager.Instance.IsProduction;
                 AccessManager.Instance.IsProduction = value;
                 OnProductionClicked();
             }

@@ -31,7 +31,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
     {
         /// <summary>
         /// Holds the full paths from the open dialog. Items exposes only the file names, and
-        /// SelectedFile is matched back to a path with Contains.
+        /// SelectedFile is matched back to the path of that file name.
         /// </summary>
         private readonly List<string> files;
 
@@ -180,11 +180,11 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                 // shows the telegrams of all files.
                 if (value != null && !string.IsNullOrEmpty(value))
                 {
-                    file = files.Where(x => x.Contains(selectedFile)).FirstOrDefault();
+                    file = files.Where(x => Path.GetFileName(x) == selectedFile).FirstOrDefault();
 
                     if (!string.IsNullOrEmpty(file))
                     {
-                        var tmp = ReadedTelegrams.Where(x => x.Key.Contains(selectedFile)).FirstOrDefault().Value?.FirstOrDefault();
+                        var tmp = ReadedTelegrams.Where(x => x.Key == file).FirstOrDefault().Value?.FirstOrDefault();
                         // JobDone is true only when the first telegram parsed from this file is an
                         // Icg2Telegram.
                         JobDone = tmp is Icg2Telegram;

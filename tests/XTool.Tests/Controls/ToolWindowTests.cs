@@ -6,9 +6,13 @@ using BRADEZA.SolviMex.Protocols.Interpreter;
 using BRADEZA.SolviMex.Protocols.M_Bus;
 using BRADEZA.SolviMex.Protocols.Objects;
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -306,6 +310,33 @@ namespace XTool.Tests.Controls
 
             telegram.RemoveWirelessContainer();
             Assert.Single(telegram.DataObjects);
+        }
+
+        /// <summary>
+        /// The protocol view's choice of a file in its list shows that file's telegrams and raw data, also where
+        /// another file's name ends in its name. The view model is set up with its files read as ReadFile reads
+        /// them (ReadFile, which its constructor runs, needs WPF).
+        /// </summary>
+        [Fact]
+        public void ProtocolViewShowsTheChosenFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "xtool-protocol-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            var files = new List<string> { Path.Combine(folder, "11.dat"), Path.Combine(folder, "1.dat") };
+            File.WriteAllBytes(files[0], W1.ToByteArray());
+            File.WriteAllBytes(files[1], C1.ToByteArray());
+            var read = files.ToDictionary(x => x, x => new List<ITelegram> { new MBusInterpreter().InterpreteData(File.ReadAllBytes(x), false, false) });
+            Type type = typeof(GpsSnifferViewModel).Assembly.GetType("BRADEZA.SolviMex.Controls.WPF.Windows.ProtocolViewViewModel");
+            object view = RuntimeHelpers.GetUninitializedObject(type);
+            type.GetField("files", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, files);
+            type.GetProperty("ReadedTelegrams", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, read);
+            type.GetProperty("Telegrams").SetValue(view, new ObservableCollection<ITelegram>());
+
+            type.GetProperty("SelectedFile").SetValue(view, "1.dat");
+
+            Assert.Same(read[files[1]][0], Assert.Single((ObservableCollection<ITelegram>)type.GetProperty("Telegrams").GetValue(view)));
+            Assert.Equal(C1, type.GetProperty("SelectedRaw").GetValue(view));
+            Directory.Delete(folder, true);
         }
     }
 }

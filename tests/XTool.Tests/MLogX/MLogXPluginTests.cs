@@ -158,9 +158,33 @@ namespace XTool.Tests.MLogX
             Assert.Equal(VariableDataMediums.Water, (VariableDataMediums)Convert.ToInt32(meter.MediumByte, 16));
             Assert.Equal(Baudrates.TwoThousendFourHundredBaud, meter.Baudrate);
             Assert.Equal(LogIntervals.FifteenMinute, meter.LoggingInterval);
+            // The page lists it as its readout handler does (StoreValue needs WPF), with the medium of its byte.
+            typeof(MbusTabPageViewModel).GetMethod("SetConfigData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main.MbusTab, new object[] { meter });
+            Assert.Equal(VariableDataMediums.Water, ((MbusTabPageViewModel)main.MbusTab).MBusDeviceCollection.Single().Medium);
 
             // The scan progress the page shows for MbusScanAdress: BCD after A-F become 0, of 100000000.
             Assert.Equal(50, "50000000".ToByteArray().BcdToInt(false).CalcProgressBarPercentage(100000000));
+        }
+
+        /// <summary>
+        /// Reading a second logger: Save writes its readout only and the M-Bus page no longer lists the first
+        /// logger's meter (the page's readout handler, which lists the new ones, needs WPF).
+        /// </summary>
+        [Fact]
+        public void ReadOfAnotherLoggerStartsFromAnEmptyReadoutAndMeterList()
+        {
+            var page = (MbusTabPageViewModel)main.MbusTab;
+            page.MBusDeviceCollection.Add(page.CreateMbus(3, Read().Content[MLogXCommands.ChannelConfig + "3"]));
+            logger.Answers["getinfo"] = "system.ggg.sn=20009999\r\n";
+            logger.Answers["getconfig"] = "mbus.channel1=" + Meter3 + "\r\n";
+            string file = Path.GetTempFileName();
+
+            Read();
+            main.Save(file);
+
+            Assert.Equal(new[] { "system.ggg.sn=20009999", "mbus.channel1=" + Meter3 }, File.ReadAllLines(file));
+            Assert.Empty(page.MBusDeviceCollection);
+            File.Delete(file);
         }
 
         [Fact]
@@ -291,6 +315,13 @@ namespace XTool.Tests.MLogX
             Assert.Equal(new[] { "10 40 FE 3E 16" }, Run(() => OverTcp(page.TestingMBus())));
             Assert.Equal(MLogXCommands.TestOK, page.MBusTestResult);
 
+            // Another one-byte answer than E5 fails the M-Bus test and its task.
+            logger.Acknowledgement = 0x00;
+            WorkerContext test = page.TestingMBus();
+            Run(() => OverTcp(test));
+            Assert.Equal(MLogXCommands.TestFailure + " Baudrate: 2400 Baud", page.MBusTestResult);
+            Assert.Equal(ExecutionState.Aborted, test.ExexutionState);
+
             // A failure report on the first line fails the SD test.
             Assert.False(page.ReadData("ERROR: SD-Karte 0 MB frei\r\n".ToBytes()));
             Assert.Equal(MLogXCommands.TestFailure, page.SDCardTestResult);
@@ -298,14 +329,14 @@ namespace XTool.Tests.MLogX
 
         /// <summary>
         /// A data logger on 127.0.0.1: each line it gets is kept; it answers with its readout lines, the signal
-        /// (and, asked repeatedly, a second report a second later), the SD card's free space, E5 to SND_NKE, and OK
-        /// to everything else.
+        /// (and, asked repeatedly, a second report a second later), the SD card's free space, its acknowledgement
+        /// (E5) to SND_NKE, and OK to everything else.
         /// </summary>
         private sealed class Logger : IDisposable
         {
             private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 
-            private readonly Dictionary<string, string> answers = new Dictionary<string, string>
+            public Dictionary<string, string> Answers { get; } = new Dictionary<string, string>
             {
                 ["getinfo"] = "system.ggg.sn=20123456\r\nsystem.ggg.fw=1.4.2\r\nsystem.ggg.hw=B\r\nsystem.ggg.bj=21\r\nsystem.sd.free=1024\r\n" +
                               "system.sd.total=3790\r\nethernet.cfg.ip=192.168.1.10\r\ngprs.ggg.signal=17\r\ngprs.ggg.imei=351234567890123\r\n",
@@ -336,6 +367,8 @@ namespace XTool.Tests.MLogX
 
             public ConcurrentQueue<string> Lines { get; } = new ConcurrentQueue<string>();
 
+            public byte Acknowledgement { get; set; } = 0xE5;
+
             public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
 
             private void Serve(TcpClient client)
@@ -353,7 +386,7 @@ namespace XTool.Tests.MLogX
                             if (buffer[0] == 0x10)
                             {
                                 Lines.Enqueue(buffer.GetSubArray(0, count).ToHexString(false, true));
-                                stream.Write(new byte[] { 0xE5 });
+                                stream.Write(new byte[] { Acknowledgement });
                                 continue;
                             }
 
@@ -364,7 +397,7 @@ namespace XTool.Tests.MLogX
                                 string line = pending.Substring(0, end);
                                 pending = pending.Substring(end + 2);
                                 Lines.Enqueue(line);
-                                stream.Write((answers.TryGetValue(line, out string answer) ? answer : "OK\r\n").ToBytes());
+                                stream.Write((Answers.TryGetValue(line, out string answer) ? answer : "OK\r\n").ToBytes());
                                 if (line == MLogXCommands.GprsAskSignalRepeatly)
                                 {
                                     Thread.Sleep(1000);

@@ -72,8 +72,9 @@ namespace XTool.Tests.Ml4c
             vm.Ethernet.Gateway = "192.168.1.1";
             vm.Ethernet.Dns1 = "8.8.8.8";
             string file = vm.Ethernet.CreateSettingFile();
+            // No line for the empty second DNS server: an empty "DNS=" would clear the first.
             Assert.Equal(nl + "[Match]" + nl + "Name=eth0" + nl + nl + "[Network]" + nl + "DHCP=no" + nl + "Address=192.168.1.10/24" + nl +
-                "Gateway=192.168.1.1" + nl + "DNS=8.8.8.8" + nl + "DNS=" + nl, File.ReadAllText(file));
+                "Gateway=192.168.1.1" + nl + "DNS=8.8.8.8" + nl, File.ReadAllText(file));
 
             // DHCP replaces the settings by empty ones, which the view is told of.
             string changed = null;
@@ -83,7 +84,7 @@ namespace XTool.Tests.Ml4c
             Assert.Equal(nameof(vm.Ethernet), changed);
             Assert.Equal(string.Empty, vm.Ethernet.Address);
             Assert.Equal(nl + "[Match]" + nl + "Name=eth0" + nl + nl + "[Network]" + nl + "DHCP=yes" + nl + "Address=" + nl +
-                "Gateway=" + nl + "DNS=" + nl + "DNS=" + nl, File.ReadAllText(file));
+                "Gateway=" + nl, File.ReadAllText(file));
             File.Delete(file);
         }
 

@@ -18,10 +18,10 @@ namespace SolviMex.Finance
         /// <returns>2 Nachkommastellen</returns>
         public static decimal CalculateInterestRate(decimal investment, double rate, decimal liquidationProceeds = 0)
         {
-            // Interest on average tied-up capital: half of (investment minus proceeds) times rate,
+            // Interest on average tied-up capital: half of (investment plus proceeds) times rate,
             // where rate is a percentage, not a fraction. Example: 10000 invested, 2000 proceeds,
-            // rate 5 gives 4000 * 5 / 100 = 200. No rounding is applied.
-            return ((investment - liquidationProceeds) / 2) * (decimal)rate / 100;
+            // rate 5 gives 6000 * 5 / 100 = 300. No rounding is applied.
+            return ((investment + liquidationProceeds) / 2) * (decimal)rate / 100;
 
         } // end CalculateInterestRate
 

@@ -70,15 +70,15 @@ public class PaybackPeriodRule : IDisposable
     public double CalculatePayOff(decimal writeoff, decimal profit, decimal liquidationProceeds, decimal investment)
     {
         var minusLiquidationProceeds = investment - liquidationProceeds;
-        var diffProfitWriteOff = profit - writeoff;
-        // A net investment of zero returns 0 before dividing. Equal profit and write-off therefore
-        // only throw DivideByZeroException when something remains to be paid back.
+        var diffProfitWriteOff = profit + writeoff;
+        // A net investment of zero returns 0 before dividing. Profit and write-off summing to zero
+        // therefore only throw DivideByZeroException when something remains to be paid back.
         if (minusLiquidationProceeds == decimal.Zero)
         {
             return 0;
         }
         // Years as a fraction: investment 100000, liquidation proceeds 20000, profit 30000 and
-        // write-off 10000 give 80000 / 20000 = 4.
+        // write-off 10000 give 80000 / 40000 = 2.
         return (double)(minusLiquidationProceeds / diffProfitWriteOff);
     }
 

@@ -91,14 +91,15 @@ public class PresentValueMethod : IDisposable
         var presentValueFactor = this.CalculatePresentValueFactor(interestRate);
         // Index 0 is skipped and the investment is subtracted after the loop. Each term is
         // discounted by the entry's Year, not by its index. With fewer than two entries the result
-        // is liquidationProceeds minus investment. Liquidation proceeds are added undiscounted.
+        // is the liquidation proceeds minus investment. Liquidation proceeds come at the end of the
+        // last year and are discounted like its surplus.
         for (var i = 1; i < this.PresentValues.Count; i++)
         {
             result += this.PresentValues.ElementAt(i).Surplus * (1m / (decimal)Math.Pow((double)presentValueFactor, this.PresentValues.ElementAt(i).Year));
         }
 
         result -= investment;
-        result += liquidationProceeds;
+        result += liquidationProceeds * (1m / (decimal)Math.Pow((double)presentValueFactor, this.PresentValues.Select(p => p.Year).DefaultIfEmpty().Max()));
 
         return Math.Round(result, 2);
     }

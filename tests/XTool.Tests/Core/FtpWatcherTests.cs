@@ -2,6 +2,7 @@ using BRADEZA.SolviMex.Core.Ftp;
 using Cv = ReportingService.DataSourceConnector.Channels;
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -104,22 +105,46 @@ namespace XTool.Tests.Core
             Assert.Equal(new[] { "old.csv", "new.csv", "later.csv" }, reported);
         }
 
+        /// <summary>
+        /// A date without a year (the last six months) lies in the past: two days ahead it is of the year
+        /// before. Owner and group may hold a "-".
+        /// </summary>
         [Fact]
         public void ListLinesGiveNameSizeKindAndDate()
         {
-            var file = new FtpFileDirectoryInfo("-rw-r--r--   1 root     root            8 Dec 14 08:43 a b.csv");
-            var folder = new FtpFileDirectoryInfo("drwxr-xr-x   2 root     root         4096 Jan 05 2019 sub");
+            DateTime ahead = DateTime.UtcNow.Date.AddDays(2).AddHours(8).AddMinutes(43);
+            var file = new FtpFileDirectoryInfo(ahead.ToString("'-rw-r--r--   1 root     root            8 'MMM dd HH:mm' a b.csv'", CultureInfo.InvariantCulture));
+            var folder = new FtpFileDirectoryInfo("drwxr-xr-x   2 www-data www-data     4096 Jan 05 2019 sub");
 
             Assert.Equal(("a b.csv", 8, false), (file.FileName, file.Size, file.IsDirectory));
-            Assert.Equal(new DateTime(DateTime.UtcNow.Year, 12, 14, 8, 43, 0), file.FileDate);
+            Assert.Equal(ahead.AddYears(-1), file.FileDate);
             Assert.Equal(("sub", true, new DateTime(2019, 1, 5)), (folder.FileName, folder.IsDirectory, folder.FileDate));
+        }
+
+        [Fact]
+        public void NamePatternsMatchWholeNames()
+        {
+            foreach (string name in new[] { "data.csv", "data1.csv", "data.csv.part" })
+            {
+                File.WriteAllBytes(Path.Combine(root, "watch", name), content);
+            }
+            using var server = StartServer(21);
+            using var watcher = new FtpFileSystemWatcher("127.0.0.1:21", User, password, useSsl: false);
+            using var watcherCV = new Cv.FtpFileSystemWatcherCV("127.0.0.1", User, password, useSsl: false);
+
+            foreach (var (pattern, names) in new[] { ("*.csv", "data.csv data1.csv"), ("data?.csv", "data1.csv") })
+            {
+                watcher.FileNamePattern = watcherCV.FileNamePattern = pattern;
+                Assert.Equal(names, string.Join(" ", watcher.GetDetailedFileList("watch").Select(f => f.FileName).Order()));
+                Assert.Equal(names, string.Join(" ", watcherCV.GetFileInfoList("watch").Select(f => f.FileName).Order()));
+            }
         }
 
         [Fact]
         public void FtpFileSystemWatcherCVListsLoadsAndWatchesOverMlsd()
         {
             using var server = StartServer(21);
-            using var watcher = new Cv.FtpFileSystemWatcherCV("127.0.0.1", User, password, "watch", TimeSpan.FromSeconds(3), useSsl: false);
+            using var watcher = new Cv.FtpFileSystemWatcherCV("127.0.0.1", User, password, "watch", TimeSpan.FromSeconds(1), useSsl: false) { FileNamePattern = "*.csv" };
 
             Cv.FtpFileInfo listed = Assert.Single(watcher.GetFileInfoList("in"));
             Assert.Equal("a.csv", listed.FileName);
@@ -127,23 +152,29 @@ namespace XTool.Tests.Core
             Assert.True(watcher.FileExists("in", "a.csv"));
             Assert.False(watcher.FileExists("in", "b.csv"));
 
-            using var raised = new ManualResetEventSlim();
-            Cv.FtpFilSystemEventArgs args = null;
-            watcher.DataAvailable += (s, e) => { args = e; raised.Set(); };
+            // Each new file of the pattern is reported once, no folder (sub.csv): new.csv comes in while the
+            // check that reports old.csv runs, after its listing, dated in old.csv's second (MLSD times have
+            // whole seconds), as a file written in the second of that listing would be.
+            Directory.CreateDirectory(Path.Combine(root, "watch", "sub.csv"));
+            File.WriteAllBytes(Path.Combine(root, "watch", "note.txt"), content);
+            string old = Path.Combine(root, "watch", "old.csv");
+            File.WriteAllBytes(old, content);
+            var reported = new ConcurrentQueue<Cv.FtpFilSystemEventArgs>();
+            watcher.DataAvailable += (s, e) =>
+            {
+                reported.Enqueue(e);
+                if (e.RemoteFile == "old.csv")
+                {
+                    PutNewFile();
+                    File.SetLastWriteTimeUtc(Path.Combine(root, "watch", "new.csv"), File.GetLastWriteTimeUtc(old));
+                }
+            };
             watcher.StartWatching();
-            // The watcher reports files modified after its last check began, to the second (MLSD); a check
-            // of the empty folder has to pass first, then the file comes in a later second (with room for the
-            // file system's coarser clock), before the next check (3 s on).
-            DateTime start = watcher.LastWatch;
-            SpinWait.SpinUntil(() => watcher.LastWatch != start, TimeSpan.FromSeconds(10));
-            DateTime lastCheck = watcher.LastWatch;
-            DateTime nextSecond = lastCheck.AddTicks(-(lastCheck.Ticks % TimeSpan.TicksPerSecond)).AddSeconds(1.1);
-            SpinWait.SpinUntil(() => DateTime.UtcNow >= nextSecond);
-            PutNewFile();
 
-            Assert.True(raised.Wait(TimeSpan.FromSeconds(10)));
+            Assert.True(SpinWait.SpinUntil(() => reported.Any(e => e.RemoteFile == "new.csv"), TimeSpan.FromSeconds(10)));
             watcher.StopWatching();
-            Assert.Equal(("new.csv", "watch", "127.0.0.1"), (args.RemoteFile, args.RemoteFolder, args.Host));
+            Assert.Equal(new[] { "old.csv", "new.csv" }, reported.Select(e => e.RemoteFile));
+            Assert.Equal(("watch", "127.0.0.1"), (reported.Last().RemoteFolder, reported.Last().Host));
         }
 
         public void Dispose()

@@ -10,10 +10,10 @@ namespace XTool.Tests.Finance
         public void CostComparisonAndPaybackFollowTheirFormulas()
         {
             using var costs = new ComparisonOfCosts();
-            Assert.Equal(2650m, costs.CalculateComparativeCostMethod(1000, 10000, 2, 5, new decimal[] { 300, 150 }, 8, 2000));
+            Assert.Equal(2750m, costs.CalculateComparativeCostMethod(1000, 10000, 2, 5, new decimal[] { 300, 150 }, 8, 2000));
 
             using var payback = new PaybackPeriodRule();
-            Assert.Equal(4d, payback.CalculatePayOff(10000, 30000, 20000, 100000));
+            Assert.Equal(2d, payback.CalculatePayOff(10000, 30000, 20000, 100000));
         }
 
         [Fact]
@@ -31,6 +31,8 @@ namespace XTool.Tests.Finance
 
             Assert.Equal(new[] { -1000m, -454.55m, -41.33m, 259.20m }, method.PresentValues.Select(p => p.CapitalisedValue));
             Assert.Equal(3, method.FirstPositiveYear());
+            // Proceeds of 200 at the end of year 3: 259.20 + 200 / 1.1^3 = 409.47.
+            Assert.Equal(409.47m, method.CalculateInvestmentsCapitalisedValue(10, 1000, 200));
         }
 
         [Fact]

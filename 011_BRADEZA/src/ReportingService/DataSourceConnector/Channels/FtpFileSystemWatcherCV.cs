@@ -47,6 +47,10 @@ namespace ReportingService.DataSourceConnector.Channels
 
         public DateTime LastWatch { get; set; }
         /// <summary>
+        /// The files of the last check, by name and MLSD time
+        /// </summary>
+        private HashSet<Tuple<string, DateTime>> lastListed = new HashSet<Tuple<string, DateTime>>();
+        /// <summary>
         /// Wildcard pattern (* and ?)
         /// </summary>
         public string FileNamePattern { get; set; }
@@ -87,30 +91,35 @@ namespace ReportingService.DataSourceConnector.Channels
                 {
                     if (!isRunning)//Überprüfung, ob das Ereignis schon verarbeitet wird
                     {
-                        // Taken before listing, so a file changed while the listing runs is newer
-                        // than the next LastWatch and gets reported again rather than missed.
-                        var dt = DateTime.UtcNow;
                         ToggleWatching();
                         using (var ftpClient = NewFtpClient())
                         {
-                            // Servers without MLSD produce no events and no error, yet LastWatch
-                            // still advances.
+                            // Servers without MLSD produce no events and no error.
                             if (ftpClient.HasFeature(FtpCapability.MLSD))
                             {
+                                // MLSD times have whole seconds and the server's clock, so LastWatch keeps the newest
+                                // reported time, and a file of that second is new unless the last check listed it.
+                                var listed = new HashSet<Tuple<string, DateTime>>();
+                                var newest = LastWatch;
                                 foreach (var item in ftpClient.GetListing((LocationToWatch)))
                                 {
-
-                                    // Every file modified after LastWatch raises one event, on the
-                                    // timer thread and still inside the lock. On the first tick
-                                    // LastWatch is 2000-01-01, so nearly every file is reported.
-                                    if (item.Modified > LastWatch && DataAvailable != null)
-                                        DataAvailable(this, new FtpFilSystemEventArgs(item.Name, LocationToWatch, Host, item.Modified));
+                                    var entry = Tuple.Create(item.Name, item.Modified);
+                                    // Each new file of the pattern raises one event, on the timer thread and still
+                                    // inside the lock. On the first tick LastWatch is 2000-01-01, so nearly every
+                                    // file is reported.
+                                    if (item.Type == FtpFileSystemObjectType.File && (string.IsNullOrEmpty(this.FileNamePattern) || Regex.IsMatch(item.Name, CreateRegex(this.FileNamePattern))) && item.Modified >= LastWatch && !lastListed.Contains(entry))
+                                    {
+                                        DataAvailable?.Invoke(this, new FtpFilSystemEventArgs(item.Name, LocationToWatch, Host, item.Modified));
+                                        newest = item.Modified > newest ? item.Modified : newest;
+                                    }
+                                    listed.Add(entry);
                                 }
+                                // Reached only when the listing succeeded; after an error LastWatch stays
+                                // put and the next tick reports the same files again.
+                                LastWatch = newest;
+                                lastListed = listed;
                             }
                         }
-                        // Reached only when the listing succeeded; after an error LastWatch stays
-                        // put and the next tick reports the same files again.
-                        LastWatch = dt;
                     }
                 }
                 catch (Exception ex)
@@ -159,8 +168,8 @@ namespace ReportingService.DataSourceConnector.Channels
             isRunning = !isRunning;
         }
         /// <summary>
-        /// Turns a wildcard into an expression anchored only at the start, e.g. "rep*.csv" becomes
-        /// "^rep.*\.csv", which also matches "rep1.csv.bak". "?" matches zero or one character.
+        /// Turns a wildcard into an expression for the whole name, e.g. "rep*.csv" becomes
+        /// "^rep.*\.csv$", which does not match "rep1.csv.bak". "?" matches one character.
         /// </summary>
         private static string CreateRegex(String input)
         {
@@ -173,14 +182,14 @@ namespace ReportingService.DataSourceConnector.Channels
                 if (c == '*')
                     sb.Append(".*");
                 else if (c == '?')
-                    sb.Append(".?");
+                    sb.Append(".");
 
                 else if (c == '^' || c == '$' || c == '.' || c == '[' || c == ']' || c == '|' || c == '(' || c == ')' || c == '+' || c == '/' || c == '\\' || c == '{' || c == '}')
                     sb.Append("\\" + input[i]);
                 else
                     sb.Append(input[i]);
             }
-            return sb.ToString();
+            return sb.Append("$").ToString();
         }
         /// <summary>
         /// Löscht die Datei im FTP Verzeichnis

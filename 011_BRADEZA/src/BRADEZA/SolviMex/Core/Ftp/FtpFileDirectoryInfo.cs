@@ -37,9 +37,11 @@ namespace BRADEZA.SolviMex.Core.Ftp
           {
             int h = int.Parse(spl[0]),
               min = int.Parse(spl[1]);
-            // The year comes from the current UTC clock, so "Dec 31 23:59" read early in January
-            // gets the new year, not the old one.
-            return new DateTime(DateTime.UtcNow.Year, m, int.Parse(this.Day), h, min, 0);
+            // Such a date lies in the past, so one that would lie ahead of the UTC clock is of the
+            // year before ("Dec 31 23:59" read early in January); a day's leeway keeps servers that
+            // list their local time east of UTC in the current year.
+            DateTime date = new DateTime(DateTime.UtcNow.Year, m, int.Parse(this.Day), h, min, 0);
+            return date > DateTime.UtcNow.AddDays(1) ? date.AddYears(-1) : date;
           }
           else
           {
@@ -106,7 +108,7 @@ namespace BRADEZA.SolviMex.Core.Ftp
     /// <summary>
     /// Regex for parsing
     /// </summary>
-    private const string DetailedRegex = @"^(?<dir>[\-ld])(?<permission>[\-rwx]{9})\s+(?<filecode>\d+)\s+(?<owner>\w+)\s+(?<group>\w+)\s+(?<size>\d+)\s+(?<month>\w{3})\s+(?<day>\d{1,2})\s+(?<timeyear>[\d:]{4,5})\s+(?<filename>(.*))$";
+    private const string DetailedRegex = @"^(?<dir>[\-ld])(?<permission>[\-rwx]{9})\s+(?<filecode>\d+)\s+(?<owner>[\w\-]+)\s+(?<group>[\w\-]+)\s+(?<size>\d+)\s+(?<month>\w{3})\s+(?<day>\d{1,2})\s+(?<timeyear>[\d:]{4,5})\s+(?<filename>(.*))$";
     /// <summary>
     /// Day value
     /// </summary>

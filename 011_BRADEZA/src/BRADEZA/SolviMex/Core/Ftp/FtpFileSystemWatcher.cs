@@ -963,7 +963,7 @@ namespace BRADEZA.SolviMex.Core.Ftp
                 switch (c)
                 {
                     case '?':
-                        stringBuilder.Append(".?");
+                        stringBuilder.Append(".");
                         break;
 
                     case '*':
@@ -991,7 +991,7 @@ namespace BRADEZA.SolviMex.Core.Ftp
                         break;
                 }
             }
-            return stringBuilder.ToString();
+            return stringBuilder.Append("$").ToString();
         }
 
         /// <summary>

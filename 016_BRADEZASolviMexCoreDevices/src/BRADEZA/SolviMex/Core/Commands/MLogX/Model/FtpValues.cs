@@ -47,15 +47,16 @@ namespace BRADEZA.SolviMex.Core.Commands.MLogX.Model
             }
         }
 
-        /// <summary>
-        /// Port raises no change notification, so bound views do not refresh when it is set.
-        /// </summary>
         public uint Port
         {
             get { return port; }
             set
             {
-                port = value;
+                if (value != port)
+                {
+                    port = value;
+                    NotifyPropertyChanged(nameof(Port));
+                }
             }
         }
 

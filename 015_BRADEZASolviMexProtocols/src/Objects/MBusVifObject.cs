@@ -218,6 +218,8 @@ namespace BRADEZA.SolviMex.Protocols.Objects
          // meaningful order.
          int order = (int)Math.Log10(factor);
          double value = 1 * factor * CorrectionFactor;
+         // Volumes and volume flows take their prefix, in the cases below, relative to GetUnit's litres.
+         bool volume = VifIntegralValue is VifIntegralValues.Volumem3 or VifIntegralValues.VolumeFlowm3H or VifIntegralValues.VolumeFlowm3Min or VifIntegralValues.VolumeFlowm3S;
 
          switch (order)
          {
@@ -235,7 +237,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
                break;
             case -2:
-               if (VifIntegralValue is VifIntegralValues.Volumem3 or VifIntegralValues.VolumeFlowm3H or VifIntegralValues.VolumeFlowm3Min or VifIntegralValues.VolumeFlowm3S)
+               if (volume)
                   unit = "10 ";
                else if (Value != 0x59 && Value != 0x65)
                   unit = "10 m";
@@ -244,7 +246,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
                break;
             case -3:
-               if (VifIntegralValue is not (VifIntegralValues.Volumem3 or VifIntegralValues.VolumeFlowm3H or VifIntegralValues.VolumeFlowm3Min or VifIntegralValues.VolumeFlowm3S))
+               if (!volume)
                {
                   if (Value == 0xFB && Vifes.Count > 0 && ((Vifes[0].Value & 127) >= 0x2C) && ((Vifes[0].Value & 127) < 0x30))
                      unit = "m";
@@ -262,7 +264,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                // For volume values, GetUnit switches to litres between 1e-6 and 1e-2, so the
                // prefix here is relative to litres. Example: 1e-4 m³ is shown as "100 m" followed
                // by "l".
-               if (VifIntegralValue == VifIntegralValues.VolumeFlowm3H || VifIntegralValue == VifIntegralValues.VolumeFlowm3Min || VifIntegralValue == VifIntegralValues.VolumeFlowm3S || VifIntegralValue == VifIntegralValues.Volumem3)
+               if (volume)
                   unit = "100 m";
                else if (Value != 0x13 && Value != 0x93 && Value != 0x3B)
                   unit = "100 μ";
@@ -271,7 +273,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
                break;
             case -5:
-               if (VifIntegralValue == VifIntegralValues.VolumeFlowm3H || VifIntegralValue == VifIntegralValues.VolumeFlowm3Min || VifIntegralValue == VifIntegralValues.VolumeFlowm3S || VifIntegralValue == VifIntegralValues.Volumem3)
+               if (volume)
                   unit = "10 m";
                else if (Value != 0x13 && Value != 0x93 && Value != 0x3B)
                   unit = "10 μ";
@@ -280,7 +282,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
                break;
             case -6:
-               if (VifIntegralValue == VifIntegralValues.VolumeFlowm3H || VifIntegralValue == VifIntegralValues.VolumeFlowm3Min || VifIntegralValue == VifIntegralValues.VolumeFlowm3S || VifIntegralValue == VifIntegralValues.Volumem3)
+               if (volume)
                   unit = "m";
                else if (Value != 0x13 && Value != 0x93 && Value != 0x3B)
                   unit = "μ";
@@ -329,11 +331,11 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
          string result = string.Empty;
 
-         // The numeric factor is the one the normaliser uses: Factor, which already includes the
-         // codes 120 to 123, times CorrectionFactor (codes 112 to 119). On GetUnit's litre base the
+         // The numeric factor is the one the normaliser uses (value): Factor, which already includes
+         // the codes 120 to 123, times CorrectionFactor (codes 112 to 119). On GetUnit's litre base the
          // scale is in litres. Example: VIF 0x93 with code 122 gives 10^-4 m³, shown as "0.1 l".
          if (vifeFactor > 0)
-            result = $"{Factor * CorrectionFactor * (GetUnit().StartsWith('l') ? 1000 : 1)} ";
+            result = $"{value * (GetUnit().StartsWith('l') ? 1000 : 1)} ";
          else
             result = result + unit;
 

@@ -773,11 +773,20 @@ namespace MLogXPlugin.ViewModel
 
         private void SetConfigData(MBusValues mbus)
         {
-            // A meter that is not yet listed is added with its Medium parsed from the medium byte
-            // as the replace below parses it.
+            try
+            {
+                // The medium byte is read as hex, for example "07" gives 7; a byte
+                // that cannot be parsed is stored as 0xFF.
+                mbus.Medium = (VariableDataMediums)int.Parse(mbus.MediumByte, System.Globalization.NumberStyles.AllowHexSpecifier);
+            }
+            catch
+            {
+                mbus.Medium = (VariableDataMediums)0xFF;
+            }
+
+            // A meter that is not yet listed is added with its Medium, as a listed one is replaced.
             if (!MBusDeviceCollection.Where(item => item.DeviceNumber == mbus.DeviceNumber).Any())
             {
-                mbus.Medium = (VariableDataMediums)(int.TryParse(mbus.MediumByte, System.Globalization.NumberStyles.AllowHexSpecifier, null, out int medium) ? medium : 0xFF);
                 MBusDeviceCollection.Add(mbus);
             }
             else
@@ -788,17 +797,6 @@ namespace MLogXPlugin.ViewModel
                     // communication state is kept, since config data does not carry it.
                     if (MBusDeviceCollection[count].DeviceNumber == mbus.DeviceNumber && !MBusDeviceCollection[count].Equals(mbus))
                     {
-                        try
-                        {
-                            // The medium byte is read as hex, for example "07" gives 7; a byte
-                            // that cannot be parsed is stored as 0xFF.
-                            mbus.Medium = (VariableDataMediums)int.Parse(mbus.MediumByte, System.Globalization.NumberStyles.AllowHexSpecifier);
-                        }
-                        catch
-                        {
-                            mbus.Medium = (VariableDataMediums)0xFF;
-                        }
-
                         var currentItem = this.MBusDeviceCollection[count].CommunicationState;
                         mbus.CommunicationState = currentItem;
                         this.MBusDeviceCollection[count] = mbus;

@@ -838,7 +838,8 @@ namespace BRADEZA.SolviMex.Core.Ftp
                     if (!isRunning)
                     {
                         ToggleWatching();
-                        var fileInfo = GetDetailedFileList(LocationToWatch);
+                        // One LIST a check: the list is counted and then walked.
+                        var fileInfo = GetDetailedFileList(LocationToWatch).ToList();
                         if (fileInfo == null || fileInfo.Count() < 1)
                         {
                             return;

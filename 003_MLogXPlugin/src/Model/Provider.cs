@@ -61,7 +61,7 @@ namespace MLogXPlugin.Model
         /// A hash code for the current <see cref="T:System.Object" />.
         /// </returns>
         public override int GetHashCode() => 
-            base.GetHashCode();
+            ProviderName?.GetHashCode() ?? 0;
         #endregion Overrides
     }
 }

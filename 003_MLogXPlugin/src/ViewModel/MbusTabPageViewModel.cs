@@ -194,8 +194,8 @@ namespace MLogXPlugin.ViewModel
         /// </summary>
         private void Reset()
         {
-            // Throws when no meter is selected, because MBus is then null.
-            this.MBus.Reset();
+            // Does nothing when no meter is selected, because MBus is then null.
+            this.MBus?.Reset();
         }
 
         /// <summary>
@@ -738,8 +738,9 @@ namespace MLogXPlugin.ViewModel
             SendEventArgs commands = new SendEventArgs(MLogXCommands.StartMbusScan + baudrateLevelConverter.ToString() + "!");
 
             // A new timer requests info and config every five seconds while the scan runs, so
-            // progress and the scan flag keep updating; it is stopped only when 100 percent is
-            // reported.
+            // progress and the scan flag keep updating; it is stopped when 100 percent is
+            // reported or when a new scan replaces it.
+            this.dispatcherTimer?.Stop();
             this.dispatcherTimer = new DispatcherTimer();
             this.dispatcherTimer.Tick += this.DispatcherTimer_Tick;
             this.dispatcherTimer.Interval = new TimeSpan(0, 0, 5);
@@ -840,6 +841,7 @@ namespace MLogXPlugin.ViewModel
                 // The flag only ever becomes true here, so base.Dispose is always called with
                 // disposing set while the object is not yet disposed.
                 disposing = true;
+                MainViewModel.ReadoutFinished -= this.MainWindowViewModel_InfoReadoutFinishedEvent;
             }
 
             base.Dispose(disposing);

@@ -376,6 +376,7 @@ namespace BRADEZA.SolviMex.Core.Connection
                 {
                     serial.Close();
                     serial.Dispose();
+                    throw;
                 }
             }
         }

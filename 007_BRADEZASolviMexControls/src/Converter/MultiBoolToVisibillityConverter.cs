@@ -37,11 +37,15 @@ namespace BRADEZA.SolviMex.Controls.Converter
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             var result = true;
+            var index = 0;
             foreach (var value in values)
             {
-                // Only a bool false hides; nulls, unset values and non-bool items count as true,
+                var negate = this.NegateBinding
+                    || (this.NegationIndices != null && Array.IndexOf(this.NegationIndices, index) >= 0);
+                index++;
+                // Only a bool false (after any negation) hides; nulls, unset values and non-bool items count as true,
                 // and an empty array yields TrueValue.
-                if (value is bool && (bool)value == false)
+                if (value is bool && (bool)value == negate)
                 {
                     result = false;
                     break;

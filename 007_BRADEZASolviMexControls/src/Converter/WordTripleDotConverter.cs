@@ -22,7 +22,7 @@ namespace BRADEZA.SolviMex.Controls.Converter
             bool isNumeric = int.TryParse(parameter.ToString(), out number);
             if (isNumeric)
             {
-                string quote = value.ToString();
+                string quote = value == null ? string.Empty : value.ToString();
                 if (quote.Length > number)
                 {
 
@@ -37,13 +37,13 @@ namespace BRADEZA.SolviMex.Controls.Converter
                 }
                 else
                 {
-                    returnValue = value.ToString();
+                    returnValue = quote;
                 }
 
             }
             else
             {
-                returnValue = value.ToString();
+                returnValue = value == null ? string.Empty : value.ToString();
             }
             return returnValue;
         }

@@ -16,7 +16,10 @@ namespace BRADEZA.SolviMex.Controls.WPF.Behavior
         DependencyProperty.RegisterAttached("InputMask", typeof(string), typeof(MaskTextBoxAssistent), new PropertyMetadata(string.Empty, OnBoundPasswordChanged));
 
         public static readonly DependencyProperty PromptCharProperty =
-        DependencyProperty.RegisterAttached("PromptChar", typeof(char), typeof(MaskTextBoxAssistent), new PropertyMetadata('_', OnBindPasswordChanged));
+        DependencyProperty.RegisterAttached("PromptChar", typeof(char), typeof(MaskTextBoxAssistent), new PropertyMetadata('_'));
+
+        public static readonly DependencyProperty BindPasswordProperty =
+        DependencyProperty.RegisterAttached("BindPassword", typeof(bool), typeof(MaskTextBoxAssistent), new PropertyMetadata(false, OnBindPasswordChanged));
 
         /// <summary>
         /// Private flag set while the handler copies text out. It lets the change callback avoid
@@ -108,13 +111,13 @@ namespace BRADEZA.SolviMex.Controls.WPF.Behavior
         // Setter のアクセサメソッドの記述
         public static void SetBindPassword(DependencyObject dp, bool value)
         {
-            dp.SetValue(PromptCharProperty, value);
+            dp.SetValue(BindPasswordProperty, value);
         }
 
         // Getter のアクセサメソッドの記述
         public static bool GetBindPassword(DependencyObject dp)
         {
-            return (bool)dp.GetValue(PromptCharProperty);
+            return (bool)dp.GetValue(BindPasswordProperty);
         }
 
         // Passwordプロパティへのアクセスメソッドを記述する

@@ -230,8 +230,15 @@ namespace BRADEZA.SolviMex.Controls.WPF.Behavior
             inlineText = "<Span xml:space=\"preserve\" xmlns=\"" + id_pres + "\">" + inlineText + "</Span>";
 
 
-            Span span = (Span)XamlReader.Parse(inlineText);
-            tb.Inlines.Add(span);
+            try
+            {
+                Span span = (Span)XamlReader.Parse(inlineText);
+                tb.Inlines.Add(span);
+            }
+            catch (XamlParseException)
+            {
+                tb.Inlines.Add(new Run((string)e.NewValue ?? string.Empty));
+            }
         }
     }
 }

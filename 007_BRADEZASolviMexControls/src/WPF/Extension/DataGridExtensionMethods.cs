@@ -117,7 +117,16 @@ namespace BRADEZA.SolviMex.Controls.WPF.Extension
                 dataGrid.UpdateLayout();
             };
             // Re-runs the whole layout each time the rows change.
-            dataGrid.ItemContainerGenerator.ItemsChanged += new ItemsChangedEventHandler(handler);
+            ItemsChangedEventHandler itemsChanged = new ItemsChangedEventHandler(handler);
+            dataGrid.ItemContainerGenerator.ItemsChanged += itemsChanged;
+            // Detached on unload; the next Loaded installs it again.
+            RoutedEventHandler unloaded = null;
+            unloaded = (object s, RoutedEventArgs args) =>
+            {
+                dataGrid.ItemContainerGenerator.ItemsChanged -= itemsChanged;
+                dataGrid.Unloaded -= unloaded;
+            };
+            dataGrid.Unloaded += unloaded;
             // Runs once right away for the rows already present; the handler ignores sender and
             // args, so passing null is harmless.
             handler(dataGrid, null);

@@ -91,13 +91,13 @@ namespace BRADEZA.SolviMex.Controls.WPF.HelperClasses
             }
             // These run last, so the top and left edges stay on screen even when the right or
             // bottom edge would not.
-            if (_windowTop < 0)
+            if (_windowTop < SystemParameters.VirtualScreenTop)
             {
-                _windowTop = 0;
+                _windowTop = SystemParameters.VirtualScreenTop;
             }
-            if (_windowLeft < 0)
+            if (_windowLeft < SystemParameters.VirtualScreenLeft)
             {
-                _windowLeft = 0;
+                _windowLeft = SystemParameters.VirtualScreenLeft;
             }
         }
 

@@ -50,7 +50,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Dialogs.TasksFinishedDialog
         }
 
         /// <summary>
-        /// Caption is the window title, which OnTimerElapsed also uses to find the window.
+        /// Caption is the window title.
         /// </summary>
         internal string Caption { get { return base.Title; } set { base.Title = value; } }
         internal string Message { get { return this.TextBlock_Message.Text; } set { this.TextBlock_Message.Text = value; } }
@@ -120,9 +120,6 @@ namespace BRADEZA.SolviMex.Controls.WPF.Dialogs.TasksFinishedDialog
             this.Caption = caption;
             this.DisplayImage(image);
         }
-
-        [DllImport("user32.dll", SetLastError = true)]
-        static extern nint FindWindow(string lpClassName, string lpWindowName);
 
         private const int WM_CLOSE = 0x0010;
         
@@ -205,9 +202,9 @@ namespace BRADEZA.SolviMex.Controls.WPF.Dialogs.TasksFinishedDialog
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                // Any top-level window whose title equals Caption gets WM_CLOSE. This window is
+                // This window's own handle gets WM_CLOSE. This window is
                 // then closed directly in every case.
-                var windowHandle = FindWindow(null, this.Caption);
+                var windowHandle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
                 if (windowHandle != IntPtr.Zero)
                 {
                     SendMessage(windowHandle, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
@@ -311,6 +308,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Dialogs.TasksFinishedDialog
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            this._timeoutTimer?.Dispose();
             if (this._timer != null)
             {
                 // Unhooking Tick stops later ticks from writing to tbTime after the window closes.

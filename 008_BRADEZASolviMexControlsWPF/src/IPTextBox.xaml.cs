@@ -52,6 +52,8 @@ namespace BRADEZA.SolviMex.Controls.WPF
                         {
                             var clipboardText = Clipboard.GetText();
                             SetText(clipboardText);
+                            Address =
+                                $"{firstBox.Text}.{secondBox.Text}.{thirdBox.Text}.{fourthBox.Text}";
                         }
                     });
                 return pasteCommand;

@@ -173,9 +173,9 @@ public partial class MemoryVisualization : UserControlBase
     /// </summary>
     private void CalculatePercentage()
     {
-        // A zero SetPoint would make the division below throw, so either value being zero yields 0
-        // % and leaves MemoryDisplay and the bar colour as they were.
-        if (SetPoint.Equals(0) || ActualValue.Equals(0))
+        // A zero SetPoint would make the division below throw, so it yields 0 % and leaves
+        // MemoryDisplay and the bar colour as they were.
+        if (SetPoint.Equals(0))
         {
             Percentage = 0;
             return;

@@ -297,8 +297,7 @@ namespace BRADEZA.SolviMex.Controls.WPF
 				// and back. Both writes rebuild the text through the new converter binding, and
 				// each may raise ValueChanged.
 				nud.Value = value + 1;
-				value = nud.Value;
-				nud.Value = value - 1;
+				nud.Value = value;
 			}
 			catch (Exception)
 			{

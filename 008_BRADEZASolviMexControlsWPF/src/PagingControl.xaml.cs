@@ -64,6 +64,10 @@ namespace BRADEZA.SolviMex.Controls.WPF
                 // the list shrank, the page is clamped.
                 newValueINotifyCollectionChanged.CollectionChanged += newValueINotifyCollectionChanged_CollectionChanged;
             }
+            if (IsLoaded)
+            {
+                Navigate(PageChanges.Current);
+            }
         }
 
         private void newValueINotifyCollectionChanged_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -281,7 +285,10 @@ namespace BRADEZA.SolviMex.Controls.WPF
             this.cbPageSize.IsEditable = false;
             // Selecting an entry raises SelectionChanged, and that performs the first navigation
             // and fills ItemsResults.
-            cbPageSize.SelectedIndex = 1;
+            if (cbPageSize.SelectedIndex == 1)
+                Navigate(PageChanges.Current);
+            else
+                cbPageSize.SelectedIndex = 1;
         }
 
         private void UnregisterEvents()

@@ -15,10 +15,11 @@ public partial class SerialPortSettingsControl : UserControl
     {
         InitializeComponent();
         // Ports are sorted by the number after "COM", so COM10 follows COM9 rather than COM1. A
-        // name that does not reduce to an integer this way makes Convert.ToInt32 throw in the
-        // constructor.
+        // name that does not reduce to an integer this way is placed after the numbered ports,
+        // ordered by name.
         comportCB.ItemsSource = SerialPort.GetPortNames()
-            .OrderBy(port => Convert.ToInt32(port.Replace("COM", string.Empty))).ToArray();
+            .OrderBy(port => int.TryParse(port.Replace("COM", string.Empty), out var number) ? number : int.MaxValue)
+            .ThenBy(port => port, StringComparer.Ordinal).ToArray();
         // Selects the lowest-numbered port. With no ports present, index 0 does not exist on an
         // empty list and the box is left without a selection.
         comportCB.SelectedIndex = 0;

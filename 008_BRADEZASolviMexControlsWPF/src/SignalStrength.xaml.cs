@@ -266,7 +266,7 @@ namespace BRADEZA.SolviMex.Controls.WPF
 					}
 					sc.negativeText.SetValue(Grid.ColumnProperty, max);
 				}
-				else
+				else if (e.Property.Name != nameof(LimitDbmValue))
 				{
 					// Any other case updates the bar level and the dBm text from the new value.
 					sc.SignalStrengthVisualization = valueBar;
@@ -385,7 +385,8 @@ namespace BRADEZA.SolviMex.Controls.WPF
 
 		static void OnShowLimitChange(DependencyObject target, DependencyPropertyChangedEventArgs e)
 		{
-			(target as SignalStrength).DbmValue = (target as SignalStrength).DbmValue;
+			SignalStrength sc = target as SignalStrength;
+			DbmValueChanged(sc, new DependencyPropertyChangedEventArgs(LimitDbmValueProperty, sc.LimitDbmValue, sc.LimitDbmValue));
 		}
 
 		static void Changed(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -6,6 +6,7 @@ using BRADEZA.SolviMex.PluginSystem;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -175,11 +176,12 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
         }), true);
     }
     /// <summary>
-    /// Plain data holder with no change notification. Strings start empty so the grid shows blanks,
+    /// Plain data holder that raises change notification only for Usable. Strings start empty so the grid shows blanks,
     /// but Description is not initialised and stays null until set.
     /// </summary>
-    public class DllInformationObject
+    public class DllInformationObject : INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
         public DllInformationObject()
         {
             Version = string.Empty;
@@ -278,6 +280,6 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
         public int VersionMajor { get => versionMajor; set => versionMajor = value; }
         public int VersionBuild { get => versionBuild; set => versionBuild = value; }
         public string Description { get => description; set => description = value; }
-        public bool Usable { get => usable; set => usable = value; }
+        public bool Usable { get => usable; set { usable = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Usable))); } }
     }
 }

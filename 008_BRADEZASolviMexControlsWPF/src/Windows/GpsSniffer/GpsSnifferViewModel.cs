@@ -221,8 +221,9 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows.GpsSniffer
                     gpsComport.DataReceived += gpsComport_DataReceived;
 
                     // Blocks this port's event thread until the GPS handler has read once. If the
-                    // GPS port is closed or silent, this never returns.
-                    reset.WaitOne();
+                    // GPS port is closed or silent, the wait gives up and the last position is used.
+                    if (!reset.WaitOne(2000))
+                        gpsComport.DataReceived -= gpsComport_DataReceived;
                     telegram.ReceivedAt = wmbusComport.PortName;
 
 

@@ -60,7 +60,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                         ControlSettings.Default.Save();
 
                         // Telegrams are converted in place, so no file needs to be read again.
-                        foreach (ITelegram tel in Telegrams)
+                        foreach (ITelegram tel in ReadedTelegrams.Values.SelectMany(x => x))
                         {
                             if (value)
                             {
@@ -269,6 +269,18 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                             Export(SelectedFile, tmp.ToString());
                         }
                     });
+
+                    t.ContinueWith(task =>
+                    {
+                        if (task.IsFaulted)
+                        {
+                            CustomMessageBox.Show("Der Export konnte nicht abgeschlossen werden.",
+                                                  "Fehler beim Export",
+                                                  MessageBoxButton.OK,
+                                                  MessageBoxImage.Hand,
+                                                  task.Exception.GetBaseException());
+                        }
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                 }, true);
             }
         }
@@ -447,7 +459,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                 // telegrams in place. Otherwise the files are parsed again with the new flags.
                 if (ShowWirelessContainer)
                 {
-                    foreach (ITelegram tel in Telegrams)
+                    foreach (ITelegram tel in ReadedTelegrams.Values.SelectMany(x => x))
                     {
                         if (tel as MBusTelegramObject != null)
                         {

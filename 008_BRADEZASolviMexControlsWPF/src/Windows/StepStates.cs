@@ -39,12 +39,12 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
         #endregion
 
         /// <summary>
-        /// Writes fileLoaded and interpreteData directly, so bindings on FileLoaded and
-        /// InterpreteData are not told about the reset. Only CanLoadFile raises a notification.
+        /// Resets FileLoaded, InterpreteData and CanLoadFile through their properties, so each
+        /// raises a notification.
         /// </summary>
         public void ResetStates() {
-            this.fileLoaded = false;
-            this.interpreteData = false;
+            this.FileLoaded = false;
+            this.InterpreteData = false;
             this.CanLoadFile = false;
         }
         #region Public Properties

@@ -84,7 +84,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Devices.SharedGuis.CloudTab
                     Directory.CreateDirectory(LocalPath);
                 }
             }
-            catch (IOException ex)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException)
             {
                 CustomMessageBox.Show(ex.Message, ex.GetType().ToString());
             }
@@ -237,7 +237,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Devices.SharedGuis.CloudTab
         {
             Validate();
             // Validate runs first so HasErrors reflects the current values.
-            return HasErrors && PathAccessible(LocalPath);
+            return HasErrors || !PathAccessible(LocalPath);
         }
 
         /// <summary>

@@ -308,8 +308,8 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Interpreter
                     {
                         dataElements[i] =
                             dataElements[i]
-                                .Remove(idx,
-                                    1); // Weil die Segmente abgeschnitten werden um die Elemente zu prüfen wird hier der \' entfernt. Es sei den es ist ein UNA Segment.
+                                .Replace(Grammar.ReleaseCharacter.ToString() + Grammar.SegmentTerminator,
+                                    Grammar.SegmentTerminator.ToString()); // Das Abschlusszeichen ist schon abgeschnitten, ein maskiertes \' verliert hier nur das Freigabezeichen. Es sei den es ist ein UNA Segment.
                     }
                 }
 

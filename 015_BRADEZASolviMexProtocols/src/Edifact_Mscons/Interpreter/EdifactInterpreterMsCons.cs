@@ -80,7 +80,7 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.FieldElements
         [DataElement("3124"), Position(5)]
         internal string NameAndAdressDescription5 { get; set; }
     }
-    [Composite("059")]
+    [Composite("C059")]
     public class C059 : FieldElement
     {
         /// <summary>
@@ -95,6 +95,7 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.FieldElements
         [DataElement("3042"), Position(4)]
         internal string StreetAndNumberOrPostOfficeBoxIdentifier4 { get; set; }
     }
+    [Composite("C076")]
     public class C076 : FieldElement
     {
         [DataElement("3148"), Position(1)]
@@ -193,9 +194,9 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.FieldElements
     [Composite("C240")]
     public class C240 : FieldElement
     {
-        [DataElement("7036"), Position(3)]
+        [DataElement("7036"), Position(4)]
         internal string CharacteristicDescription1 { get; set; }
-        [DataElement("7036"), Position(3)]
+        [DataElement("7036"), Position(5)]
         internal string CharacteristicDescription2 { get; set; }
         [DataElement("7037"), Position(1)]
         internal string CharacteristicDescriptionCode { get; set; }

@@ -126,13 +126,12 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Messages.Mscons
                     {
                         MSCONS_LINLoop li = loop.SG9[k];
 
-                        // FirstOrDefault returns null when Pia is empty, and the
-                        // ItemNumberIdentification1 access then throws, so every LIN loop must
-                        // carry at least one PIA. Only the first PIA is used.
-                        string obis = li.Pia.FirstOrDefault().ItemNumberIdentification1.ItemIdentifier;
+                        // A LIN loop without a PIA gives an empty OBIS code. Only the first PIA
+                        // is used.
+                        string obis = li.Pia?.FirstOrDefault()?.ItemNumberIdentification1.ItemIdentifier ?? string.Empty;
 
                         // The OBIS details are looked up before the emptiness check below, so
-                        // GetObisDetails must cope with a null or empty code.
+                        // GetObisDetails must cope with an empty code.
                         ObisObject item = ObisIdentifier.GetObisDetails(obis);
 
                         string unit = item.Unit;

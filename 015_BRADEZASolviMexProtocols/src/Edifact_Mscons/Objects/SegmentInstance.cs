@@ -241,28 +241,29 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Objects
                 case TypeCode.Int16:
                 case TypeCode.Int32:
                 case TypeCode.Int64:
-                    // All signed integer kinds are parsed as Int32, so values beyond its range
-                    // fail TryParse and the property keeps its old value. Handing an int to an
-                    // Int16 or Int64 property makes SetValue throw, since reflection does not
-                    // convert the type.
-                    int val = 0;
+                    // All signed integer kinds are parsed as Int64 and converted to the property's
+                    // own type; values beyond that type's range are skipped and the property keeps
+                    // its old value.
+                    long val = 0;
                     // A value that does not parse as a number is ignored silently rather than
                     // reported.
-                    if (Int32.TryParse(value.ToString(), out val))
+                    if (Int64.TryParse(value.ToString(), out val))
                     {
-                        prop.SetValue(t, val);
+                        try { prop.SetValue(t, Convert.ChangeType(val, prop.PropertyType)); }
+                        catch (OverflowException) { }
                     }
                     break;
 
                 case TypeCode.UInt16:
                 case TypeCode.UInt32:
                 case TypeCode.UInt64:
-                    // Likewise all unsigned kinds are parsed as uint, so a UInt16 or UInt64
-                    // property receives a uint, which reflection rejects.
-                    uint uintVal = 0;
-                    if (uint.TryParse(value.ToString(), out uintVal))
+                    // Likewise all unsigned kinds are parsed as ulong and converted to the
+                    // property's own type; values beyond that type's range are skipped.
+                    ulong uintVal = 0;
+                    if (ulong.TryParse(value.ToString(), out uintVal))
                     {
-                        prop.SetValue(t, uintVal);
+                        try { prop.SetValue(t, Convert.ChangeType(uintVal, prop.PropertyType)); }
+                        catch (OverflowException) { }
                     }
                     break;
 

@@ -384,8 +384,7 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Segments
                             case 304:
                                 // Codes 301 to 304 get ":00" appended before parsing, so the
                                 // format found for these codes has to end with a matching minutes
-                                // part; if it does not, ParseExact throws and the default value is
-                                // returned.
+                                // part; if it does not, ParseExact throws and null is returned.
                                 valueText += ":00";
                                 value = DateTime.ParseExact(valueText, format, null);
                                 // Only these four codes are converted to UTC; ParseExact without a
@@ -396,14 +395,15 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Segments
                                 break;
                             default:
                                 // A null format from GetDateFormat makes ParseExact throw, and an
-                                // empty one makes it throw a FormatException; both are swallowed,
-                                // so an unknown format code also ends as default(DateTime).
+                                // empty one makes it throw a FormatException; both are caught,
+                                // so an unknown format code also ends as null.
                                 value = DateTime.ParseExact(valueText, format, null);
                                 break;
                         }
                     }
                     catch (Exception x)
                     {
+                        return null;
                     }
                 }
                 catch

@@ -166,17 +166,17 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Messages.Mscons
                                         q.Value = quantity;
                                         DTM dtm = qty.Dtm.Where(x => x.DateTimePeriod.DateTimeFunctionCode == 163).FirstOrDefault();
                                         if (dtm != null)
-                                            q.TimeStamp = (DateTime)dtm.InterpreteAsValue();
+                                            q.TimeStamp = (DateTime?)dtm.InterpreteAsValue();
 
                                         DTM dtm2 = qty.Dtm.Where(x => x.DateTimePeriod.DateTimeFunctionCode == 164).FirstOrDefault();
                                         if (dtm2 != null)
-                                            q.EndTimeStamp = (DateTime)dtm2.InterpreteAsValue();
+                                            q.EndTimeStamp = (DateTime?)dtm2.InterpreteAsValue();
 
                                         // A DTM with code 9 is applied after code 163, so when
                                         // both are present it overwrites the start timestamp.
                                         DTM dtm3 = qty.Dtm.Where(x => x.DateTimePeriod.DateTimeFunctionCode == 9).FirstOrDefault();
                                         if (dtm3 != null)
-                                            q.TimeStamp = (DateTime)dtm3.InterpreteAsValue();
+                                            q.TimeStamp = (DateTime?)dtm3.InterpreteAsValue();
 
                                         it.Values.Add(q);
                                     }

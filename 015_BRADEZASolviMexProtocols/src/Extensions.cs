@@ -392,7 +392,7 @@ public static class Extensions
         year = ((array[3] & 0xe0) >> 5) | ((array[4] & 0xf0) >> 1);
         year += year < 80 ? 2000 : 1900;
 
-        var weekday = array[2] & 0xe0;
+        var weekday = (array[2] & 0xe0) >> 5;
 
         var invalid = (array[0] & 0x40) > 0;
         var summerTime = (array[1] & 0x40) > 0;

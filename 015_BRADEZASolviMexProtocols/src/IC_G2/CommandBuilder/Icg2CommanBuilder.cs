@@ -39,12 +39,12 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.CommandBuilder
                                  + "()";
             }
             // total length
-            var commandBytes = new byte[commandString.Length + 7];
+            var commandBytes = new byte[new UTF8Encoding().GetByteCount(commandString) + 7];
 
             // create command byte array (inkl start/stop byte & invalid crc bytes)
             commandBytes[0] = 0x02; // STX byte
-            // Length is based on character count; multibyte UTF-8 characters in values would
-            // overflow the buffer.
+            // Length is based on the UTF-8 byte count of the command text, so multibyte
+            // characters in values fit the buffer.
             var strBytes = new UTF8Encoding().GetBytes(commandString);
             Buffer.BlockCopy(strBytes, 0, commandBytes, 1, strBytes.Length);
 

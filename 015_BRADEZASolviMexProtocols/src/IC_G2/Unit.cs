@@ -7,7 +7,7 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2
     /// </summary>
     public enum Unit
     {
-        [EnumMember(Value = "ml")]
+        [EnumMember(Value = "none")]
         none = 0,
 
         [EnumMember(Value = "ml")]

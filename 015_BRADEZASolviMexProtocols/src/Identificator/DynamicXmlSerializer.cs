@@ -94,19 +94,23 @@ namespace BRADEZA.SolviMex.Protocols.Identificator
         /// <returns>Deserialisierte Datei</returns>
         public T DeserializeSigned(string path)
         {
-            // The file is read twice. It is first loaded into an XmlDocument for signature
-            // checking, and only after that passes does Deserialize build T from the file.
+            // The file is read once into memory. The bytes are first loaded into an XmlDocument for
+            // signature checking, and only after that passes does Deserialize build T from them.
             T returnvalue = default(T);
             if (File.Exists(path))
             {
                 XmlDocument xmldoc = new XmlDocument();
                 try
                 {
-                    xmldoc.Load(path);
+                    byte[] data = File.ReadAllBytes(path);
+                    using (MemoryStream memoryStream = new MemoryStream(data))
+                    {
+                        xmldoc.Load(memoryStream);
+                    }
 
                     if (Signinig.VerifySignedXml(xmldoc))
                     {
-                        returnvalue = Deserialize(path);
+                        returnvalue = Deserialize(data);
                     }
                     else
                     {

@@ -105,6 +105,10 @@ namespace BRADEZA.SolviMex.Protocols.Identificator
 
                 document.DocumentElement.AppendChild(document.ImportNode(signatureXml, true));
             }
+            else
+            {
+                throw new ArgumentException("Das Zertifikat konnte nicht verifiziert werden.", "certificate");
+            }
         }
 
         /// <summary>

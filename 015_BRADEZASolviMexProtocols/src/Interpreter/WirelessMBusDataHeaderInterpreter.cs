@@ -278,11 +278,11 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
                         }
                         if (af.HasMessageLength)
                         {
-                            if (data.Length < startIdx + extendedHeaderLength + 4)
+                            if (data.Length < startIdx + extendedHeaderLength + 2)
                                 return;
-                            byte[] MsgLenBytes = data.GetSubArray(startIdx + extendedHeaderLength, 4);
-                            af.MessageLength = BitConverter.ToUInt32(MsgLenBytes, 0);
-                            extendedHeaderLength = extendedHeaderLength + 4;
+                            byte[] MsgLenBytes = data.GetSubArray(startIdx + extendedHeaderLength, 2);
+                            af.MessageLength = BitConverter.ToUInt16(MsgLenBytes, 0);
+                            extendedHeaderLength = extendedHeaderLength + 2;
                         }
 
                         // Any early return above leaves index and header untouched, so the frame
@@ -382,7 +382,7 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
                             return;
 
                         header.Mode = 6;
-                        x8f.Length = 16;
+                        x8f.Length = 17;
                         x8f.CommunicationControlField = data[index + 1];
                         x8f.AccessNumber = data[index + 2];
                         x8f.ManufacturerBytes = data.GetSubArray(index + 3, 2);

@@ -64,7 +64,9 @@ public static class LibraryFunctions
         if (start > checkSumData.Length - 2)
             return 0;
 
-        // MSB-first CRC with initial value 0. Callers supply the generator polynomial.
+        // MSB-first CRC with initial value 0. Callers supply the generator polynomial, or zero for the standard one.
+        if (polynom == 0)
+            polynom = 0x3D65;
         ushort crc = 0x0000;
         for (var index = start; index < checkSumData.Length; index++)
         {
@@ -264,10 +266,8 @@ public static class LibraryFunctions
     public static byte[] GetBytesForChecksum(byte start, List<byte> actualBytes)
     {
         // Keeps the bytes that come after the last occurrence of start. Each byte's position is
-        // taken from the first occurrence of its value.
-        return (from byteObj in actualBytes
-                where actualBytes.IndexOf(byteObj) > actualBytes.ToList().LastIndexOf(start)
-                select byteObj).ToArray();
+        // its own index in the list.
+        return actualBytes.Where((byteObj, index) => index > actualBytes.LastIndexOf(start)).ToArray();
     }
     #endregion
 

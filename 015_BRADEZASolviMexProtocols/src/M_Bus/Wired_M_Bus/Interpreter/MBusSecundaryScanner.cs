@@ -67,6 +67,7 @@ namespace BRADEZA.SolviMex.Protocols.M_Bus.Wired_M_Bus.Interpreter
                 position = 7;
             else
                 position = 0;
+            state = SecScanStateEnum.MASK_ADDRESS_DIGITS;
         }
 
         private void Stop()
@@ -88,6 +89,7 @@ namespace BRADEZA.SolviMex.Protocols.M_Bus.Wired_M_Bus.Interpreter
                 default:
                     break;
             }
+            state = SecScanStateEnum.COMPLETE;
         }
 
         /// <summary>
@@ -140,6 +142,10 @@ namespace BRADEZA.SolviMex.Protocols.M_Bus.Wired_M_Bus.Interpreter
                                     found++;
                                     interpreter.Dispose();
                                     state = SecScanStateEnum.INC_CURRENT_VALUE;
+                                }
+                                else
+                                {
+                                    state = SecScanStateEnum.INC_CURRENT_POS;
                                 }
                             }
 

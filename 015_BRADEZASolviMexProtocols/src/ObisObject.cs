@@ -183,7 +183,7 @@ public class ObisObject
             {
                 sb.Append(obisMultiplierSeperator);
                 sb.Append(this.ObisMultiplierChar);
-                sb.Append(this.groupF);
+                sb.Append(this.groupF.Substring(1));
             }
 
             return sb.ToString();

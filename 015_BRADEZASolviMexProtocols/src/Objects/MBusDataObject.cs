@@ -57,6 +57,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
         {
             MbusValue = value;
             RelatedRawData = rawData;
+            Descriptions = new List<Description>();
         }
         #endregion
 
@@ -73,12 +74,12 @@ namespace BRADEZA.SolviMex.Protocols.Objects
         {
             get
             {
-                Description test = Descriptions.Find(x => x.key == RelatedDif.Value);
+                Description test = Descriptions.Find(x => x.key == RelatedDif?.Value);
                 if (test != null)
                     return test.value;
                 if (Descriptions.Count > 0)
                     return Descriptions[0].value;
-                return RelatedVif.ValueDescription;
+                return RelatedVif?.ValueDescription;
             }
             set
             {
@@ -241,8 +242,8 @@ namespace BRADEZA.SolviMex.Protocols.Objects
 
             if (disposing)
             {
-                RelatedDif.Dispose();
-                RelatedVif.Dispose();
+                RelatedDif?.Dispose();
+                RelatedVif?.Dispose();
             }
             // Shared cleanup logic.
             disposed = true;

@@ -332,12 +332,17 @@ namespace BRADEZA.SolviMex.Protocols.Objects
         }
 
         /// <summary>
-        /// Bit 3 of the base byte marks the BCD encodings, so all four BCD nibbles and the 12-digit
-        /// BCD nibble return true.
+        /// Only the four BCD nibbles and the 12-digit BCD nibble return true; other nibbles with
+        /// bit 3 set do not.
         /// </summary>
         private bool IsBCDEncoding()
         {
-            return Convert.ToBoolean(this.Value & 0x08);
+            DifLengthEncodings encoding = this.Encoding;
+            return encoding == DifLengthEncodings.Bcd2Digit
+                || encoding == DifLengthEncodings.Bcd4Digit
+                || encoding == DifLengthEncodings.Bcd6Digit
+                || encoding == DifLengthEncodings.Bcd8Digit
+                || encoding == DifLengthEncodings.Bcd12Digit;
         }
     }
 }

@@ -60,13 +60,15 @@ namespace BRADEZA.SolviMex.Protocols.Objects
         }
 
         /// <summary>
-        /// Header and UserData are shared by reference with the source. DataObjects and MeterTypes
-        /// get new collections, but their elements are still the same objects.
+        /// Header, Footer and UserData are shared by reference with the source. DataObjects and
+        /// MeterTypes get new collections, but their elements are still the same objects.
         /// </summary>
         public MBusTelegramObject(MBusTelegramObject telegram)
             : base(telegram)
         {
             this.header = telegram.Header;
+            this.footer = telegram.Footer;
+            this.telegramLenght = telegram.TelegramLength;
             this.dataObjects = new List<MBusDataObject>(telegram.DataObjects);
             this.userData = telegram.UserData;
             this.meterTypes = new ObservableCollection<string>(telegram.MeterTypes);
@@ -241,7 +243,10 @@ namespace BRADEZA.SolviMex.Protocols.Objects
                     {
                         DataObjects.Insert(maxNumber + i, new MBusDataObject(container.DataObjects[i]));
                     }
-                    this.DataObjects.LastOrDefault().Number = maxValue.Number + 1;
+                    for (int i = 0; i < DataObjects.Count; i++)
+                    {
+                        DataObjects[i].Number = i;
+                    }
                 }
             }
         }

@@ -104,8 +104,8 @@ namespace BRADEZA.SolviMex.Protocols.Objects.Q3xEthernet
 
         public override string ToString()
         {
-            // Here scaler is used as a power of ten, so the printed number can differ from Value.
-            var value = rawValue * Math.Pow(10, scaler);
+            // The printed number is the same scaled product as Value.
+            var value = Value;
 
             return string.Format("{0} {1}", value, Unit);
         }

@@ -568,12 +568,12 @@ namespace BRADEZA.SolviMex.Protocols.Objects
         }
 
         /// <summary>
-        /// The hash is the identification number plus the data link length. It requires
+        /// The hash is the identification number. It requires
         /// DataLinkLayer to be set.
         /// </summary>
         public override int GetHashCode()
         {
-            return this.DataLinkLayer.IdentificationNumber + this.DataLinkLayer.Length;
+            return this.DataLinkLayer.IdentificationNumber;
         }
 
         /// <summary>

@@ -59,7 +59,9 @@ public class ProtocolInterpreterFactory : InterpreterFactory
             {
                 if (protocols[index].Validate(data))
                 {
-                    return protocols[index];
+                    var interpreter = protocols[index];
+                    protocols.RemoveAt(index);
+                    return interpreter;
                 }
             }
 

@@ -180,7 +180,7 @@ namespace BRADEZA.SolviMex.Protocols
         PeriodeFirstLowDischarg = 0x50,
 
         [Description("Dauer der letzten Grenzwertunterschreitung")]
-        PeriodeLastLowDischarg = 0x51,
+        PeriodeLastLowDischarg = 0x54,
 
         [Description("Dauer der ersten Grenzwertüberschreitung")]
         PeriodeFirstHighDischarg = 0x58,

@@ -141,7 +141,7 @@ namespace BRADEZA.SolviMex.Core.Devices.AccessInterfaces
 
         public T Find(T entity)
         {
-            return dbSet.Find(entity);
+            return Find(entity, null);
         }
 
         public T Find(int id)

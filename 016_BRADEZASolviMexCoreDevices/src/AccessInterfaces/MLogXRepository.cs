@@ -29,8 +29,8 @@ namespace BRADEZA.SolviMex.Core.Devices.AccessInterfaces
         }
 
         /// <summary>
-        /// With a condition, the first stored logger matching it is returned; without one, lookup
-        /// falls back to the base entity search.
+        /// With a condition, the first stored logger matching it is returned; without one, the
+        /// stored logger with the entity's ID.
         /// </summary>
         public override MLogXModel Find(MLogXModel entity, Func<MLogXModel, bool> condition = null )
         {
@@ -39,7 +39,7 @@ namespace BRADEZA.SolviMex.Core.Devices.AccessInterfaces
                     .Where(condition)
                     .FirstOrDefault();
 
-            return Find(entity);
+            return GetByID(entity.ID);
 
         }
 

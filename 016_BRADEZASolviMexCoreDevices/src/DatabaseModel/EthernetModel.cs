@@ -65,7 +65,6 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel
         public override int GetHashCode()
         {
             int hashCode = -1354666721;
-            hashCode = hashCode * -1521134295 + ID.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Gateway);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(DNS);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(DNS2);

@@ -69,7 +69,6 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel
         public override int GetHashCode()
         {
             var hashCode = 694555274;
-            hashCode = hashCode * -1521134295 + ID.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Username);
             hashCode = hashCode * -1521134295 + Port.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Password);

@@ -88,7 +88,6 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel
             // The multiplications overflow int and rely on unchecked arithmetic, the C# default. A
             // build with overflow checking would throw here.
             var hashCode = -2146730868;
-            hashCode = hashCode * -1521134295 + ID.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Username);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Password);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(DNSAdress);

@@ -35,7 +35,6 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel.MLogX
         {
             var hashCode = -622354387;
             hashCode = hashCode * -1521134295 + base.GetHashCode();
-            hashCode = hashCode * -1521134295 + ID.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Gateway);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(DNS);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(DNS2);
@@ -43,7 +42,6 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel.MLogX
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Adress);
             hashCode = hashCode * -1521134295 + UseDhcp.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(MacAdress);
-            hashCode = hashCode * -1521134295 + EqualityComparer<List<MLogXModel>>.Default.GetHashCode(Devices);
             return hashCode;
         }
 

@@ -28,6 +28,8 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel.MLogX
             // The copy shares the same Devices list instance rather than a new list. Changes made
             // through one show in the other.
             Devices = ftp.Devices;
+            UploadInterval = ftp.UploadInterval;
+            UploadTimeout = ftp.UploadTimeout;
         }
 
         public List<MLogXModel> Devices { get; set; }
@@ -61,7 +63,6 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel.MLogX
         {
             var hashCode = 2007114476;
             hashCode = hashCode * -1521134295 + base.GetHashCode();
-            hashCode = hashCode * -1521134295 + EqualityComparer<List<MLogXModel>>.Default.GetHashCode(Devices);
             hashCode = hashCode * -1521134295 + UploadInterval.GetHashCode();
             hashCode = hashCode * -1521134295 + UploadTimeout.GetHashCode();
             return hashCode;

@@ -11,6 +11,7 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel.MLogX
     {
         public MLogXGprs(Guid iD, string username, string password, string dNSAdress, int signalStrength, string imei, string apn, string pin, string ipAdress) : base(iD, username, password, dNSAdress, signalStrength, imei, apn, pin, ipAdress)
         {
+            Devices = new List<MLogXModel>();
         }
 
         public MLogXGprs()
@@ -45,7 +46,7 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel.MLogX
         public override int GetHashCode()
         {
             var hashCode = 318626578;
-            hashCode = hashCode * -1521134295 + EqualityComparer<List<MLogXModel>>.Default.GetHashCode(Devices);
+            hashCode = hashCode * -1521134295 + base.GetHashCode();
             return hashCode;
         }
 

@@ -24,6 +24,7 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel.MLogX
             FWVersion = other.FWVersion;
             TelnetPassword = other.TelnetPassword;
             ConstructionYear = other.ConstructionYear;
+            Simnumber = other.Simnumber;
         }
         /// <summary>
         /// Hardware version of this model, default is "1.0".

@@ -18,6 +18,7 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel.MLogX
         }
 
         public MLogXSettings(int mBusPort, string nTPAdress, string remotePassword, bool isDailyScanning, double sDCleanupIntervall)
+            : this()
         {
             MBusPort = mBusPort;
             NTPAdress = nTPAdress;
@@ -94,8 +95,6 @@ namespace BRADEZA.SolviMex.Core.Devices.DatabaseModel.MLogX
         public override int GetHashCode()
         {
             var hashCode = 1399685336;
-            hashCode = hashCode * -1521134295 + ID.GetHashCode();
-            hashCode = hashCode * -1521134295 + EqualityComparer<List<MLogXModel>>.Default.GetHashCode(Devices);
             hashCode = hashCode * -1521134295 + MBusPort.GetHashCode();
             hashCode = hashCode * -1521134295 + MBusBaudrate.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(NTPAdress);

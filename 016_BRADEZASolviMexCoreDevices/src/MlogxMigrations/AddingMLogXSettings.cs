@@ -7,8 +7,8 @@ namespace BRADEZA.SolviMex.Core.Devices.MlogxMigrations
     {
         public override void Up()
         {
-            // The Guid key is not database generated, so every settings row must get its ID from
-            // the application.
+            // The Guid key is not database generated, so every settings row must be given its ID
+            // explicitly.
             CreateTable(
                 "dbo.MLogXSettings",
                 c => new
@@ -24,6 +24,9 @@ namespace BRADEZA.SolviMex.Core.Devices.MlogxMigrations
                 .PrimaryKey(t => t.ID);
             
             AddColumn("dbo.MLogX", "MLogXSettings_ID", c => c.Guid(nullable: false));
+            // Give every existing device its own settings row so the foreign key can be added.
+            Sql("UPDATE dbo.MLogX SET MLogXSettings_ID = NEWID()");
+            Sql("INSERT INTO dbo.MLogXSettings (ID, RemotePort, Delay, AllowAnonymousConnection, ConnectionTimeout) SELECT MLogXSettings_ID, 0, 0, 0, 0 FROM dbo.MLogX");
             CreateIndex("dbo.MLogX", "MLogXSettings_ID");
             // Cascade delete: removing a settings row also deletes every MLogX row that references
             // it.

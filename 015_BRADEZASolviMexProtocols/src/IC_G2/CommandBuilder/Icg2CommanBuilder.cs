@@ -90,7 +90,7 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.CommandBuilder
                              + "(" + string.Format("{0:000}", values.Length) + "," + values + ")";
 
             // total length
-            var commandBytes = new byte[commandString.Length + 7];
+            var commandBytes = new byte[new UTF8Encoding().GetByteCount(commandString) + 7];
 
             // create command byte array (inkl start/stop byte & invalid crc bytes)
             commandBytes[0] = 0x02; // STX byte

@@ -86,11 +86,32 @@ namespace XTool.Tests.Protocols
         [Theory]
         [InlineData("DE?+01?+X", "DE+01+X")]
         [InlineData("DE01??", "DE01?")]
+        [InlineData("DE01?'X", "DE01'X")]
         public void ReleasedCharactersAreData(string text, string name)
         {
             var transmission = Read(Sample1.Replace("LOC+172+DE0000000000000000000000000000001", "LOC+172+" + text));
 
             Assert.Equal(name, transmission.Messages.Single().Values.Single().Name);
+        }
+
+        [Fact]
+        public void LinLoopWithoutPiaGivesAnItemWithoutCode()
+        {
+            var transmission = Read(Sample1.Replace("PIA+5+1-1?:1.8.1:SRW'", string.Empty));
+
+            var item = transmission.Messages.Single().Values.Single().Items.Single();
+            Assert.Equal(string.Empty, item.Name);
+            Assert.Empty(item.Values);
+        }
+
+        [Fact]
+        public void UnreadableDateGivesNoTimeStamp()
+        {
+            var transmission = Read(Sample1.Replace("DTM+163:202401010000:203", "DTM+163:2024XX010000:203"));
+
+            var quantity = transmission.Messages.Single().Values.Single().Items.Single().Values.Single();
+            Assert.Null(quantity.TimeStamp);
+            Assert.Equal(new DateTime(2024, 1, 2), quantity.EndTimeStamp);
         }
 
         [Theory]

@@ -34,6 +34,9 @@ namespace XTool.Tests.Protocols
             Assert.Equal("18", quality);
             Assert.Equal(-77, Icg2Interpreter.CalculateFieldStrength(int.Parse(quality)));
             Assert.Throws<Exception>(() => new Icg2Interpreter().InterpreteTelegram(Frame("A260(002,18)12096"), command));
+            byte[] written = new Icg2CommanBuilder().GenerateCommandBytes(command, true, "Zähler");
+            Assert.Equal("W260(006,Zähler)", System.Text.Encoding.UTF8.GetString(written, 1, written.Length - 7));
+            Assert.StartsWith("W260(006,Zähler)", new Icg2CommanBuilder().GenerateCommandString(command, true, "Zähler"));
         }
 
         [Fact]

@@ -472,5 +472,15 @@ namespace XTool.Tests.Protocols
                 }
             }
         }
+
+        [Fact]
+        public void DateTimeOfTypeIWithItsWeekdayIsRead()
+        {
+            // Friday 2025-03-14 13:30:00, the weekday (5) in bits 5-7 of the hour byte.
+            byte[] frame = "68 00 00 68 08 05 72 21 43 65 87 2D 2C 19 04 33 00 00 00 06 6D 00 1E AD 2E 33 00 00 16".ToByteArray();
+            frame[1] = frame[2] = (byte)(frame.Length - 6);
+            frame[frame.Length - 2] = (byte)LibraryFunctions.CalculateChecksum(frame, 4);
+            Assert.Equal(new DateTime(2025, 3, 14, 13, 30, 0), Read(frame.ToHexString(false, true)).Single().DataObjects.Single().MbusValue);
+        }
     }
 }

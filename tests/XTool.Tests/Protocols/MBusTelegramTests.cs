@@ -146,7 +146,9 @@ namespace XTool.Tests.Protocols
         [Fact]
         public void VifFollowedByAnExtensionGetsTheObisCodeOfItsQuantity()
         {
-            Assert.Equal("8-1:80.8.1#/1000", Read(W3).Single().DataObjects[2].ObisCode);
+            var record = Read(W3).Single().DataObjects[2];
+            Assert.Equal("8-1:80.8.1#/1000", record.ObisCode);
+            Assert.Equal(record.ObisCode, record.ObisInformation.ToString());
         }
 
         [Fact]
@@ -245,6 +247,12 @@ namespace XTool.Tests.Protocols
             var info = (Mode7DecryptionInfo)((WirelessMBusHeaderObject)telegram.Header).DecryptionInfoObject;
             Assert.Equal(sessionKey, info.SessionKey);
             Assert.Equal(master, telegram.UsedKey);
+
+            // With the message length (control bits 3C) two length bytes end the AFL.
+            var withLength = (WirelessMBusTelegramObject)Read("32" + frame.Substring(2).Replace("90 0F 00 2C 25 05 00 00 00 00 00 00 00 00 00 00 00", "90 11 00 3C 25 05 00 00 00 00 00 00 00 00 00 00 00 16 00"), key: Key).Single();
+            Assert.Equal(TelegramState.Valid, withLength.State);
+            AssertW1Records(withLength);
+            Assert.Equal(22u, ((WirelessMBusHeaderObject)withLength.Header).AuthFramentationLayer.MessageLength);
         }
 
         [Fact]
@@ -371,6 +379,8 @@ namespace XTool.Tests.Protocols
         {
             var shown = Read(C1).Single();
             Assert.Equal(WM0.ToByteArray(), shown.DataObjects.Single().RelatedRawData);
+            shown.AddWirelessContainer();
+            Assert.Equal(new[] { 0, 1, 2 }, shown.DataObjects.Select(x => x.Number));
 
             var decoded = Read(C1, settings: WirelessSettings.InterpreteWMBus).Single();
             Assert.IsType<WirelessMBusTelegramObject>(decoded);

@@ -81,7 +81,6 @@ namespace BRADEZA.SolviMex.Core.Devices.InterfaceModel
         public override int GetHashCode()
         {
             int hashCode = -1538861407;
-            hashCode = hashCode * -1521134295 + ID.GetHashCode();
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(Name);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(SerialNumber);
             hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(OrderNumber);

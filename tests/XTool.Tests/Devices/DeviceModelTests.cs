@@ -361,10 +361,30 @@ namespace XTool.Tests.Devices
                         Get(o.Table).Indexes.Remove(o.Name);
                         break;
                     case SqlOperation o:
-                        var update = Regex.Match(o.Sql, @"^update (\S+) set (\w+) = (\w+)$");
-                        Assert.True(update.Success, "unexpected SQL " + o.Sql);
-                        Get(update.Groups[1].Value, update.Groups[2].Value);
-                        Get(update.Groups[1].Value, update.Groups[3].Value);
+                        var update = Regex.Match(o.Sql, @"^update (\S+) set (\w+) = (\w+|newid\(\))$", RegexOptions.IgnoreCase);
+                        var insert = Regex.Match(o.Sql, @"^insert into (\S+) \(([\w, ]+)\) select ([\w, ]+) from (\S+)$", RegexOptions.IgnoreCase);
+                        Assert.True(update.Success || insert.Success, "unexpected SQL " + o.Sql);
+                        if (update.Success)
+                        {
+                            Column set = Get(update.Groups[1].Value, update.Groups[2].Value);
+                            if (Same(update.Groups[3].Value, "newid()"))
+                            {
+                                Assert.Equal("uniqueidentifier", set.Type);
+                            }
+                            else
+                            {
+                                Get(update.Groups[1].Value, update.Groups[3].Value);
+                            }
+                            break;
+                        }
+                        // Each column of the insert takes a column of the source or a number; SQL Server refuses rows
+                        // that leave a NOT NULL column without a default empty.
+                        string[] into = insert.Groups[2].Value.Split(", "), values = insert.Groups[3].Value.Split(", ");
+                        Assert.Equal(into.Length, values.Length);
+                        Assert.All(into, c => Get(insert.Groups[1].Value, c));
+                        Assert.All(values.Where(v => !int.TryParse(v, out _)), v => Get(insert.Groups[4].Value, v));
+                        Assert.All(Tables[insert.Groups[1].Value].Columns.Where(c => !c.Value.Nullable && c.Value.Default == null),
+                            c => Assert.Contains(c.Key, into, StringComparer.OrdinalIgnoreCase));
                         break;
                     default:
                         Assert.Fail("unexpected operation " + operation.GetType().Name);

@@ -192,13 +192,14 @@ namespace MLogXPlugin.ViewModel
             Dispose(false);
         }
         /// <summary>
-        /// This only sets the flag, so later calls return at once.
+        /// Sets the flag, so later calls return at once, and leaves the readouts of the main view model.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (disposed)
                 return;
             disposed = true;
+            MainViewModel.ReadoutFinished -= MainWindowViewModel_InfoReadoutFinishedEvent;
         }
         #endregion
     }

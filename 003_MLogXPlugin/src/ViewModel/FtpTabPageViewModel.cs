@@ -271,6 +271,7 @@ namespace MLogXPlugin.ViewModel
             {
                 if (disposing)
                 {
+                    MainViewModel.ReadoutFinished -= MainWindowViewModel_ConfigReadoutFinishedEvent;
                     if (cloudSnToken is not null)
                         EventAggregatorHelper.Current.GetEvent<CloudUpdateEvent>().Unsubscribe(cloudSnToken);
                 }

@@ -430,6 +430,7 @@ namespace MLogXPlugin.ViewModel
         {
             if (!disposed)
             {
+                MainViewModel.ReadoutFinished -= MainWindowViewModel_InfoReadoutFinishedEvent;
             }
 
             base.Dispose(disposing);

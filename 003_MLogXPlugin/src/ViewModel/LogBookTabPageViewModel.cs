@@ -109,6 +109,15 @@ namespace MLogXPlugin.ViewModel
                 }
             }
         }
+
+        /// <summary>
+        /// Leaves the readouts of the main view model, which it heard since construction.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            MainViewModel.ReadoutFinished -= MainWindowViewModel_ConfigReadoutFinishedEvent;
+            base.Dispose(disposing);
+        }
         #endregion
     }
 }

@@ -272,6 +272,15 @@ namespace MLogXPlugin.ViewModel
                 OnCommandSend(sendSettings);
             }
         }
+
+        /// <summary>
+        /// Leaves the readouts of the main view model, which it heard since construction.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            MainViewModel.ReadoutFinished -= MainWindowViewModel_InfoReadoutFinishedEvent;
+            base.Dispose(disposing);
+        }
     }
     public enum Storing
     {

@@ -187,6 +187,29 @@ namespace XTool.Tests.MLogX
             File.Delete(file);
         }
 
+        /// <summary>
+        /// Delete with no meter selected leaves the M-Bus page as it is.
+        /// </summary>
+        [Fact]
+        public void DeleteWithoutSelectedMeterDoesNothing()
+        {
+            var page = (MbusTabPageViewModel)main.MbusTab;
+            page.DeleteConfContextCommand.Execute(null);
+            Assert.False(page.IsMBusEditable);
+        }
+
+        /// <summary>
+        /// The pages of a disposed main view model no longer hear the readouts.
+        /// </summary>
+        [Fact]
+        public void DisposedPagesLeaveTheReadouts()
+        {
+            var other = new MainViewModel();
+            var pages = new object[] { other.SystemTab, other.EthernetTab, other.FtpTab, other.GprsTab, other.MbusTab, other.LogBookTab };
+            other.Dispose();
+            Assert.DoesNotContain(ReadoutHandlers(), x => pages.Contains(x.Target));
+        }
+
         [Fact]
         public void SignalIsQueriedOnceOrKeepsComing()
         {

@@ -218,6 +218,11 @@ namespace XTool.Tests.Controls
             Assert.Equal(507.537, double.Parse(row.Distance), 3);
             Assert.Equal(14.593, double.Parse(row.Angle), 3);
             vm.GpsConnectButtonCommand.DoExecute(null);
+
+            // With the GPS port closed, a telegram still gets a row, at the last position.
+            wmbus.Write(WM0.ToByteArray());
+            WaitFor(() => vm.MBusDeviceCollection.Count == 2);
+            Assert.Equal("52.520000, 13.405000", vm.MBusDeviceCollection[1].Coordinates.ToString());
             vm.WmbusConnectButtonCommand.DoExecute(null);
         }
 

@@ -341,6 +341,12 @@ namespace XTool.Tests.Controls
 
             Assert.Same(read[files[1]][0], Assert.Single((ObservableCollection<ITelegram>)type.GetProperty("Telegrams").GetValue(view)));
             Assert.Equal(C1, type.GetProperty("SelectedRaw").GetValue(view));
+
+            // Interpreting the shown container while another file is chosen changes this file's telegram too.
+            type.GetField("showWirelessContainer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, true);
+            type.GetProperty("SelectedFile").SetValue(view, "11.dat");
+            type.GetProperty("InterpretWirelessContainer").SetValue(view, true);
+            Assert.Equal(3, ((MBusTelegramObject)read[files[1]][0]).DataObjects.Count);
             Directory.Delete(folder, true);
         }
     }

@@ -94,7 +94,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 4: the terminal sends the text with CR, shows the reply as text or as a hex row, and closes
+        /// The terminal sends the text with CR, shows the reply as text or as a hex row, and closes
         /// its port when the window closes.
         /// </summary>
         [Fact]
@@ -133,7 +133,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 2: telegrams from the receiver are decoded, listed once per meter and logged to the CSV file;
+        /// Telegrams from the receiver are decoded, listed once per meter and logged to the CSV file;
         /// a wired frame is skipped; the export writes the selected meter's rows.
         /// </summary>
         [Fact]
@@ -186,7 +186,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 5: the start point comes from the GPS receiver; a wireless telegram gets the position of the
+        /// The start point comes from the GPS receiver; a wireless telegram gets the position of the
         /// next NMEA sentence, with distance and bearing from the start.
         /// </summary>
         [Fact]
@@ -227,7 +227,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 6: the plug-in list shows the DLLs of the plugins folder with their versions, and toggles
+        /// The plug-in list shows the DLLs of the plugins folder with their versions, and toggles
         /// Usable of the DLL and of its plug-in.
         /// </summary>
         [Fact]
@@ -257,7 +257,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 3, as far as it runs without WPF: the editor loads the first valid telegram of a file as
+        /// As far as it runs without WPF: the editor loads the first valid telegram of a file as
         /// hex, takes a typed key, interprets with it and shows the meter's header through its model.
         /// </summary>
         [Fact]
@@ -295,7 +295,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 1, as far as it runs without WPF (the view model shows message boxes): a file is read the way
+        /// As far as it runs without WPF (the view model shows message boxes): a file is read the way
         /// the protocol view reads it, its wireless container shown, then interpreted and removed again in
         /// place, and the export text holds the printout of each telegram.
         /// </summary>

@@ -95,7 +95,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// J4: the serial-number prompt stores the next number under its key, the next prompt reads it back.
+        /// The serial-number prompt stores the next number under its key, the next prompt reads it back.
         /// </summary>
         [Fact]
         public void SerialNumberIsStoredAndReadBackUnderItsKey()

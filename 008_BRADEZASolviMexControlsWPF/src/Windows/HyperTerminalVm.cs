@@ -238,9 +238,7 @@ public class HyperTerminalVm : INotifyPropertyChanged, IDisposable
 		}
 		else
 		{
-			var aaa = data.ToText() ?? string.Empty;
-			var tracing = aaa;
-			Receiving = tracing;
+			Receiving = data.ToText() ?? string.Empty;
 		}
 
 		Port.BaseStream.Flush();

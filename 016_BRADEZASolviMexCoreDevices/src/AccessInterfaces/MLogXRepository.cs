@@ -49,9 +49,7 @@ namespace BRADEZA.SolviMex.Core.Devices.AccessInterfaces
         /// </summary>
         public override void InsertOrUpdate(MLogXModel entity)
         {
-            var dataLogger = entity; 
-
-            InsertOrUpdate(entity, r => r.SerialNumber == dataLogger.SerialNumber);
+            InsertOrUpdate(entity, r => r.SerialNumber == entity.SerialNumber);
         }
 
         /// <summary>

@@ -166,7 +166,7 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
             }
 
 
-            var recievedXMLBytes = int.TryParse(readString.Substring(5, 3), out int res1);
+            var recievedXMLBytes = int.TryParse(readString.Substring(5, 3), out int length);
 
             if (readString[8] != ',')
             {
@@ -178,8 +178,8 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
             // -10 and the check below throws.
             var cnt = readString.LastIndexOf(')') - 9;
 
-            // If the length digits don't parse, res1 is 0, so only an empty payload passes.
-            if (res1 < 0 || res1 != cnt)
+            // If the length digits don't parse, length is 0, so only an empty payload passes.
+            if (length < 0 || length != cnt)
             {
                 throw new Exception("Es wurden ungültige Daten empfangen.");
             }
@@ -208,10 +208,9 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
             }
 
 
-            // The earlier check put the comma at index 8, so the payload starts at 9 and is res1
+            // The earlier check put the comma at index 8, so the payload starts at 9 and is length
             // characters long.
             var idx = readString.IndexOf(',') + 1;
-            var length = res1;
 
             return readString.Substring(idx, length);
         }

@@ -105,7 +105,7 @@ namespace Ml4c.ViewModel
         private IConnection conn;
         private Command mouseEntryCommand;
         private SshClient client;
-        private EthernetConnection c;
+        private EthernetConnection ethernetConnection;
         private System.IO.Ports.SerialPort mbus;
         private Command sendCommand;
         private bool isParamiziable;
@@ -1001,19 +1001,19 @@ namespace Ml4c.ViewModel
                     {
                         this.autoResetEvent.Reset();
 
-                        this.c = new EthernetConnection(ML4CSettings.Default.IpAdress, 1234);
+                        this.ethernetConnection = new EthernetConnection(ML4CSettings.Default.IpAdress, 1234);
 
-                        this.c.DataAvailableHandler += this.C_DataAvailableHandler;
-                        this.c.Connect();
+                        this.ethernetConnection.DataAvailableHandler += this.EthernetConnection_DataAvailableHandler;
+                        this.ethernetConnection.Connect();
                         byte[] bcmd = MBusCommandBuilder.CreateSnd_Nke(254);
 
-                        this.c.Write(bcmd);
+                        this.ethernetConnection.Write(bcmd);
 
                         bool success = this.autoResetEvent.WaitOne(10000);
 
-                        this.c.DataAvailableHandler -= this.C_DataAvailableHandler;
-                        this.c.CloseConnection();
-                        this.c.Dispose();
+                        this.ethernetConnection.DataAvailableHandler -= this.EthernetConnection_DataAvailableHandler;
+                        this.ethernetConnection.CloseConnection();
+                        this.ethernetConnection.Dispose();
                         return success;
                     }
                 };
@@ -1062,9 +1062,9 @@ namespace Ml4c.ViewModel
             return l.ToArray();
         }
 
-        private void C_DataAvailableHandler(object sender, System.IO.Ports.SerialDataReceivedEventArgs e)
+        private void EthernetConnection_DataAvailableHandler(object sender, System.IO.Ports.SerialDataReceivedEventArgs e)
         {
-            var data = this.c.Read();
+            var data = this.ethernetConnection.Read();
 
             // M-Bus ACK
             if (data.Length != 0 && data[0] == 0xE5)

@@ -338,8 +338,7 @@ public static class LibraryFunctions
         {
             if (retVal.Any())
             {
-                var retVal1 = data;
-                return $"{retVal1} - {GetDescription(data)}";
+                return $"{data} - {GetDescription(data)}";
             }
 
             // A medium byte that is not in VariableDataMediums keeps its number but takes the

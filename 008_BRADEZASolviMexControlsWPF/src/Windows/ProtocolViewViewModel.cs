@@ -405,7 +405,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             get { return selectedRaw; }
             // Every raw text change is parsed again as M-Bus. Fail reads "Fehler" when the result
             // is not an M-Bus telegram, and it is cleared when parsing succeeds.
-            set { selectedRaw = value; NotifyPropertyChanged(nameof(SelectedRaw)); Test(value); }
+            set { selectedRaw = value; NotifyPropertyChanged(nameof(SelectedRaw)); CheckSelectedRaw(value); }
         }
 
         public int SelIndex
@@ -492,7 +492,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             }
         }
 
-        private void Test(string bytes)
+        private void CheckSelectedRaw(string bytes)
         {
             byte[] data = bytes.ToByteArray();
 

@@ -70,9 +70,9 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             // and their Value is read later.
             using (var pl = new PluginLoader())
             {
-                foreach (var pl2 in pl.GetPlugins<IDevicePluginContract>())
+                foreach (var plugin in pl.GetPlugins<IDevicePluginContract>())
                 {
-                    PluginMetaDataCollection.Add(pl2);
+                    PluginMetaDataCollection.Add(plugin);
                 }
 
             }
@@ -88,7 +88,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                 {
                     var myVersion = FileVersionInfo.GetVersionInfo(file);
                     // The assembly is loaded into the running process only to read its attributes.
-                    var ass = System.Reflection.Assembly.LoadFile(file);
+                    var assembly = System.Reflection.Assembly.LoadFile(file);
                     tmp.Version = myVersion.ProductVersion;
                     tmp.Copyright = myVersion.LegalCopyright;
                     tmp.Description = myVersion.FileDescription;
@@ -96,17 +96,17 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                     tmp.VersionMinor = myVersion.ProductMinorPart;
                     tmp.VersionBuild = myVersion.ProductBuildPart;
 
-                    var attribut = ass.GetCustomAttributes(typeof(AssemblyProductAttribute), false);
+                    var attribut = assembly.GetCustomAttributes(typeof(AssemblyProductAttribute), false);
                     if (attribut.Length > 0)
                     {
                         tmp.ProductName = ((AssemblyProductAttribute)attribut[0]).Product;
                     }
-                    attribut = ass.GetCustomAttributes(typeof(GuidAttribute), false);
+                    attribut = assembly.GetCustomAttributes(typeof(GuidAttribute), false);
                     if (attribut.Length > 0)
                     {
                         tmp.ProductId = ((GuidAttribute)attribut[0]).Value;
                     }
-                    attribut = ass.GetCustomAttributes(typeof(AssemblyContactAttribute), false);
+                    attribut = assembly.GetCustomAttributes(typeof(AssemblyContactAttribute), false);
                     if (attribut.Length > 0)
                     {
                         tmp.Website = ((AssemblyContactAttribute)attribut[0]).Website;
@@ -114,11 +114,11 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                     // The join is ProductName against the plugin's DllName. If nothing matches,
                     // Usable stays false, and an assembly with no product attribute keeps an empty
                     // name.
-                    var tmppluginmeta = PluginMetaDataCollection.Where(x => x.Value.DllName == tmp.ProductName);
-                    Console.WriteLine(tmppluginmeta.Count());
-                    if (tmppluginmeta.Any())
+                    var pluginMetaData = PluginMetaDataCollection.Where(x => x.Value.DllName == tmp.ProductName);
+                    Console.WriteLine(pluginMetaData.Count());
+                    if (pluginMetaData.Any())
                     {
-                        tmp.Usable = tmppluginmeta.First().Value.Usable;
+                        tmp.Usable = pluginMetaData.First().Value.Usable;
 
 
 
@@ -161,11 +161,11 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
         {
             Dll.Usable = !Dll.Usable;
 
-            var tmppluginmeta = PluginMetaDataCollection.Where(x => x.Value.DllName == Dll.ProductName);
-            Console.WriteLine(tmppluginmeta.Count());
-            if (tmppluginmeta.Any())
+            var pluginMetaData = PluginMetaDataCollection.Where(x => x.Value.DllName == Dll.ProductName);
+            Console.WriteLine(pluginMetaData.Count());
+            if (pluginMetaData.Any())
             {
-                tmppluginmeta.First().Value.Usable = Dll.Usable;
+                pluginMetaData.First().Value.Usable = Dll.Usable;
 
 
 

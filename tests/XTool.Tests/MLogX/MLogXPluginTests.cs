@@ -77,7 +77,7 @@ namespace XTool.Tests.MLogX
         {
             EventAggregatorHelper.Current.GetEvent<FunctionEvent>().Unsubscribe(token);
             main.Dispose();
-            // The pages never leave the static event; the next test starts without them.
+            // The event is emptied, so that no handler of this test reaches the next one.
             typeof(MainViewModel).GetField(nameof(MainViewModel.ReadoutFinished), BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             logger.Dispose();
             if (!providerFolderExisted && Directory.Exists(providerFolder))

@@ -6,6 +6,7 @@ using BRADEZA.SolviMex.PluginSystem;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -69,9 +70,9 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             // and their Value is read later.
             using (var pl = new PluginLoader())
             {
-                foreach (var pl2 in pl.GetPlugins<IDevicePluginContract>())
+                foreach (var plugin in pl.GetPlugins<IDevicePluginContract>())
                 {
-                    PluginMetaDataCollection.Add(pl2);
+                    PluginMetaDataCollection.Add(plugin);
                 }
 
             }
@@ -87,7 +88,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                 {
                     var myVersion = FileVersionInfo.GetVersionInfo(file);
                     // The assembly is loaded into the running process only to read its attributes.
-                    var ass = System.Reflection.Assembly.LoadFile(file);
+                    var assembly = System.Reflection.Assembly.LoadFile(file);
                     tmp.Version = myVersion.ProductVersion;
                     tmp.Copyright = myVersion.LegalCopyright;
                     tmp.Description = myVersion.FileDescription;
@@ -95,17 +96,17 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                     tmp.VersionMinor = myVersion.ProductMinorPart;
                     tmp.VersionBuild = myVersion.ProductBuildPart;
 
-                    var attribut = ass.GetCustomAttributes(typeof(AssemblyProductAttribute), false);
+                    var attribut = assembly.GetCustomAttributes(typeof(AssemblyProductAttribute), false);
                     if (attribut.Length > 0)
                     {
                         tmp.ProductName = ((AssemblyProductAttribute)attribut[0]).Product;
                     }
-                    attribut = ass.GetCustomAttributes(typeof(GuidAttribute), false);
+                    attribut = assembly.GetCustomAttributes(typeof(GuidAttribute), false);
                     if (attribut.Length > 0)
                     {
                         tmp.ProductId = ((GuidAttribute)attribut[0]).Value;
                     }
-                    attribut = ass.GetCustomAttributes(typeof(AssemblyContactAttribute), false);
+                    attribut = assembly.GetCustomAttributes(typeof(AssemblyContactAttribute), false);
                     if (attribut.Length > 0)
                     {
                         tmp.Website = ((AssemblyContactAttribute)attribut[0]).Website;
@@ -113,11 +114,11 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                     // The join is ProductName against the plugin's DllName. If nothing matches,
                     // Usable stays false, and an assembly with no product attribute keeps an empty
                     // name.
-                    var tmppluginmeta = PluginMetaDataCollection.Where(x => x.Value.DllName == tmp.ProductName);
-                    Console.WriteLine(tmppluginmeta.Count());
-                    if (tmppluginmeta.Any())
+                    var pluginMetaData = PluginMetaDataCollection.Where(x => x.Value.DllName == tmp.ProductName);
+                    Console.WriteLine(pluginMetaData.Count());
+                    if (pluginMetaData.Any())
                     {
-                        tmp.Usable = tmppluginmeta.First().Value.Usable;
+                        tmp.Usable = pluginMetaData.First().Value.Usable;
 
 
 
@@ -160,11 +161,11 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
         {
             Dll.Usable = !Dll.Usable;
 
-            var tmppluginmeta = PluginMetaDataCollection.Where(x => x.Value.DllName == Dll.ProductName);
-            Console.WriteLine(tmppluginmeta.Count());
-            if (tmppluginmeta.Any())
+            var pluginMetaData = PluginMetaDataCollection.Where(x => x.Value.DllName == Dll.ProductName);
+            Console.WriteLine(pluginMetaData.Count());
+            if (pluginMetaData.Any())
             {
-                tmppluginmeta.First().Value.Usable = Dll.Usable;
+                pluginMetaData.First().Value.Usable = Dll.Usable;
 
 
 
@@ -175,11 +176,12 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
         }), true);
     }
     /// <summary>
-    /// Plain data holder with no change notification. Strings start empty so the grid shows blanks,
+    /// Plain data holder that raises change notification only for Usable. Strings start empty so the grid shows blanks,
     /// but Description is not initialised and stays null until set.
     /// </summary>
-    public class DllInformationObject
+    public class DllInformationObject : INotifyPropertyChanged
     {
+        public event PropertyChangedEventHandler PropertyChanged;
         public DllInformationObject()
         {
             Version = string.Empty;
@@ -278,6 +280,6 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
         public int VersionMajor { get => versionMajor; set => versionMajor = value; }
         public int VersionBuild { get => versionBuild; set => versionBuild = value; }
         public string Description { get => description; set => description = value; }
-        public bool Usable { get => usable; set => usable = value; }
+        public bool Usable { get => usable; set { usable = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Usable))); } }
     }
 }

@@ -60,7 +60,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                         ControlSettings.Default.Save();
 
                         // Telegrams are converted in place, so no file needs to be read again.
-                        foreach (ITelegram tel in Telegrams)
+                        foreach (ITelegram tel in ReadedTelegrams.Values.SelectMany(x => x))
                         {
                             if (value)
                             {
@@ -269,6 +269,18 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                             Export(SelectedFile, tmp.ToString());
                         }
                     });
+
+                    t.ContinueWith(task =>
+                    {
+                        if (task.IsFaulted)
+                        {
+                            CustomMessageBox.Show("Der Export konnte nicht abgeschlossen werden.",
+                                                  "Fehler beim Export",
+                                                  MessageBoxButton.OK,
+                                                  MessageBoxImage.Hand,
+                                                  task.Exception.GetBaseException());
+                        }
+                    }, TaskScheduler.FromCurrentSynchronizationContext());
                 }, true);
             }
         }
@@ -393,7 +405,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             get { return selectedRaw; }
             // Every raw text change is parsed again as M-Bus. Fail reads "Fehler" when the result
             // is not an M-Bus telegram, and it is cleared when parsing succeeds.
-            set { selectedRaw = value; NotifyPropertyChanged(nameof(SelectedRaw)); Test(value); }
+            set { selectedRaw = value; NotifyPropertyChanged(nameof(SelectedRaw)); CheckSelectedRaw(value); }
         }
 
         public int SelIndex
@@ -447,7 +459,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                 // telegrams in place. Otherwise the files are parsed again with the new flags.
                 if (ShowWirelessContainer)
                 {
-                    foreach (ITelegram tel in Telegrams)
+                    foreach (ITelegram tel in ReadedTelegrams.Values.SelectMany(x => x))
                     {
                         if (tel as MBusTelegramObject != null)
                         {
@@ -480,7 +492,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
             }
         }
 
-        private void Test(string bytes)
+        private void CheckSelectedRaw(string bytes)
         {
             byte[] data = bytes.ToByteArray();
 

@@ -94,7 +94,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 4: the terminal sends the text with CR, shows the reply as text or as a hex row, and closes
+        /// The terminal sends the text with CR, shows the reply as text or as a hex row, and closes
         /// its port when the window closes.
         /// </summary>
         [Fact]
@@ -133,7 +133,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 2: telegrams from the receiver are decoded, listed once per meter and logged to the CSV file;
+        /// Telegrams from the receiver are decoded, listed once per meter and logged to the CSV file;
         /// a wired frame is skipped; the export writes the selected meter's rows.
         /// </summary>
         [Fact]
@@ -186,7 +186,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 5: the start point comes from the GPS receiver; a wireless telegram gets the position of the
+        /// The start point comes from the GPS receiver; a wireless telegram gets the position of the
         /// next NMEA sentence, with distance and bearing from the start.
         /// </summary>
         [Fact]
@@ -218,11 +218,16 @@ namespace XTool.Tests.Controls
             Assert.Equal(507.537, double.Parse(row.Distance), 3);
             Assert.Equal(14.593, double.Parse(row.Angle), 3);
             vm.GpsConnectButtonCommand.DoExecute(null);
+
+            // With the GPS port closed, a telegram still gets a row, at the last position.
+            wmbus.Write(WM0.ToByteArray());
+            WaitFor(() => vm.MBusDeviceCollection.Count == 2);
+            Assert.Equal("52.520000, 13.405000", vm.MBusDeviceCollection[1].Coordinates.ToString());
             vm.WmbusConnectButtonCommand.DoExecute(null);
         }
 
         /// <summary>
-        /// Job 6: the plug-in list shows the DLLs of the plugins folder with their versions, and toggles
+        /// The plug-in list shows the DLLs of the plugins folder with their versions, and toggles
         /// Usable of the DLL and of its plug-in.
         /// </summary>
         [Fact]
@@ -252,7 +257,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 3, as far as it runs without WPF: the editor loads the first valid telegram of a file as
+        /// As far as it runs without WPF: the editor loads the first valid telegram of a file as
         /// hex, takes a typed key, interprets with it and shows the meter's header through its model.
         /// </summary>
         [Fact]
@@ -290,7 +295,7 @@ namespace XTool.Tests.Controls
         }
 
         /// <summary>
-        /// Job 1, as far as it runs without WPF (the view model shows message boxes): a file is read the way
+        /// As far as it runs without WPF (the view model shows message boxes): a file is read the way
         /// the protocol view reads it, its wireless container shown, then interpreted and removed again in
         /// place, and the export text holds the printout of each telegram.
         /// </summary>
@@ -336,6 +341,12 @@ namespace XTool.Tests.Controls
 
             Assert.Same(read[files[1]][0], Assert.Single((ObservableCollection<ITelegram>)type.GetProperty("Telegrams").GetValue(view)));
             Assert.Equal(C1, type.GetProperty("SelectedRaw").GetValue(view));
+
+            // Interpreting the shown container while another file is chosen changes this file's telegram too.
+            type.GetField("showWirelessContainer", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, true);
+            type.GetProperty("SelectedFile").SetValue(view, "11.dat");
+            type.GetProperty("InterpretWirelessContainer").SetValue(view, true);
+            Assert.Equal(3, ((MBusTelegramObject)read[files[1]][0]).DataObjects.Count);
             Directory.Delete(folder, true);
         }
     }

@@ -77,7 +77,7 @@ namespace XTool.Tests.MLogX
         {
             EventAggregatorHelper.Current.GetEvent<FunctionEvent>().Unsubscribe(token);
             main.Dispose();
-            // The pages never leave the static event; the next test starts without them.
+            // The event is emptied, so that no handler of this test reaches the next one.
             typeof(MainViewModel).GetField(nameof(MainViewModel.ReadoutFinished), BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             logger.Dispose();
             if (!providerFolderExisted && Directory.Exists(providerFolder))
@@ -185,6 +185,29 @@ namespace XTool.Tests.MLogX
             Assert.Equal(new[] { "system.ggg.sn=20009999", "mbus.channel1=" + Meter3 }, File.ReadAllLines(file));
             Assert.Empty(page.MBusDeviceCollection);
             File.Delete(file);
+        }
+
+        /// <summary>
+        /// Delete with no meter selected leaves the M-Bus page as it is.
+        /// </summary>
+        [Fact]
+        public void DeleteWithoutSelectedMeterDoesNothing()
+        {
+            var page = (MbusTabPageViewModel)main.MbusTab;
+            page.DeleteConfContextCommand.Execute(null);
+            Assert.False(page.IsMBusEditable);
+        }
+
+        /// <summary>
+        /// The pages of a disposed main view model no longer hear the readouts.
+        /// </summary>
+        [Fact]
+        public void DisposedPagesLeaveTheReadouts()
+        {
+            var other = new MainViewModel();
+            var pages = new object[] { other.SystemTab, other.EthernetTab, other.FtpTab, other.GprsTab, other.MbusTab, other.LogBookTab };
+            other.Dispose();
+            Assert.DoesNotContain(ReadoutHandlers(), x => pages.Contains(x.Target));
         }
 
         [Fact]

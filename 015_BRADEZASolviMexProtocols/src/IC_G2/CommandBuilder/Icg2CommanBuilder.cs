@@ -38,14 +38,14 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.CommandBuilder
                                  baseCommand.Channel.ToString()
                                  + "()";
             }
-            // total length
-            var commandBytes = new byte[new UTF8Encoding().GetByteCount(commandString) + 7];
-
-            // create command byte array (inkl start/stop byte & invalid crc bytes)
-            commandBytes[0] = 0x02; // STX byte
             // Length is based on the UTF-8 byte count of the command text, so multibyte
             // characters in values fit the buffer.
             var strBytes = new UTF8Encoding().GetBytes(commandString);
+            // total length
+            var commandBytes = new byte[strBytes.Length + 7];
+
+            // create command byte array (inkl start/stop byte & invalid crc bytes)
+            commandBytes[0] = 0x02; // STX byte
             Buffer.BlockCopy(strBytes, 0, commandBytes, 1, strBytes.Length);
 
             // calculate crc
@@ -89,12 +89,12 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.CommandBuilder
                              baseCommand.Channel.ToString()
                              + "(" + string.Format("{0:000}", values.Length) + "," + values + ")";
 
+            var strBytes = new UTF8Encoding().GetBytes(commandString);
             // total length
-            var commandBytes = new byte[new UTF8Encoding().GetByteCount(commandString) + 7];
+            var commandBytes = new byte[strBytes.Length + 7];
 
             // create command byte array (inkl start/stop byte & invalid crc bytes)
             commandBytes[0] = 0x02; // STX byte
-            var strBytes = new UTF8Encoding().GetBytes(commandString);
             Buffer.BlockCopy(strBytes, 0, commandBytes, 1, strBytes.Length);
 
             // calculate crc

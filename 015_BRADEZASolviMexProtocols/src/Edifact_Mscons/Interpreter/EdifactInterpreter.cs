@@ -297,26 +297,11 @@ namespace BRADEZA.SolviMex.Protocols.Edifact_Mscons.Interpreter
             var dataElements = SplitUnreleased(segment, Grammar.ComponentSeparator);
 
             var components = new List<ComponentText>();
-            var component = string.Empty;
-            // Starts at 1 because element 0 is the segment tag.
+            // Starts at 1 because element 0 is the segment tag. A released segment terminator in
+            // the last element loses its release character in AddField, as every released character.
             for (var i = 1; i < dataElements.Length; i++)
             {
-                if (i == dataElements.Length - 1)
-                {
-                    var idx = dataElements[i].LastIndexOf(Grammar.SegmentTerminator);
-                    if (idx > 0 && dataElements[0].ToLower() != "una")
-                    {
-                        dataElements[i] =
-                            dataElements[i]
-                                .Replace(Grammar.ReleaseCharacter.ToString() + Grammar.SegmentTerminator,
-                                    Grammar.SegmentTerminator.ToString()); // Das Abschlusszeichen ist schon abgeschnitten, ein maskiertes \' verliert hier nur das Freigabezeichen. Es sei den es ist ein UNA Segment.
-                    }
-                }
-
-                component = dataElements[i];
-
-                AddField(ref components, component);
-                component = string.Empty;
+                AddField(ref components, dataElements[i]);
             }
 
             var typeName = string.Empty;

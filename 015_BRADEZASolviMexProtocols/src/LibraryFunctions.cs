@@ -265,9 +265,8 @@ public static class LibraryFunctions
     /// <returns>full byte[] with Headerbytes</returns>
     public static byte[] GetBytesForChecksum(byte start, List<byte> actualBytes)
     {
-        // Keeps the bytes that come after the last occurrence of start. Each byte's position is
-        // its own index in the list.
-        return actualBytes.Where((byteObj, index) => index > actualBytes.LastIndexOf(start)).ToArray();
+        // Keeps the bytes that come after the last occurrence of start, by their position in the list.
+        return actualBytes.Skip(actualBytes.LastIndexOf(start) + 1).ToArray();
     }
     #endregion
 

@@ -105,9 +105,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects.Q3xEthernet
         public override string ToString()
         {
             // The printed number is the same scaled product as Value.
-            var value = Value;
-
-            return string.Format("{0} {1}", value, Unit);
+            return string.Format("{0} {1}", Value, Unit);
         }
     }
 }

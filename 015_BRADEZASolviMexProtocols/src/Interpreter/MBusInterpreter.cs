@@ -592,8 +592,9 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 						mObject.RelatedVif = GetRelatedVif(longFrame, ref telegramIndex);
 
 						// The LVAR byte after the VIF sets the record length: up to 0xBF as is,
-						// 0xC0–0xDF as (LVAR − base) × 2, 0xE0–0xFA as LVAR − base. Other values
-						// leave the DIF length unchanged. Example: LVAR 0xC3 gives 6 bytes.
+						// 0xC0–0xDF (BCD of (LVAR − base) × 2 digits) and 0xE0–0xFA as LVAR − base
+						// bytes. Other values leave the DIF length unchanged. Example: LVAR 0xC3
+						// gives 3 bytes.
 						if (mObject.RelatedDif.Encoding == DifLengthEncodings.VarLength && telegramIndex < longFrame.Length)
 						{
 							if (longFrame[telegramIndex] <= 0xBF)
@@ -602,11 +603,11 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 							}
 							else if (longFrame[telegramIndex] >= 0xC0 && longFrame[telegramIndex] <= 0xCF)
 							{
-								mObject.RelatedDif.Length = (longFrame[telegramIndex] - 0xC0) * 2;
+								mObject.RelatedDif.Length = longFrame[telegramIndex] - 0xC0;
 							}
 							else if (longFrame[telegramIndex] >= 0xD0 && longFrame[telegramIndex] <= 0xDF)
 							{
-								mObject.RelatedDif.Length = (longFrame[telegramIndex] - 0xD0) * 2;
+								mObject.RelatedDif.Length = longFrame[telegramIndex] - 0xD0;
 							}
 							else if (longFrame[telegramIndex] >= 0xE0 && longFrame[telegramIndex] <= 0xEF)
 							{
@@ -617,10 +618,11 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 								mObject.RelatedDif.Length = longFrame[telegramIndex] - 0xF0;
 							}
 
-							// With DIF 0x0D the raw LVAR byte is taken as the length, overriding
-							// the ranges above. Either way the index then moves past LVAR to the
-							// first data byte.
-							if (mObject.RelatedDif.Value == 0x0D)
+							// With DIF 0x0D the raw LVAR byte is taken as the length only for a
+							// text (up to 0xBF), as above; the coded ranges keep their decoded
+							// length. Either way the index then moves past LVAR to the first data
+							// byte.
+							if (mObject.RelatedDif.Value == 0x0D && longFrame[telegramIndex] <= 0xBF)
 							{
 								mObject.RelatedDif.Length = longFrame[telegramIndex];
 								telegramIndex++;

@@ -492,5 +492,18 @@ namespace XTool.Tests.Protocols
             frame[frame.Length - 2] = (byte)LibraryFunctions.CalculateChecksum(frame, 4);
             Assert.Equal(new DateTime(2025, 3, 14, 13, 30, 0), Read(frame.ToHexString(false, true)).Single().DataObjects.Single().MbusValue);
         }
+
+        [Fact]
+        public void VariableLengthRecordTakesTheLengthItsLvarCodesAndTheNextRecordFollows()
+        {
+            // DIF 0D with LVAR C3: a positive BCD number of 6 digits, 3 bytes; then 65 °C.
+            byte[] frame = "68 00 00 68 08 05 72 21 43 65 87 2D 2C 19 04 33 00 00 00 0D 13 C3 45 23 01 02 5B 41 00 00 16".ToByteArray();
+            frame[1] = frame[2] = (byte)(frame.Length - 6);
+            frame[frame.Length - 2] = (byte)LibraryFunctions.CalculateChecksum(frame, 4);
+            var records = Read(frame.ToHexString(false, true)).Single().DataObjects;
+            Assert.Equal(2, records.Count);
+            Assert.Equal(new byte[] { 0x45, 0x23, 0x01 }, records[0].RelatedRawData);
+            Assert.Equal(65.0, records[1].MbusValue);
+        }
     }
 }

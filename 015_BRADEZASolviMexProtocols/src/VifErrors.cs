@@ -4,7 +4,8 @@ using System.Xml.Serialization;
 namespace BRADEZA.SolviMex.Protocols
 {
     /// <summary>
-    /// The XML names are the German texts, so renaming them breaks reading stored XML.
+    /// The XML names are the German texts, so renaming them breaks reading stored XML. MESZ is
+    /// the summer time, MEZ the standard time; their numbers stay as stored.
     /// </summary>
     public enum TimeBase
     {
@@ -14,11 +15,11 @@ namespace BRADEZA.SolviMex.Protocols
 
         [Description("Mitteleuropäische Sommerzeit")]
         [XmlEnum(Name = "Mitteleuropäische Sommerzeit")]
-        MEZ,
+        MESZ,
 
         [Description("Mitteleuropäische Zeit")]
         [XmlEnum(Name = "Mitteleuropäische Zeit")]
-        MESZ,
+        MEZ,
     }
 
     /// <summary>

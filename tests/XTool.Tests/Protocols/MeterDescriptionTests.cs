@@ -27,6 +27,8 @@ namespace XTool.Tests.Protocols
             var descriptor = new MBusMeterDescriptor { ProductFamily = "Wasser" };
             descriptor.Names.Add("W1");
             descriptor.Hashes.Add(telegram.TelegramHash);
+            // Central European standard time is stored under its own German name.
+            telegram.TimeBase = TimeBase.MEZ;
             descriptor.Telegrams.Add(telegram);
 
             string folder = Directory.CreateTempSubdirectory().FullName;
@@ -54,6 +56,8 @@ namespace XTool.Tests.Protocols
                     var read = serializer.DeserializeSigned(file);
                     Assert.Equal("W1", Assert.Single(read.Names));
                     Assert.Equal(telegram.TelegramHash, Assert.Single(read.Telegrams).TelegramHash);
+                    Assert.Contains("<TimeBase>Mitteleuropäische Zeit</TimeBase>", xml);
+                    Assert.Equal(TimeBase.MEZ, read.Telegrams[0].TimeBase);
                     Assert.Equal(5, read.Telegrams[0].DataObjects.Count);
 
                     File.WriteAllText(file, File.ReadAllText(file).Replace(">Wasser<", ">Gas<"));

@@ -6,7 +6,8 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
     public enum MBusInterpreterType
     {
         /// <summary>
-        ///     Standard M-Bus Schnittstelle
+        ///     BRADEZA M_Log-X Schnittstelle: jedem Telegramm gehen vier Bytes Zeitstempel voraus,
+        ///     für Standard M-Bus Telegramme ist MBus zu wählen.
         /// </summary>
         /// <remarks>
         ///     Es wird eine primäre und sekundär Adressierung unterstützt.

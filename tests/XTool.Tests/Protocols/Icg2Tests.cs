@@ -66,6 +66,19 @@ namespace XTool.Tests.Protocols
             Assert.Equal(1.0, telegram.MeasureingValues[0].Item2, 9);
         }
 
+        [Theory]
+        [InlineData("\r\n")]
+        [InlineData("\n")]
+        [InlineData("\r")]
+        public void DataBytesAreSplitOnEveryLineEnding(string newLine)
+        {
+            byte[] data = DataFile.Replace("\r\n", newLine).ToBytes();
+            Assert.Equal(-3, new Icg2HeaderInterpreter().InterpretHeader(data).Exponent);
+            var telegram = new Icg2Interpreter().InterpreteTelegram(data);
+            Assert.Equal(new DateTime(2021, 7, 3), telegram.Header.Date);
+            Assert.Equal(new[] { 1000.0, 1250, 1500 }, telegram.MeasureingValues.Select(x => x.Item2));
+        }
+
         [Fact]
         public void MeterNumberKeepsItsLeadingZeros()
         {

@@ -54,9 +54,8 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
             // The files are Latin-1, so the labels' ä is one byte.
             using (var reader = new StreamReader(new MemoryStream(line), Encoding.Latin1))
             {
-                // Splits only on Environment.NewLine, so a buffer using bare "\n" stays one line
-                // and only its first key is read.
-                var lines = reader.ReadToEnd().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+                // Splits on "\r\n", "\n" and "\r" and drops empty lines, as the file-path overload reads them.
+                var lines = reader.ReadToEnd().Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries);
 
                 this.header.HeaderInformation.AddRange(this.GetValues(lines));
                 return this.header;

@@ -72,10 +72,10 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
             var lines = new string[] { };
 
             // The files are Latin-1 (the labels' ä is the single byte that Validate looks for).
-            // Splitting on Environment.NewLine with RemoveEmptyEntries drops blank lines.
+            // Splitting on "\r\n", "\n" and "\r" with RemoveEmptyEntries drops blank lines, as the file path does.
             using (var r = new StreamReader(new MemoryStream(bytes), Encoding.Latin1))
             {
-                lines = r.ReadToEnd().Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+                lines = r.ReadToEnd().Split(new string[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries);
             }
 
             return InterpreteTelegram(lines);

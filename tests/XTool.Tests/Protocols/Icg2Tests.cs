@@ -5,6 +5,7 @@ using BRADEZA.SolviMex.Protocols.IC_G2.Interpreter;
 using BRADEZA.SolviMex.Protocols.IC_G2.Objects;
 using BRADEZA.SolviMex.Protocols.Interpreter;
 using System;
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -77,6 +78,22 @@ namespace XTool.Tests.Protocols
             var telegram = new Icg2Interpreter().InterpreteTelegram(data);
             Assert.Equal(new DateTime(2021, 7, 3), telegram.Header.Date);
             Assert.Equal(new[] { 1000.0, 1250, 1500 }, telegram.MeasureingValues.Select(x => x.Item2));
+        }
+
+        [Fact]
+        public void DotDecimalsAreReadUnderAGermanCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var telegram = new Icg2Interpreter().InterpreteTelegram(DataFile.Replace(",1250", ",1250.5").ToBytes());
+                Assert.Equal(new[] { 1000.0, 1250.5, 1500 }, telegram.MeasureingValues.Select(x => x.Item2));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -273,9 +273,9 @@ namespace BRADEZA.SolviMex.Protocols.IC_G2.Interpreter
                         {
                             var value = arr[1];
 
-                            // double.TryParse uses the current culture, so the decimal separator
-                            // depends on the machine.
-                            if (double.TryParse(value, out double val))
+                            // The comma separates the columns, so a decimal is written with a dot:
+                            // read with the invariant culture, whatever the machine's culture.
+                            if (double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double val))
                             {
                                 Tuple<DateTime, double> res = new Tuple<DateTime, double>(dt, val);
                                 retVal.Add(res);

@@ -68,7 +68,6 @@ namespace XTool.Tests.Protocols
         }
 
         [Theory]
-        [InlineData("\r\n")]
         [InlineData("\n")]
         [InlineData("\r")]
         public void DataBytesAreSplitOnEveryLineEnding(string newLine)

@@ -347,10 +347,18 @@ public class HyperTerminalVm : INotifyPropertyChanged, IDisposable
 			{
 				Port.PortName = Portn;
 				// Subscribes and resets the counters before Open so that no early data is missed
-				// or counted.
+				// or counted. A failed Open unsubscribes again, so a later Open reads each reply once.
 				Port.DataReceived += Port_DataReceived;
 				ClearCommand.DoExecute(new object());
-				Port.Open();
+				try
+				{
+					Port.Open();
+				}
+				catch
+				{
+					Port.DataReceived -= Port_DataReceived;
+					throw;
+				}
 			}
 		}
 

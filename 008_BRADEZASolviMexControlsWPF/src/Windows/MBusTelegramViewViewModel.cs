@@ -651,10 +651,17 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
 
                 else {
                     // The handler is attached before Open so no data is missed. If Open throws,
-                    // the handler stays attached and the button text still reads "Öffnen".
+                    // the handler is detached again, the error goes on to the caller and the button
+                    // text still reads "Öffnen".
                     serialPort.DataReceived += new SerialDataReceivedEventHandler(this.Comport_DataReceived);
 
-                    serialPort.Open();
+                    try {
+                        serialPort.Open();
+                    }
+                    catch {
+                        serialPort.DataReceived -= new SerialDataReceivedEventHandler(this.Comport_DataReceived);
+                        throw;
+                    }
                     this.ButtonText = "Schließen";
                 }
             }

@@ -95,13 +95,15 @@ namespace XTool.Tests.Controls
 
         /// <summary>
         /// The terminal sends the text with CR, shows the reply as text or as a hex row, and closes
-        /// its port when the window closes.
+        /// its port when the window closes. A port that is not there fails to open first.
         /// </summary>
         [Fact]
         public void TerminalSendsWithLineEndAndShowsTheReplyAsTextOrHex()
         {
             using var pair = new SerialPair();
-            using var vm = new HyperTerminalVm { Portn = pair.Port };
+            using var vm = new HyperTerminalVm { Portn = pair.Port + "-gone" };
+            Assert.Throws<UnauthorizedAccessException>(() => vm.OpenCloseCommand.DoExecute(null));
+            vm.Portn = pair.Port;
             vm.OpenCloseCommand.DoExecute(null);
             Assert.True(vm.Port.IsOpen);
 

@@ -55,7 +55,16 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows.GpsSniffer
                 gpsComport.Parity = Parity.None;
                 gpsComport.DataBits = 8;
                 gpsComport.StopBits = StopBits.One;
-                gpsComport.Open();
+                try
+                {
+                    gpsComport.Open();
+                }
+                catch
+                {
+                    // A port that fails to open keeps no handler, so a later Open reads each chunk once.
+                    gpsComport.DataReceived -= gpsComport_DataReceived;
+                    throw;
+                }
 
             }
 
@@ -110,7 +119,16 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows.GpsSniffer
                 wmbusComport.Parity = Parity.None;
                 wmbusComport.DataBits = 8;
                 wmbusComport.StopBits = StopBits.One;
-                wmbusComport.Open();
+                try
+                {
+                    wmbusComport.Open();
+                }
+                catch
+                {
+                    // A port that fails to open keeps no handler, so a later Open reads each chunk once.
+                    wmbusComport.DataReceived -= wmbusComport_DataReceived;
+                    throw;
+                }
 
             }
 

@@ -45,7 +45,9 @@ namespace XTool
 
             var result = settings.DialogResult;
             // A closed WPF window cannot be shown again, so clearing the field makes the next call
-            // build a fresh window and view model.
+            // build a fresh window and view model; the old view model is disposed, which detaches it
+            // from the culture change.
+            ((SettingsWindowViewModel)settings.DataContext).Dispose();
             settings = null;
             // DialogResult stays null when the window closes without being confirmed, which counts
             // as false.

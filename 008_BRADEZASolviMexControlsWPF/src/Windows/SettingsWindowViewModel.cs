@@ -192,6 +192,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                 return;
             if (disposing)
             {
+                CultureManager.UICultureChanged -= CultureManager_UICultureChanged;
                 if (gsvm != null)
                 {
                     gsvm.ProductionClicked -= Gsvm_ProductionClicked;

@@ -545,9 +545,9 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                {
                    if (!string.IsNullOrEmpty(DescriptionPath))
                    {
-                       // Searches subfolders as well, and lists file names only, without their
-                       // paths.
-                       var desc = Directory.EnumerateFiles(DescriptionPath, "*.xcml", SearchOption.AllDirectories).Select(Path.GetFileName);
+                       // Searches subfolders as well, and lists each file by its path below the
+                       // description folder, which LoadSelectedFileCommand joins with that folder again.
+                       var desc = Directory.EnumerateFiles(DescriptionPath, "*.xcml", SearchOption.AllDirectories).Select(x => Path.GetRelativePath(DescriptionPath, x));
                        // The file list is replaced only when every description file in the folder
                        // loaded without failure. Otherwise the previous list stays.
                        MBusIdentifier.InitiatializeHashLookupTables(DescriptionPath, true);

@@ -2,6 +2,9 @@ namespace BRADEZA.SolviMex.Core.Connection
 {
     using Renci.SshNet;
     using System;
+    using System.IO;
+    using System.Security.Cryptography;
+    using System.Text;
 
     public class SshConnection : IConnection, IDisposable
     {
@@ -11,6 +14,51 @@ namespace BRADEZA.SolviMex.Core.Connection
         public SshConnection(string host, string username, string password)
         {
             client = new SshClient(host, username, password);
+            client.HostKeyReceived += (sender, e) => e.CanTrust = IsKnownHostKey(host, e.HostKey);
+        }
+
+        /// <summary>
+        /// True if the user's OpenSSH known_hosts file (~/.ssh/known_hosts) lists this key for the host,
+        /// by name or hashed (|1|salt|hash); an unknown or changed key is refused.
+        /// </summary>
+        private static bool IsKnownHostKey(string host, byte[] hostKey)
+        {
+            string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".ssh", "known_hosts");
+            if (!File.Exists(path))
+            {
+                return false;
+            }
+
+            string key = Convert.ToBase64String(hostKey);
+            foreach (string line in File.ReadAllLines(path))
+            {
+                string[] fields = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (fields.Length < 3 || fields[0].StartsWith("#") || fields[0].StartsWith("@") || fields[2] != key)
+                {
+                    continue;
+                }
+
+                foreach (string name in fields[0].Split(','))
+                {
+                    string[] hashed = name.Split('|');
+                    if (hashed.Length == 4 && hashed[1] == "1")
+                    {
+                        using (var hmac = new HMACSHA1(Convert.FromBase64String(hashed[2])))
+                        {
+                            if (Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(host.ToLowerInvariant()))) == hashed[3])
+                            {
+                                return true;
+                            }
+                        }
+                    }
+                    else if (string.Equals(name, host, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return true;
+                    }
+                }
+            }
+
+            return false;
         }
 
         public bool LeftOpen { get => throw new NotImplementedException(); set => throw new NotImplementedException(); }

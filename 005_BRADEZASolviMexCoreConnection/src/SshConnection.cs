@@ -137,14 +137,14 @@ namespace BRADEZA.SolviMex.Core.Connection
         }
 
         /// <summary>
-        /// Converts whatever has been assigned to Result; nothing in this class assigns it.
+        /// Converts the output of the last written command (Result).
         /// </summary>
         public T Read<T>()
         {
             return (T)Convert.ChangeType(Result, typeof(T));
         }
 
-        public SshCommand Result { get; set; }
+        public string Result { get; set; }
 
         public void SetTimeouts(int? Read, int? Write)
         {
@@ -157,8 +157,8 @@ namespace BRADEZA.SolviMex.Core.Connection
         }
 
         /// <summary>
-        /// Each write runs as a separate remote command with a 3-second timeout. Its output is
-        /// discarded here, so writing never updates Result.
+        /// Each write runs as a separate remote command with a 3-second timeout; its output is kept
+        /// in Result.
         /// </summary>
         private void Write(string data)
         {
@@ -166,7 +166,7 @@ namespace BRADEZA.SolviMex.Core.Connection
             {
                 SshCommand cmd = client.CreateCommand(data);
                 cmd.CommandTimeout = new TimeSpan(0, 0, 3);
-                cmd.Execute();
+                Result = cmd.Execute();
                 cmd.Dispose();
             }
         }

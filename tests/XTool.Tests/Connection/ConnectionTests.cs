@@ -79,9 +79,10 @@ namespace XTool.Tests.Connection
                     Directory.CreateDirectory(Path.GetDirectoryName(knownHosts));
                     File.AppendAllText(knownHosts, "\n" + File.ReadAllText(Path.Combine(folder, "known")));
                     connection.Connect();
-                    connection.Write("touch " + home + "/made");
+                    connection.Write("touch " + home + "/made && echo 42");
 
                     Assert.True(File.Exists(Path.Combine(home, "made")));
+                    Assert.Equal(42, connection.Read<int>());
                     connection.CloseConnection();
                 }
             }

@@ -107,7 +107,7 @@ namespace XTool.Tests.Core
 
         /// <summary>
         /// A date without a year (the last six months) lies in the past: two days ahead it is of the year
-        /// before. Owner and group may hold a "-".
+        /// before. Owner and group may hold a "-". A line that is no entry has no date.
         /// </summary>
         [Fact]
         public void ListLinesGiveNameSizeKindAndDate()
@@ -119,6 +119,7 @@ namespace XTool.Tests.Core
             Assert.Equal(("a b.csv", 8, false), (file.FileName, file.Size, file.IsDirectory));
             Assert.Equal(ahead.AddYears(-1), file.FileDate);
             Assert.Equal(("sub", true, new DateTime(2019, 1, 5)), (folder.FileName, folder.IsDirectory, folder.FileDate));
+            Assert.Equal(DateTime.MinValue, new FtpFileDirectoryInfo("total 8").FileDate);
         }
 
         [Fact]

@@ -23,9 +23,15 @@ namespace BRADEZA.SolviMex.Core.Ftp
     {
       get
       {
+        // An unparsed entry (a "total" summary line, for example) leaves Month null and has no
+        // date: it gives DateTime.MinValue, older than the watcher's LastWatch, so it is never new.
+        if (this.Month == null)
+        {
+          return DateTime.MinValue;
+        }
+
         // Parsing with the invariant culture means three-letter English abbreviations such as
-        // "Jan" give month 1 on any machine; an unparsed entry leaves Month null, and the parse
-        // throws.
+        // "Jan" give month 1 on any machine.
         int m = DateTime.ParseExact(this.Month, "MMM", CultureInfo.InvariantCulture).Month;
 
         // A colon means the listing showed a time instead of a year, as recent entries do, so the

@@ -107,7 +107,8 @@ namespace XTool.Tests.Core
 
         /// <summary>
         /// A date without a year (the last six months) lies in the past: two days ahead it is of the year
-        /// before. Owner and group may hold a "-". A line that is no entry has no date.
+        /// before. Owner and group may hold a "-". A line that is no entry has no date. Sizes of 2 GB and more
+        /// are kept.
         /// </summary>
         [Fact]
         public void ListLinesGiveNameSizeKindAndDate()
@@ -120,6 +121,7 @@ namespace XTool.Tests.Core
             Assert.Equal(ahead.AddYears(-1), file.FileDate);
             Assert.Equal(("sub", true, new DateTime(2019, 1, 5)), (folder.FileName, folder.IsDirectory, folder.FileDate));
             Assert.Equal(DateTime.MinValue, new FtpFileDirectoryInfo("total 8").FileDate);
+            Assert.Equal(3000000000L, new FtpFileDirectoryInfo("-rw-r--r--   1 root root 3000000000 Jan 05 2019 big.img").Size);
         }
 
         [Fact]

@@ -105,7 +105,7 @@ namespace BRADEZA.SolviMex.Core.Ftp
     /// <summary>
     /// Gets the size of the file
     /// </summary>
-    public int Size { get; private set; }
+    public long Size { get; private set; }
 
     #endregion
 
@@ -159,9 +159,9 @@ namespace BRADEZA.SolviMex.Core.Ftp
         string filecode = m.Groups["filecode"].ToString();
         string owner = m.Groups["owner"].ToString();
         string groupr = m.Groups["group"].ToString();
-        int size = 0;
-        // The size must fit in an int; a larger size fails TryParse and leaves Size at 0.
-        int.TryParse(m.Groups["size"].ToString(), out size);
+        long size = 0;
+        // Read as a long, so files of 2 GB and more keep their size.
+        long.TryParse(m.Groups["size"].ToString(), out size);
         string month = m.Groups["month"].ToString();
         string timeyear = m.Groups["timeyear"].ToString();
         string day = m.Groups["day"].ToString();

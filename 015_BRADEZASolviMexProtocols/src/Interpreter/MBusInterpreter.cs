@@ -618,19 +618,9 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 								mObject.RelatedDif.Length = longFrame[telegramIndex] - 0xF0;
 							}
 
-							// With DIF 0x0D the raw LVAR byte is taken as the length only for a
-							// text (up to 0xBF), as above; the coded ranges keep their decoded
-							// length. Either way the index then moves past LVAR to the first data
-							// byte.
-							if (mObject.RelatedDif.Value == 0x0D && longFrame[telegramIndex] <= 0xBF)
-							{
-								mObject.RelatedDif.Length = longFrame[telegramIndex];
-								telegramIndex++;
-							}
-							else
-							{
-								telegramIndex++;
-							}
+							// DIF 0x0D takes the same lengths; the index then moves past LVAR to the
+							// first data byte.
+							telegramIndex++;
 						}
 
 						mObject.RelatedRawData = GetObjektData(telegramIndex, mObject, longFrame);

@@ -61,12 +61,14 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
             // The timestamp is read from the raw input before the prefix is stripped, so the date
             // still comes from the first four bytes.
             var date = GetMLogXDateTime(data);
-            var telegram = base.InterpreteData(GetMBusProtocol(data), syncronize, normalized) as MBusTelegramObject;
+            var frame = GetMBusProtocol(data);
+            var telegram = base.InterpreteData(frame, syncronize, normalized) as MBusTelegramObject;
             mlogXData = null;
-            if(telegram != null)
+            if(telegram != null && frame != data)
             {
-                // Only a decoded M-Bus telegram object gets the logger date; any other result is
-                // returned without it.
+                // Only a decoded M-Bus telegram object gets the logger date, and only where a
+                // timestamp was stripped: a plain frame (passed on unchanged) and any other
+                // result are returned without it.
                 telegram.UserData.Add(new Tuple<string, DateTime>(MbusResources.MLogDate, date));
             }
             return telegram;

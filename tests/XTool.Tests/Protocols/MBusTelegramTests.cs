@@ -176,6 +176,8 @@ namespace XTool.Tests.Protocols
             Assert.Equal(new DateTime(2024, 5, 15, 10, 30, 0), telegram.TelegramDate);
             Assert.Equal(5, telegram.DataObjects.Count);
             AssertW1Records(telegram);
+            // A plain frame behind the record has no timestamp, so no logger date.
+            Assert.Null(Read(m1 + " " + W1)[1].TelegramDate);
         }
 
         [Fact]

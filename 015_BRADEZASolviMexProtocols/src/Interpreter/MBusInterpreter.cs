@@ -624,6 +624,9 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 						}
 
 						mObject.RelatedRawData = GetObjektData(telegramIndex, mObject, longFrame);
+						// A container's data starts one byte early, at its LVAR, which the index has passed
+						// already; the step below then lands on the next record.
+						telegramIndex -= mObject.RelatedRawData.Length - mObject.RelatedDif.Length;
 
 						mObject.ObisCode = CreateOBISValue(mObject.RelatedVif, mObject.RelatedDif, header);
 						mObject.VadevCode = CreateVadevValue(mObject.RelatedVif, mObject.RelatedDif, header);
@@ -1233,7 +1236,11 @@ namespace BRADEZA.SolviMex.Protocols.Interpreter
 										// already on the telegram passed to the constructor.
 										telegram = new WirelessMBusTelegramObject(telegram);
 
-										telegram.State = TelegramState.Valid;
+										// An error of an earlier container stays the state.
+										if (telegram.State == TelegramState.UnInterpreted)
+										{
+											telegram.State = TelegramState.Valid;
+										}
 									}
 									else
 									{

@@ -393,6 +393,16 @@ namespace XTool.Tests.Protocols
             var failed = Read(C1.Replace("7A 2A 00 00 00", "7A 2A 00 10 05").Replace("B3 16", "C8 16"), settings: WirelessSettings.InterpreteWMBus).Single();
             Assert.Equal(TelegramState.EncryptionError, failed.State);
             Assert.Contains("Container konnte nicht entschlüsselt werden", failed.DataObjects.Single().Description);
+
+            // The record after a container is read from its DIF on, and a container that fails stays
+            // the telegram's state when a later one decrypts.
+            string container = "0D FD 3B " + WM0;
+            byte[] both = ("68 00 00 68 08 02 72 11 22 33 44 43 04 01 31 05 00 00 00 " + container.Replace("7A 2A 00 00 00", "7A 2A 00 10 05") + " " + container + " 00 16").ToByteArray();
+            both[1] = both[2] = (byte)(both.Length - 6);
+            both[both.Length - 2] = (byte)LibraryFunctions.CalculateChecksum(both, 4);
+            var twice = Read(both.ToHexString(false, true), settings: WirelessSettings.InterpreteWMBus).Single();
+            Assert.Equal(TelegramState.EncryptionError, twice.State);
+            AssertW1Records(twice, 1);
         }
 
         [Fact]

@@ -418,7 +418,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows {
             lock (this.locker) {
                 // Matching relies on WirelessMBusTelegramObject.Equals (its header), so the table keeps
                 // one row per device; called as Equals(object), since Equals(MBusTelegramObject)
-                // compares the raw bytes by reference.
+                // compares the whole telegram, raw bytes and records too.
                 if (this.MBusDeviceCollection.Count > 0 && this.MBusDeviceCollection.Where(y => y.Equals((object)telegram)).Any()) {
                     WirelessMBusTelegramObject old =
                         this.MBusDeviceCollection.Where(y => y.Equals((object)telegram)).FirstOrDefault();

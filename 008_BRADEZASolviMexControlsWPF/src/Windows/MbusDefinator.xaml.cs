@@ -387,7 +387,7 @@ namespace BRADEZA.SolviMex.Controls.WPF.Windows
                 return new HelperClasses.Command(() =>
                {
                    // A telegram is removed only if a stored entry has the same hash, and removal
-                   // then goes by reference.
+                   // then takes the stored telegram equal to it.
                    if (this.ActualTelegram != null && this.StoredTelegrams.Where((y => { return y.TelegramHash == this.ActualTelegram.TelegramHash; })).Any())
                    {
                        this.StoredTelegrams.Remove(this.ActualTelegram);

@@ -553,21 +553,21 @@ namespace BRADEZA.SolviMex.Protocols.Objects
         public bool Equals(MBusTelegramObject other)
         {
             return other != null &&
-                   EqualityComparer<byte[]>.Default.Equals(RawData, other.RawData) &&
+                   RawData.SequenceEqual(other.RawData) &&
                    IsValid == other.IsValid &&
                    State == other.State &&
-                   EqualityComparer<List<MBusDataObject>>.Default.Equals(DataObjects, other.DataObjects) &&
+                   DataObjects.SequenceEqual(other.DataObjects) &&
                    DifCount == other.DifCount &&
                    Disposed == other.Disposed &&
                    EqualityComparer<MBusDataFooterObject>.Default.Equals(Footer, other.Footer) &&
                    EqualityComparer<MBusDataHeaderObject>.Default.Equals(Header, other.Header) &&
-                   EqualityComparer<ObservableCollection<string>>.Default.Equals(MeterTypes, other.MeterTypes) &&
+                   MeterTypes.SequenceEqual(other.MeterTypes) &&
                    TelegramHash == other.TelegramHash &&
                    TelegramHashVersion == other.TelegramHashVersion &&
                    TelegramLength == other.TelegramLength &&
                    TelegramDate == other.TelegramDate &&
                    this.TimeBase == other.TimeBase &&
-                   EqualityComparer<ArrayList>.Default.Equals(UserData, other.UserData);
+                   UserData.Cast<object>().SequenceEqual(other.UserData.Cast<object>());
         }
 
         /// <summary>
@@ -580,7 +580,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
         {
             var hashCode = 13 * 7;
             hashCode = ((hashCode * 7) + this.IsValid.GetHashCode());
-            hashCode = ((hashCode * 7) + this.RawData.GetHashCode());
+            hashCode = ((hashCode * 7) + this.RawData.Length.GetHashCode());
             hashCode = ((hashCode * 7) + this.State.GetHashCode());
             hashCode = ((hashCode * 7) + this.TelegramHash.GetHashCode());
             hashCode = ((hashCode * 7) + this.Header.GetHashCode());
@@ -588,7 +588,7 @@ namespace BRADEZA.SolviMex.Protocols.Objects
             hashCode = ((hashCode * 7) + this.TelegramHashVersion.GetHashCode());
             hashCode = ((hashCode * 7) + this.TimeBase.GetHashCode());
             hashCode = ((hashCode * 7) + this.DifCount.GetHashCode());
-            hashCode = ((hashCode * 7) + this.DataObjects.GetHashCode());
+            hashCode = ((hashCode * 7) + this.DataObjects.Aggregate(0, (h, d) => (h * 7) + d.GetHashCode()));
             hashCode = ((hashCode * 7) + this.TelegramLength.GetHashCode());
             return hashCode;
         }

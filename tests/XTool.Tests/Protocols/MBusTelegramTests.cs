@@ -96,6 +96,11 @@ namespace XTool.Tests.Protocols
             // The same frame given as hex text.
             Assert.Equal(5, ((MBusTelegramObject)((IInterpreter)new MBusInterpreter()).InterpreteData(W1)).DataObjects.Count);
 
+            // A copy holds the same records in lists of its own and is equal, with the same hash code.
+            var copy = new MBusTelegramObject(telegram);
+            Assert.True(copy.Equals(telegram));
+            Assert.Equal(telegram.GetHashCode(), copy.GetHashCode());
+
             telegram.NormalizeValue();
             Assert.Equal(12.345, records[0].MbusValue);
             Assert.Equal("m³", records[0].Unit);

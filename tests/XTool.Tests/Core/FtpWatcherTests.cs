@@ -119,6 +119,7 @@ namespace XTool.Tests.Core
 
             Assert.Equal(("a b.csv", 8, false), (file.FileName, file.Size, file.IsDirectory));
             Assert.Equal(ahead.AddYears(-1), file.FileDate);
+            Assert.Equal(ahead.AddYears(-1), ((FtpFileInfo)file).FileDate);
             Assert.Equal(("sub", true, new DateTime(2019, 1, 5)), (folder.FileName, folder.IsDirectory, folder.FileDate));
             Assert.Equal(DateTime.MinValue, new FtpFileDirectoryInfo("total 8").FileDate);
             Assert.Equal(3000000000L, new FtpFileDirectoryInfo("-rw-r--r--   1 root root 3000000000 Jan 05 2019 big.img").Size);

@@ -19,7 +19,7 @@ namespace BRADEZA.SolviMex.Core.Ftp
     /// <summary>
     /// Gets the file date
     /// </summary>
-    public DateTime FileDate
+    public override DateTime FileDate
     {
       get
       {

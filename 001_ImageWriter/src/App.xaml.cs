@@ -16,7 +16,7 @@ namespace ImageWriter
         /// <param name="e"></param>
         private void Dispatcher_UnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
         {
-            MessageBox.Show(string.Format("Es ist ein unerwarteter Fehler aufgetreten:" + Environment.NewLine + Environment.NewLine + e.Exception.Message), "Unerwarteter Fehler",
+            MessageBox.Show(string.Format("Es ist ein unerwarteter Fehler aufgetreten:" + Environment.NewLine + Environment.NewLine + "{0}", e.Exception.Message), "Unerwarteter Fehler",
                     MessageBoxButton.OK, MessageBoxImage.Error);
             // Marking the exception as handled keeps the application running after the message,
             // instead of ending it on any unhandled UI exception.

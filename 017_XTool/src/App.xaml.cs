@@ -42,7 +42,7 @@ namespace XTool
         private void Dispatcher_UnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
             CustomMessageBox.Show(string.Format(
-                "Es ist ein unerwarteter Fehler aufgetreten:" + Environment.NewLine + Environment.NewLine + e.Exception.Message),
+                "Es ist ein unerwarteter Fehler aufgetreten:" + Environment.NewLine + Environment.NewLine + "{0}", e.Exception.Message),
                 "Unerwarteter Fehler",
                 MessageBoxButton.OK,
                 MessageBoxImage.Error);

@@ -486,6 +486,8 @@ namespace XTool.Tests.Protocols
                 new[] { "02 FB 74 E8 03", "1000 m°c", "1 °c" },
                 new[] { "02 FB 76 E8 03", "1000 100 m°c", "100 °c" },
                 new[] { "02 FB 78 E8 03", "1000 mW", "0.001 kW" },
+                new[] { "02 FB 0D E8 03", "1000 MCal", "1163 kWh" },
+                new[] { "02 FB 31 E8 03", "1000 GJ/h", "277777.777777778 kW" },
             };
             foreach (string[] c in cases)
             {
